@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class CloseRankPanel : MonoBehaviour
+{
+    public CloseRankPanel()
+    { }
+    // Use this for initialization
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+
+    void OnClick()
+    {
+        // Clears all tracked panels and returns to GameLabbyPanel.
+        PanelManager.instance.HideAllPanel();
+        PanelManager.instance.ShowPanel("GameLabbyPanel");
+    }
+}

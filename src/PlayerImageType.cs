@@ -1,0 +1,7 @@
+/// <summary>
+/// SaveImage is 0, the default for an unset field.
+/// </summary>
+public enum PlayerImageType:int{
+	SaveImage = 0,
+	RecoverImage = 1
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class Script_Btn_Personal : MonoBehaviour
+{
+    public UILabel labelPlayerName;
+    private string mPlayerName = string.Empty;
+
+    // Use this for initialization
+    void Start()
+    {
+        // The name is captured once at Start; a label filled in later leaves it empty and clicks
+        // are ignored.
+        mPlayerName = labelPlayerName.text;
+    }
+
+    void OnClick()
+    {
+        if (mPlayerName.Length == 0)
+        {
+            return;
+        }
+
+        PanelManager.instance.HideAllPanel();
+        PanelManager.instance.ShowPanel("PersonalCenterPanelNew");
+        
+        // Must follow ShowPanel so the personal panel exists before it is filled for this player.
+        pMananger.instance.Initialize(mPlayerName, "Friend Panel");
+    }
+}

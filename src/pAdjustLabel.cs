@@ -1,0 +1,38 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class pAdjustLabel : MonoBehaviour
+{
+	public bool m_response;
+	public bool m_isResponseOnStart = true;
+	public int m_lineWidth;
+	
+	void Start ()
+	{
+		if(m_isResponseOnStart)
+			response();
+	}
+	
+	void Update ()
+	{
+		if (Application.isEditor  && !Application.isPlaying)
+			response();
+		
+		if (m_response)
+		{
+			m_response = false;
+			response();
+		}
+	}
+	
+	void response() 
+	{
+		float screenWidthReal = 750f * Screen.width / Screen.height;
+		float widthRadio = screenWidthReal / 1250f;
+		
+		if (widthRadio > 1)
+			widthRadio = 1;
+		
+		gameObject.GetComponent<UILabel>().lineWidth = (int)(m_lineWidth * widthRadio);
+	}
+}
