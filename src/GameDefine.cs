@@ -56,6 +56,8 @@ public static class GameDefine
         TXT_0038,
         TXT_0039,
     }
+    public enum GameDefAnswer : ushort { AnswerLobbyAnimation = 1 }
+    public enum GDDef : ushort { DEF_0054 = 54, DEF_0055, DEF_0056 }
 
     public static void LoadConfig()
     {

@@ -1522,7 +1522,7 @@ public class GameMain : MonoBehaviour
     
     public  void LoadGestureConfig(int id)
     {
-        if(gStaticVarNew.instance.sDanceMode == DanceMode.kTapPad)
+        if(gStaticVarNew.instance.sDanceMode == DanceMode.kNormal)
         {
             tpTapLibrary.getInstance().loadTap(id);
         }

@@ -46,7 +46,7 @@ public class InventoryUseBtn : MonoBehaviour {
 			}
 		}
 		else
-		if(curType == BagManage.BagItemButtonType.UseItem)
+		if(curType == BagManage.BagItemButtonType.UsingItem)
 		{
 			if(DeleteObject != null && UseObject != null)
 			{
@@ -124,7 +124,7 @@ public class InventoryUseBtn : MonoBehaviour {
 			ConfirmPanelController.ShowConfirmPanel(strPrompt, this.gameObject, "DeleteItemInfo" );
 		}
 		else
-		if(curType == BagManage.BagItemButtonType.UseItem)
+		if(curType == BagManage.BagItemButtonType.UsingItem)
 		{
 			ProNetWorkMsg.ReqEquipItem(m_slotID);
 		}

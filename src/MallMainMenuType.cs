@@ -15,14 +15,14 @@ public class MallMainMenuType : MonoBehaviour
 
 	void Start ()
 	{
-		// pMallManage is set only while the mall panel is showing. Otherwise the NewMenu path
+		// pMallManage is set only while the mall panel is showing. Otherwise the StartPageMenu path
 		// below dereferences null.
 		if(PanelManager.instance.IsPanelShowing(LanguageUtil.getText("mall_NewPanel")))
 		{
             GameObject MainPanel = GameObject.Find(LanguageUtil.getText("mall_NewPanel"));
 			pMallManage = MainPanel.GetComponent<MallManage>();
 		}
-		if (curType == MallMainMenu.NewMenu)
+		if (curType == MallMainMenu.StartPageMenu)
 		{
 			SubmenuClothesObject.SetActiveRecursively(false);
 			SubmenuStartPage.SetActiveRecursively(true);
@@ -33,7 +33,7 @@ public class MallMainMenuType : MonoBehaviour
 	#region 公共函数
 	public void OnClick()
 	{
-		if (curType == MallMainMenu.NewMenu)
+		if (curType == MallMainMenu.StartPageMenu)
 		{
 			SubmenuClothesObject.SetActiveRecursively(false);
 			SubmenuStartPage.SetActiveRecursively(true);

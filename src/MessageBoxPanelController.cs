@@ -27,7 +27,7 @@ public class MessageBoxPanelController : MonoBehaviour {
         m_yesFunName = funName;
     }
 
-    public void setNoButton(string label, GameObject receiver = null, string funName = "")
+    public void setNoButton(string label = "", GameObject receiver = null, string funName = "")
     {
         m_isShowNo = true;
         m_noReceiver = receiver;

@@ -3,5 +3,6 @@
 /// </summary>
 public enum PlayerImageType:int{
 	SaveImage = 0,
-	RecoverImage = 1
+	RecoverImage = 1,
+	MallImage = 2
 }

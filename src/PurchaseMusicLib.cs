@@ -143,6 +143,17 @@ public class PurchaseMusicLib
 		getInstance.SavePurchaseLib();
 	}
 	
+	/// <summary>
+	/// 解锁歌曲: the song counts as bought, kept in the list and written to the file at once.
+	/// </summary>
+	/// <param name='musicID'>
+	/// Music I.
+	/// </param>
+	public void PurchaseMusic(uint musicID)
+	{
+		ShowBuyMusicResult(musicID);
+	}
+	
 	
 	/// <summary>
 	/// 给个人添加已经购买的歌曲

@@ -159,7 +159,7 @@ public class ServerInfoLoader {
 		}
 		// The comparer uses v2 before v1, so the list is sorted in descending order, newest
 		// version first.
-		AppInfo.HistoricalAssetVersions.Sort(delegate (AppInfo.AssetVersion v1,AppInfo.AssetVersion v2){return VersionTool.compareVersion(v2.Version,v1.Version);});
+		AppInfo.HistoricalAssetVersions.Sort(delegate (AppInfo.AssetVersion v1,AppInfo.AssetVersion v2){return vVersion.compareVersion(v2.Version,v1.Version);});
 
 		AppInfo.MusicVersion = new AppInfo.Version ();
 		AppInfo.MusicVersion.latestVersion = doc.SelectSingleNode("/root/MusicLibLatestVersion/Version").InnerText;

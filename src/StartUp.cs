@@ -59,7 +59,7 @@ public class StartUp : MonoBehaviour
 		Debug.Log("START 4 检查APP版本" + Time.realtimeSinceStartup);
 		//检查本地版本和平台提供的版本，如果一致进入下一步
 		//否则弹出提示，要求更新
-		if(VersionTool.compareVersion(AppInfo.MyAppVersion,AppInfo.RemoteAppVersion.latestVersion) < 0)
+		if(vVersion.compareVersion(AppInfo.MyAppVersion,AppInfo.RemoteAppVersion.latestVersion) < 0)
 		{
 			AppInfo.IsMyAppVersionOutOfDate = true;
 			GameObject window = PanelManager.instance.ShowPanel("MessageBoxPanel");

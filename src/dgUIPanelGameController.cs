@@ -19,7 +19,7 @@ public class dgUIPanelGameController : MonoBehaviour
 		// active.
 		gameObject.SetActiveRecursively(true);
 		
-		if (gStaticVarNew.instance.sDanceMode == DanceMode.kTap)
+		if (gStaticVarNew.instance.sDanceMode == DanceMode.kNormal)
 		{
 			tpTapManager tm = Instantiate(m_prefab_tap) as tpTapManager;
 			tm.transform.parent = transform;

@@ -1,0 +1,127 @@
+// Stand-in for the Unity engine: Input (mouse state set by the host, no touches, no keys), Touch, KeyCode and the location service.
+using System;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		static Vector3 s_mousePosition;
+		static bool s_button;       // button 0 held
+		static bool s_down;         // went down since the last frame ended
+		static bool s_up;           // went up since the last frame ended
+		static readonly Touch[] s_noTouches = new Touch[0];
+		static readonly LocationService s_location = new LocationService();
+
+		// Not in the engine's API: the host moves the mouse and sets button 0. A change of the
+		// button shows as GetMouseButtonDown/Up until the end of the next frame.
+		public static void SetMouse(Vector3 position, bool buttonDown)
+		{
+			s_mousePosition = position;
+			if (buttonDown && !s_button) s_down = true;
+			if (!buttonDown && s_button) s_up = true;
+			s_button = buttonDown;
+		}
+
+		// Not in the engine's API: EngineHost.RunFrame calls this at the end of every frame, so
+		// the Down/Up edges last one frame.
+		public static void EndFrame()
+		{
+			s_down = false;
+			s_up = false;
+		}
+
+		public static Vector3 mousePosition { get { return s_mousePosition; } }
+
+		public static bool GetMouseButton(int button) { return button == 0 && s_button; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_down; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && s_up; }
+
+		public static bool anyKeyDown { get { return s_down; } }
+
+		// Keys are never pressed on this player; the mouse keys follow button 0.
+		public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 && s_button; }
+		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 && s_down; }
+		public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Mouse0 && s_up; }
+
+		// "Mouse X", "Mouse Y", "Mouse ScrollWheel" and every other axis rest at 0.
+		public static float GetAxis(string axisName) { return 0f; }
+
+		public static int touchCount { get { return 0; } }
+		public static Touch[] touches { get { return s_noTouches; } }
+
+		public static Touch GetTouch(int index)
+		{
+			throw new ArgumentException("Index out of bounds.");
+		}
+
+		public static LocationService location { get { return s_location; } }
+	}
+
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4,
+	}
+
+	// A finger on the screen; this player reports none.
+	public struct Touch
+	{
+		public int fingerId { get; }
+		public Vector2 position { get; }
+		public Vector2 deltaPosition { get; }
+		public TouchPhase phase { get; }
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Tab = 9,
+		Return = 13,
+		Escape = 27,
+		Space = 32,
+		Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52,
+		Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
+		A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105,
+		J = 106, K = 107, L = 108, M = 109, N = 110, O = 111, P = 112, Q = 113, R = 114,
+		S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+		Delete = 127,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
+		Mouse0 = 323,
+		Mouse1 = 324,
+		Mouse2 = 325,
+	}
+
+	public enum LocationServiceStatus
+	{
+		Stopped = 0,
+		Initializing = 1,
+		Running = 2,
+		Failed = 3,
+	}
+
+	public struct LocationInfo
+	{
+		public float latitude { get; }
+		public float longitude { get; }
+	}
+
+	// The location service of a desktop player: the user never enabled it, so it never runs.
+	public class LocationService
+	{
+		LocationServiceStatus m_status = LocationServiceStatus.Stopped;
+
+		public bool isEnabledByUser { get { return false; } }
+		public LocationServiceStatus status { get { return m_status; } }
+		public LocationInfo lastData { get { return new LocationInfo(); } }
+
+		public void Start() { m_status = LocationServiceStatus.Failed; }
+		public void Stop() { m_status = LocationServiceStatus.Stopped; }
+	}
+}
