@@ -16,8 +16,8 @@ public class CloseRankPanel : MonoBehaviour
 
     void OnClick()
     {
-        // Clears all tracked panels and returns to GameLabbyPanel.
+        // Clears all tracked panels and returns to the lobby panel.
         PanelManager.instance.HideAllPanel();
-        PanelManager.instance.ShowPanel("GameLabbyPanel");
+        PanelManager.instance.ShowPanel("LobbyPanel");
     }
 }

@@ -103,8 +103,7 @@ public class ExpConfig
     }
 	
 	/// <summary>
-	/// Returns 0 for a missing level; GetNewLevel relies on this, because a table gap would make
-	/// the loop condition always true.
+	/// Returns 0 for a missing level; GetNewLevel stops climbing there (past the top level).
 	/// </summary>
 	public static int GetCurrentLevelMaxExp(int iLevel)
     {
@@ -240,7 +239,7 @@ public class ExpConfig
         int iLeveUpnum = 0;
         // Carries overflow exp through as many levels as it covers: at 120 exp with caps 100 and
         // 50, you reach the next level with 20 left.
-        while (iCurExp >= iMaxExp)
+        while (iCurExp >= iMaxExp && iMaxExp > 0)
         {
             iCurlevel +=1;
             iCurExp -= iMaxExp;

@@ -57,7 +57,9 @@ public static class GameDefine
         TXT_0039,
     }
     public enum GameDefAnswer : ushort { AnswerLobbyAnimation = 1 }
-    public enum GDDef : ushort { DEF_0054 = 54, DEF_0055, DEF_0056 }
+    // The lobby relax animations (male, female) and their pause: config ids 66-68, since ids 54-56
+    // hold the default suits (GameMain.AddDefaultAvatarData) and the dance's critical count.
+    public enum GDDef : ushort { DEF_0054 = 66, DEF_0055, DEF_0056 }
 
     public static void LoadConfig()
     {

@@ -108,6 +108,7 @@ public class GameMain : MonoBehaviour
         }
 
         g_svr_time = g_svr_time.AddSeconds(sub_time.TotalSeconds);
+        g_lcl_time = now_client;
 
         return g_svr_time;
     }
@@ -1172,7 +1173,7 @@ public class GameMain : MonoBehaviour
         {
             case (byte)0:
                 PanelManager.instance.ShowErrorPanel(122);
-                aBindingController.sInstance.bindingFailed();
+                if (aBindingController.sInstance != null) aBindingController.sInstance.bindingFailed();
                 break;
             case (byte)1:
                 PlayerPrefs.SetString("Account", memoryPlayerAcc);
@@ -1182,15 +1183,15 @@ public class GameMain : MonoBehaviour
             m_localGameData.playerAccount = memoryPlayerAcc;
             m_localGameData.playerPassWord = memoryPlayerPW;
             m_localGameData.playerBinding = memoryPlayerBinding;
-                aBindingController.sInstance.bindingSuccess();
+                if (aBindingController.sInstance != null) aBindingController.sInstance.bindingSuccess();
                 break;
             case (byte)2:
                 PanelManager.instance.ShowErrorPanel(123);
-                aBindingController.sInstance.bindingFailed();
+                if (aBindingController.sInstance != null) aBindingController.sInstance.bindingFailed();
                 break;
             case (byte)3:
                 PanelManager.instance.ShowErrorPanel(124);
-                aBindingController.sInstance.bindingFailed();
+                if (aBindingController.sInstance != null) aBindingController.sInstance.bindingFailed();
                 break;
         }
     }

@@ -11,9 +11,8 @@ public class LoadingAction : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if (AppInfo.LoadingTips.Count > 0 && IsEnableLoadingTip) {
-			// Random.Range with ints excludes the upper bound, so the last tip is never chosen
-			// here.
-			TipText.text = AppInfo.LoadingTips[Random.Range(0,AppInfo.LoadingTips.Count - 1)];
+			// Random.Range with ints excludes the upper bound, so any tip may be chosen here.
+			TipText.text = AppInfo.LoadingTips[Random.Range(0,AppInfo.LoadingTips.Count)];
 		}
 		InvokeRepeating ("TimeUp", TimeInterval, TimeInterval);
 	}
@@ -21,9 +20,9 @@ public class LoadingAction : MonoBehaviour {
 	void TimeUp (){
 		if (IsEnableLoadingTip && AppInfo.LoadingTips.Count > 0) {
 			NowIndex += 1;
-			// The index wraps at Count - 1, so the last tip is never shown, and with one tip index
-			// 0 repeats.
-			if (NowIndex >= AppInfo.LoadingTips.Count - 1) {
+			// The index wraps at Count, so every tip is shown in turn, and with one tip index 0
+			// repeats.
+			if (NowIndex >= AppInfo.LoadingTips.Count) {
 				NowIndex = 0;
 			}
 			TipText.text = AppInfo.LoadingTips [NowIndex];

@@ -548,7 +548,7 @@ public class LocalMusicManager : MonoBehaviour
             {
                 continue;
             }
-            if (element.m_IsLockHide == 1)
+            if (element.IsLockHide == 1)
             {
                 continue;
             }

@@ -47,20 +47,23 @@ public class ClientHelper
                 .OnSocketDisconnected(
                 OnSocketDisconnectedFunc);
 
-        // The threads are static, so calling this again aborts the previous instance's threads
-        // before new ones start.
+        // The threads are static, so calling this again stops the previous instance's threads
+        // before new ones start: interrupted, each ends at its next Sleep. They are background
+        // threads, so they never keep the process alive.
         if (tRecvThread != null)
         {
-            tRecvThread.Abort();
+            tRecvThread.Interrupt();
         }
         tRecvThread = new Thread(RecvThread);
+        tRecvThread.IsBackground = true;
         tRecvThread.Start();
 
         if (tSendThread != null)
         {
-            tSendThread.Abort();
+            tSendThread.Interrupt();
         }
         tSendThread = new Thread(SendThread);
+        tSendThread.IsBackground = true;
         tSendThread.Start();
 
         return true;

@@ -316,6 +316,7 @@ public static class ProNetWorkMsg
     public static void ReqPlayerUpdateAvatar( uint hair, uint face, uint cloth, uint trouses, uint shoes, uint staff, uint wing, uint suit )
     {
         LorbeVioBuffer msg = new LorbeVioBuffer();
+        msg.setMsgType(CL_GS_Opcodes.SMSG_UPDATE_SHOW);
 
         msg.setUInt32(hair);
         msg.setUInt32(face);

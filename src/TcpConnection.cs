@@ -278,6 +278,10 @@ public class TcpConnection
 	public bool Close () 
 	{
 		System.Console.Out.WriteLine("TcpConnection::Close()");
+		// What is still queued (a logout just before a deliberate close) goes out first, and the
+		// send thread waits while the buffers go.
+		lock (sendingOneMsg) {
+		ProcessSend2();
 
 		_valid = false;
 		if(_recvMsgQueue_!=null){
@@ -288,6 +292,7 @@ public class TcpConnection
 		}
 		if(_recvBuf_ != null){
 			_recvBuf_ = null;
+		}
 		}
 		//Reset ConnectFailedFlag
 		this._ConnectFailedFlag=false;
@@ -304,12 +309,13 @@ public class TcpConnection
 	/// <summary>
 	/// Polling send, meant to be called repeatedly. It sends from index 0 up to _wr_ptr, which
 	/// equals the unread data only because crunch keeps _rd_ptr at 0. The accepted byte count is
-	/// consumed, and any partial remainder is sent on the next call.
+	/// consumed, and any partial remainder is sent on the next call. Send and this take turns on
+	/// _sendBuf_ through sendingOneMsg.
 	/// </summary>
 	public void ProcessSend2 ()
 	{
 		try {
-			if(_valid){
+			lock (sendingOneMsg) if(_valid){
 	
 				if(_sendBuf_.length() <= 0)
 				{
@@ -377,11 +383,11 @@ public class TcpConnection
 					_recvBuf_.getBuf(ref buf, msglen);
 					_recvBuf_.crunch();
 
-					// Consumers read _recvMsgQueue_, which is a plain List with no locking.
+					// GameNetWork.Update reads _recvMsgQueue_ on the main thread under the same lock.
 					buf._recv_msg_time = System.DateTime.Now;
 
 
-					_recvMsgQueue_.Add(buf);
+					lock (_recvMsgQueue_) _recvMsgQueue_.Add(buf);
 				} 
 			}
 		} 
@@ -404,7 +410,7 @@ public class TcpConnection
 	/// </summary>
 	public bool Send (LorbeVioBuffer buf)
 	{
-		if(this.IsValid()){
+		lock (sendingOneMsg) if(this.IsValid()){
 			_sendBuf_.setBuf(buf);
 		}
 

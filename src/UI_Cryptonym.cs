@@ -36,14 +36,18 @@ public class UI_Cryptonym : MonoBehaviour {
     }
 
     /// <summary>
-    /// The connected user's id wins when set; otherwise the id comes from the Android activity's
-    /// GetMacAddress with the colons stripped.
+    /// The connected user's id wins when set; otherwise, on Android, the id comes from the activity's
+    /// GetMacAddress with the colons stripped, and elsewhere it is empty.
     /// </summary>
     public static string GetTempDeviceID()
     {
         if (!string.IsNullOrEmpty(AppInfo.ConnectUserInfo.id))
         {
             return AppInfo.ConnectUserInfo.id;
+        }
+        if (Application.platform != RuntimePlatform.Android)
+        {
+            return string.Empty;
         }
         AndroidJavaClass tJC = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = tJC.GetStatic<AndroidJavaObject>("currentActivity");

@@ -79,7 +79,7 @@ public class aAccountController : MonoBehaviour
 			}));
             controller.setYesButton(LanguageUtil.getText (new string[]{
 				"confirm1"
-			}), gameObject, "onExit");
+			}));
         }
         // change
         else

@@ -694,11 +694,11 @@ public class dgDancerController : MonoBehaviour {
 
     IEnumerator DoTrunRound(GameObject player,float EulerAngles)
     {
-        // This yields 15 steps 0.02s apart, each turning by a fifteenth of the angle. The count is
-        // taken by parsing the float's text, so it relies on that text being "15".
+        // This yields 15 steps 0.02s apart, each turning by a fifteenth of the angle; the count is
+        // the float truncated to 15.
         float times = 15.000001f;
         float element = EulerAngles / times;
-        int indexs = int.Parse(times.ToString());
+        int indexs = (int)times;
         float xx = player.transform.localEulerAngles.x;
         float zz = player.transform.localEulerAngles.z;
 

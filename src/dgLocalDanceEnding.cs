@@ -104,8 +104,7 @@ public class dgLocalDanceEnding : MonoBehaviour
 	{
 		m_testSelfScroe = gStaticFun.GetSelfScore();
 		m_expNum = ExpConfig.iExpValue;
-		// Money is always shown as 0 on this screen.
-		m_moneyNum = 0;	//多人结算金钱为0
+		m_moneyNum = ExpConfig.iBGold;
 		m_lightStar = gStaticFun.GetStarNum();
 		
 		// This must run before any save, because it copies the miss, great and good counts that
@@ -640,8 +639,6 @@ public class dgLocalDanceEnding : MonoBehaviour
 			LM.mAllCombo = true;
 		}
 		
-        LM.mAllMaster = false;
-		LM.mAllCombo = false;
         
 		LM.mIsLocked = false;
 		// DateTime ticks are 100 ns each, so dividing by 1e9 gives a count of 100-second units.
@@ -657,7 +654,7 @@ public class dgLocalDanceEnding : MonoBehaviour
 		if(star < 3) return;
 		
 		Music tempMusic = GameData.instance.getMusicData(gStaticVarNew.instance.sMusicId);
-		string unLockMusic = tempMusic.m_unLockMusic;
+		string unLockMusic = tempMusic.UnLockMusic;
 		if(string.IsNullOrEmpty(unLockMusic)) return;
 		
 		// Song ids are separated by ';'. uint.Parse throws on an empty or non-numeric entry, for

@@ -41,10 +41,8 @@ public class dgUIComboController : MonoBehaviour {
         if (m_combo > m_maxCombo)
         {
             m_maxCombo = m_combo;
-            // The label only refreshes when a new best is reached, so below the stored best it
-            // keeps the old text.
-            refreshLabel();
         }
+        refreshLabel();
         if(m_combo > m_max_PCombo)
         {
             m_max_PCombo = m_combo;

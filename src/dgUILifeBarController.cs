@@ -254,7 +254,7 @@ public class dgUILifeBarController : MonoBehaviour
 		
 		
 		// 推图失败
-		if (m_life < PUSH_MAP_MIN_LIFE)
+		if (dgDefine.IsPushMap && m_life < PUSH_MAP_MIN_LIFE)
 		{
 			gameOver();
 			if (dgDefine.IsPushMap)

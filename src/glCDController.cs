@@ -114,6 +114,8 @@ public class glCDController : MonoBehaviour
         GameObject cameraDef = GameObject.Find("Def_Camera");
         if (null != cameraDef)
         {
+            // The song list is filled on first use (GameData.getMusicData); the lobby may not have used it yet.
+            if (GameData.instance.sMusicList.Count == 0) GameData.instance.loadMusicList();
             int randomId = Random.Range(0, GameData.instance.sMusicList.Count);
             Music md = GameData.instance.sMusicList[randomId];
             cameraDef.audio.clip = ResManager.Load("Music/" + GameData.instance.GetMusicFileName(md.Id)) as AudioClip;

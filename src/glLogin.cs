@@ -60,7 +60,12 @@ public class glLogin : MonoBehaviour
             m_hasLogined = false;
             return;
         }
-        if (!GameMain.sIsLogin && !m_isLogining)
+        if (GameMain.sIsLogin)
+        {
+            // Logged in already (by the login panel): the lobby shows it, and a drop resumes it.
+            LoginDone();
+        }
+        else if (!m_isLogining)
         {
             StartLogin();
         }

@@ -219,6 +219,7 @@ public class mpDataLib
 				stage.m_npcId = int.Parse(words[16]);
 				stage.m_weakenPerSecond = float.Parse(words[17]);
 				stage.m_moveRate = float.Parse(words[18]);
+				stage.m_unlockMusics = words[19];
 				
 				// Add throws on a duplicate id, which ends the load at that line.
 				m_stageDic.Add( stage.m_id, stage );

@@ -92,7 +92,7 @@ public class rsDataLib : MonoBehaviour
         m_beatTime = 60f / GameData.instance.getMusicData(gStaticVarNew.instance.sMusicId).BPM;
         ScoreConfig.fMusicDiffFactor = GameData.instance.getMusicData(gStaticVarNew.instance.sMusicId).MusicFactor;
         m_ringMoveDuration = m_beatTime * rsRingController.moveDurationRate;
-        m_ringDestroyDelay = m_beatTime * rsResultController.RESULT_TIMER_AFTER_BEAT_GOOD;
+        m_ringDestroyDelay = rsResultController.RESULT_TIMER_AFTER_BEAT_GOOD;
 
         string[] rowArray;
 

@@ -27,6 +27,7 @@ public static class GameNetWork {
     static bool mbTimeOut = false;
 
     public static void wifi_3g_status_change(bool on_or_off) {
+        if (null == clientHelper) return;   // never connected (an offline start): nothing to tell
         if (on_or_off) {
             if (null != clientHelper.OnConnectedFunc) {
                 clientHelper.OnConnectedFunc();
@@ -202,7 +203,8 @@ public static class GameNetWork {
         {
             try
             {
-                if (clientHelper != null && clientHelper.connection != null)
+                // Under the queue's lock, so no frame the socket thread adds meanwhile is cleared unseen.
+                if (clientHelper != null && clientHelper.connection != null) lock (clientHelper.connection._recvMsgQueue_)
                 {
                     bool handled = true;
                     for (int i = 0; i < clientHelper.connection._recvMsgQueue_.Count; i++)
@@ -246,7 +248,11 @@ public static class GameNetWork {
     public static void Release() {
         try {
             if (clientHelper != null) {
+                // A deliberate close is reported here, once; the socket thread, which sees it only
+                // when it is in a read at that moment, skips its report (ConnStatus.Closed).
+                clientHelper.connStatus = ConnStatus.Closed;
                 clientHelper.Disconnect();
+                OnDisConnectedFunc();
             }
         }
         catch {

@@ -473,10 +473,9 @@ namespace mobileClientSim
                         //set time : calculate server residence time.
                         Int64 tick_time = 0;
                         msg.getInt64(ref tick_time);
-                        // The tick is decoded twice: as a DateTime for the pong round trip, and
-                        // raw for the server time offset. The offset is the local timestamp minus
-                        // the tick, so both have to use the same unit for it to make sense.
-                        DateTime dt = DateTime.FromBinary(tick_time);
+                        // The tick is the PING's milliseconds since 1970 (ConvertDateTimeInt): as a
+                        // DateTime for the pong round trip, and raw for the round trip in ms.
+                        DateTime dt = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0, 0)).AddMilliseconds(tick_time);
                         long nowTimeStamp = GameMain.instance.ConvertDateTimeInt(System.DateTime.Now);
                         gStaticVarNew.instance.sDiffServerTime = nowTimeStamp - tick_time;
                         GameNetWork.ProcessReceivePong(ref dt);

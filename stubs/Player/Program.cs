@@ -62,9 +62,22 @@ static class Program
 				Console.WriteLine("error: " + e);
 			}
 			if (!Quitting)
-				EngineHost.RunFor(CommandTime);
+				RunFor(CommandTime);
 		}
 		EngineHost.SendToAll("OnApplicationQuit");
+	}
+
+	// Once the game has opened a connection to its servers, each frame also takes FrameStep of real time,
+	// so the replies that socket threads read arrive within a script's waits as they would on a device.
+	static void RunFor(float seconds)
+	{
+		int frames = (int)Math.Ceiling(seconds / EngineHost.FrameStep - 1e-4);
+		for (int i = 0; i < frames; i++)
+		{
+			EngineHost.RunFrame();
+			if (ClientHelper.tRecvThread != null)
+				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(EngineHost.FrameStep));
+		}
 	}
 
 	static bool Quitting
@@ -85,21 +98,27 @@ static class Program
 			case "wait":
 				float seconds;
 				if (float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
-					EngineHost.RunFor(seconds);
+					RunFor(seconds);
 				else
 					Console.WriteLine("error: wait SECONDS");
+				return;
+			case "pause":
+			case "resume":
+				// The app going to the background and back, as the device reports it.
+				EngineHost.SendToAll("OnApplicationPause", command == "pause");
 				return;
 			case "click":
 			case "press":
 			case "release":
 			case "type":
+			case "swipe":
 				break;
 			default:
-				Console.WriteLine("error: unknown command " + command + " (show, click, press, release, type, wait, quit)");
+				Console.WriteLine("error: unknown command " + command + " (show, click, press, release, swipe, type, wait, pause, resume, quit)");
 				return;
 		}
 		string path = rest, text = null;
-		if (command == "type")
+		if (command == "type" || command == "swipe")
 		{
 			// The path has no spaces; everything after it is the text.
 			int cut = rest.IndexOf(' ');
@@ -115,12 +134,19 @@ static class Program
 		switch (command)
 		{
 			case "press":
+				Hold(go);
 				go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 				break;
 			case "release":
 				go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+				Hold(null);
+				break;
+			case "swipe":
+				Swipe(go, text);
 				break;
 			case "click":
+				if (Tap(go))
+					break;
 				go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 				EngineHost.RunFrame();
 				if (go == null || !go.activeInHierarchy)
@@ -138,9 +164,85 @@ static class Program
 		}
 	}
 
-	/// <summary>A GameObject.Find path, else the full path or the name of any active object.</summary>
+	// The object a `press` keeps the mouse button down on until `release`: meanwhile the UI camera's
+	// raycasts hit its collider, as a finger resting on it would (a held note goes on counting).
+	static GameObject sHeld;
+	static readonly Vector3 sFinger = new Vector3(400f, 300f, 0f);
+
+	static void Hold(GameObject go)
+	{
+		if (EngineHost.RaycastHook == null)
+			EngineHost.RaycastHook = HitHeld;
+		sHeld = go;
+		Input.SetMouse(sFinger, go != null);
+	}
+
+	static RaycastHit? HitHeld(Ray ray)
+	{
+		Collider c = sHeld != null ? sHeld.GetComponent<Collider>() : null;
+		if (c == null || !c.enabled)
+			return null;
+		return new RaycastHit(c, sHeld.transform.position, 1f);
+	}
+
+	// `swipe PATH left|right|up|down`: the finger goes down on the object, moves 40 pixels that way
+	// in the next frame, and lifts in the frame after.
+	static void Swipe(GameObject go, string direction)
+	{
+		Vector3 step = direction == "left" ? Vector3.left : direction == "right" ? Vector3.right : direction == "up" ? Vector3.up : Vector3.down;
+		Hold(go);
+		EngineHost.RunFrame();
+		Input.SetMouse(sFinger + step * 40f, true);
+		EngineHost.RunFrame();
+		Hold(null);
+	}
+
+	// `click` on a 3D object (one with a collider, outside the UI): the mouse goes down and up at the
+	// screen's centre over two frames, and meanwhile the rays of the 3D cameras hit the object at its
+	// position (the UI camera's rays hit nothing), as a tap on it in the scene would.
+	static bool Tap(GameObject go)
+	{
+		Collider collider = go.GetComponent<Collider>();
+		if (collider == null || go.transform.root.GetComponentInChildren<UICamera>() != null)
+			return false;
+		Vector3 centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Func<Ray, RaycastHit?> hook = EngineHost.RaycastHook;
+		EngineHost.RaycastHook = delegate (Ray ray)
+		{
+			foreach (GameObject root in EngineHost.Roots())
+				foreach (Camera camera in root.GetComponentsInChildren<Camera>())
+				{
+					Ray own = camera.ScreenPointToRay(centre);
+					if (camera.GetComponent<UICamera>() == null && own.origin == ray.origin && own.direction == ray.direction)
+						return new RaycastHit(collider, go.transform.position, Vector3.Distance(ray.origin, go.transform.position));
+				}
+			return null;
+		};
+		Input.SetMouse(centre, true);
+		EngineHost.RunFrame();
+		Input.SetMouse(centre, false);
+		EngineHost.RunFrame();
+		EngineHost.RaycastHook = hook;
+		return true;
+	}
+
+	/// <summary>A GameObject.Find path, else the full path or the name of any active object; PATH#N is the
+	/// N-th of the objects whose full path is or ends with PATH (copies of one item in a list).</summary>
 	static GameObject Find(string path)
 	{
+		int hash = path.LastIndexOf('#');
+		int nth;
+		if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+		{
+			string key = path.Substring(0, hash).TrimStart('/');
+			foreach (Transform t in ActiveObjects())
+			{
+				string at = PathOf(t);
+				if ((at == key || at.EndsWith("/" + key)) && --nth == 0)
+					return t.gameObject;
+			}
+			return null;
+		}
 		GameObject go = GameObject.Find(path);
 		if (go != null)
 			return go;
@@ -181,7 +283,7 @@ static class Program
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
-	/// <summary>Every active label and input with its text, then the clickable objects.</summary>
+	/// <summary>Every active label and input with its text, then the clickable objects (3D ones with their position).</summary>
 	static void Show()
 	{
 		List<string> clickable = new List<string>();
@@ -195,7 +297,7 @@ static class Program
 			else if (label != null && label.enabled)
 				Console.WriteLine("  " + PathOf(t) + " \"" + OneLine(label.text) + "\"");
 			if (go.GetComponent<Collider>() != null || go.GetComponent<UIButtonMessage>() != null)
-				clickable.Add(PathOf(t));
+				clickable.Add(PathOf(t) + (t.root.GetComponentInChildren<UICamera>() == null ? " at " + t.position : ""));   // 3D objects: where they stand
 		}
 		foreach (string path in clickable)
 			Console.WriteLine("  click> " + path);

@@ -8,7 +8,11 @@ static class Scenes
 	static readonly Dictionary<string, Action> table = new Dictionary<string, Action>
 	{
 		{ "StartUp", BuildStartUp },
-		// Later scenes go here: "LoginScene", "GameLabby", "WaitingRoom", "DanceGame", "Stand_alone".
+		{ "LoginScene", delegate { BuildScene(_enScene.LoginScene); } },
+		{ "GameLabby", BuildGameLabby },
+		{ "WaitingRoom", delegate { BuildScene(_enScene.WaitingRoom); } },
+		{ "DanceGame", delegate { BuildScene(_enScene.DanceGame); } },
+		{ "Stand_alone", BuildStandAlone },
 	};
 
 	public static void Build(string name)
@@ -52,6 +56,7 @@ static class Scenes
 		GameObject main = Make("GameMain", null);
 		main.AddComponent<GameMain>();          // disables itself in Awake; LoginWith enables it
 		main.AddComponent<ChangeScene>();       // GameMain.ChangeScene finds it on its own object
+		main.AddComponent<glLogin>();           // GameNetWork calls it, gLoginToServer reads it every frame
 
 		GameObject ui = Make("PanelParent", null);
 		ui.AddComponent<UICamera>();
@@ -73,5 +78,64 @@ static class Scenes
 		StartUp startUp = Make("StartUp", null).AddComponent<StartUp>();
 		startUp.LoadingText = loadingText;
 		startUp.loginPanel = login;
+	}
+
+	// The objects every later scene has: the managers, the UI root with its camera, the 3D camera
+	// (Def_Camera, with the sound the scene plays) and the SceManager that sets the scene up.
+	static GameObject BuildScene(_enScene scene)
+	{
+		Make("ResManager", null).AddComponent<ResManager>();
+		Make("PanelManager", null).AddComponent<PanelManager>();
+		GameObject ui = Make("PanelParent", null);
+		ui.AddComponent<UICamera>();
+		ui.AddComponent<Camera>();
+		GameObject camera = Make("Def_Camera", null);
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<AudioSource>();
+		camera.transform.localPosition = new Vector3(0f, 2.3f, 7.78f);
+		Make("Dancers", Make("Game", null));
+		Make("CameraPoints", null);
+		SceManager manager = Make("SceManager", null).AddComponent<SceManager>();
+		manager.curScene = scene;
+		manager.sceneObjs = new GameObject[0];
+		return camera;
+	}
+
+	// The lobby: the school gate effect the lobby moves, the floor the player taps to walk on, the 3D
+	// buttons of the wardrobe and the shop, and the camera's lobby scripts (wardrobe moves, tap to move).
+	static void BuildGameLabby()
+	{
+		Make("EnterSpace_tx", Make("EnterSpace", null));
+		GameObject floor = Make("Floor", null);
+		floor.layer = LayerMask.NameToLayer("Device3D");
+		floor.transform.localPosition = new Vector3(1.5f, 0f, 0f);   // the spot a tap on it walks to
+		floor.AddComponent<BoxCollider>();
+		Scene3DButtonControl buttons3D = Make("Scene3DButtons", null).AddComponent<Scene3DButtonControl>();
+		buttons3D.Mall_Buy = Make("Mall_Buy", buttons3D.gameObject);
+		buttons3D.Mall_Cancel = Make("Mall_Cancel", buttons3D.gameObject);
+		buttons3D.Inventory_Save = Make("Inventory_Save", buttons3D.gameObject);
+		buttons3D.Inventory_Revert = Make("Inventory_Revert", buttons3D.gameObject);
+		foreach (Transform button in buttons3D.transform)
+			button.gameObject.AddComponent<BoxCollider>();
+		GameObject camera = BuildScene(_enScene.GameLabby);
+		camera.AddComponent<Bag3DobjectControl>();
+		camera.AddComponent<CameraController>();
+		camera.AddComponent<MouseController>().cameraUI = GameObject.Find("PanelParent").camera;
+	}
+
+	// The solo dance: the song clock and the song, the stage, the dancers' places and the dance UI
+	// (score, combo, life, pause, the RingStar notes and the endings).
+	static void BuildStandAlone()
+	{
+		BuildScene(_enScene.Stand_alone);
+		GameObject.Find("Game/Dancers").AddComponent<gsStanceMananger>();
+		GameObject dance = Make("Dance", null);
+		dance.AddComponent<uTimer>();
+		dance.AddComponent<dgMusicController>();
+		Make("Stage", null).AddComponent<dgSceneManager>();
+		GameObject ui = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/DanceGame/DanceUI"));
+		ui.name = "DanceUI";
+		ui.transform.parent = GameObject.Find("PanelParent").transform;
 	}
 }

@@ -19,7 +19,8 @@ namespace UnityEngine
 		public Vector3 size { get { return m_size; } set { m_size = value; } }
 	}
 
-	// Moves its transform by exactly the motion asked for: there is nothing to collide with.
+	// Moves its transform by the motion asked for: there is nothing to collide with but the ground,
+	// the plane y = 0, which it does not sink below (so it stays grounded).
 	public class CharacterController : Collider
 	{
 		[SerializeField] Vector3 m_center;
@@ -39,7 +40,10 @@ namespace UnityEngine
 
 		public void Move(Vector3 motion)
 		{
-			transform.position = transform.position + motion;
+			Vector3 position = transform.position + motion;
+			if (position.y < 0f && motion.y < 0f)
+				position.y = Mathf.Min(0f, transform.position.y);
+			transform.position = position;
 		}
 	}
 

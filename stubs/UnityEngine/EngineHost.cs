@@ -35,6 +35,7 @@ namespace UnityEngine
 		// then the input edges (button down/up) end.
 		public static void RunFrame()
 		{
+			RunDestroys();   // asked between frames (the host's clicks): that frame has ended
 			Time.Advance(FrameStep);
 			WWW.WaitForRequests();
 			RunPosted();
@@ -87,7 +88,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Destroys everything now and clears the clock, timers, coroutines and caches (between tests).
+		// Destroys everything now and clears the clock, timers, coroutines, caches and the mouse (between tests).
 		public static void Reset()
 		{
 			foreach (GameObject root in Roots())
@@ -105,6 +106,9 @@ namespace UnityEngine
 			Application.s_loadedLevelName = "";
 			Resources.ClearCache();
 			PlayerPrefs.Forget();
+			Input.SetMouse(Vector3.zero, false);   // no button left held from before
+			Random.Reset();
+			Input.EndFrame();
 		}
 
 		static bool CanRun(MonoBehaviour mb)

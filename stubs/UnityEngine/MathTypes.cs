@@ -90,6 +90,13 @@ namespace UnityEngine
 	{
 		static System.Random s_random = new System.Random(12345);
 
+		// Not in the engine's API: EngineHost.Reset starts the sequence again, so a test draws the same numbers
+		// whatever ran before it.
+		internal static void Reset()
+		{
+			s_random = new System.Random(12345);
+		}
+
 		// min inclusive, max exclusive; min when the range is empty.
 		public static int Range(int min, int max)
 		{

@@ -11,7 +11,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> s_assets = new Dictionary<string, Object>();     // file -> loaded asset
 
 		// A .json file is a prefab view (a GameObject template), .png/.jpg a Texture2D, .mp3/.ogg/.wav an AudioClip,
-		// anything else a TextAsset. The path has no extension; a miss is null.
+		// .obj a Mesh, .anim an AnimationClip, anything else a TextAsset. The path has no extension; a miss is null.
 		public static Object Load(string path)
 		{
 			return Load(path, typeof(Object));
@@ -108,6 +108,7 @@ namespace UnityEngine
 				case ".json": return 0;
 				case ".png": case ".jpg": case ".jpeg": return 2;
 				case ".mp3": case ".ogg": case ".wav": return 3;
+				case ".obj": case ".anim": return 4;
 				default: return 1;
 			}
 		}
@@ -128,6 +129,14 @@ namespace UnityEngine
 					break;
 				case ".mp3": case ".ogg": case ".wav":
 					asset = LoadAudio(name);
+					break;
+				case ".obj":
+					asset = new Mesh();
+					asset.name = name;
+					break;
+				case ".anim":
+					asset = new AnimationClip();
+					asset.name = name;
 					break;
 				default:
 					asset = new TextAsset(name, File.ReadAllBytes(file));

@@ -51,7 +51,9 @@ namespace UnityEngine
 			{
 				if (m_url != null && m_url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 				{
-					m_bytes = File.ReadAllBytes(new Uri(m_url).LocalPath);
+					// "file:///" + an absolute path, as the game builds it, has four slashes on Unix.
+					string path = Path.DirectorySeparatorChar == '/' ? "/" + Uri.UnescapeDataString(m_url.Substring(7)).TrimStart('/') : new Uri(m_url).LocalPath;
+					m_bytes = File.ReadAllBytes(path);
 					return;
 				}
 				using (HttpRequestMessage request = new HttpRequestMessage(content == null ? HttpMethod.Get : HttpMethod.Post, m_url))

@@ -20,8 +20,44 @@ static class Host
 			sReady = true;
 		}
 		EngineHost.Reset();
+		ResetGame();
 		EngineHost.Reachability = offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 		Application.LoadLevel("StartUp");
 		EngineHost.RunFor(0.5f);
+	}
+
+	/// <summary>Boot after deleting the saved files (the player's --data folder): a first run.</summary>
+	public static void BootFresh(bool offline)
+	{
+		EngineHost.Reset();
+		if (sReady && Directory.Exists(EngineHost.PersistentDataPath))
+			Directory.Delete(EngineHost.PersistentDataPath, true);
+		Boot(offline);
+	}
+
+	// Every Boot is a new run of the player, which is a new process: the game's libraries that keep
+	// what they read, the config tables that refuse a second load, and the login and scene flags start
+	// as a new process has them.
+	static void ResetGame()
+	{
+		System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+		typeof(dLocalAccountList).GetField("sInstance", hidden).SetValue(null, null);
+		((System.Collections.Hashtable)typeof(SuitConfig).GetField("HashSuitTable", hidden).GetValue(null)).Clear();
+		foreach (string table in new[] { "HashScore", "HashLevel", "HashRomantic" })
+			((System.Collections.Hashtable)typeof(ScoreConfig).GetField(table, hidden).GetValue(null)).Clear();
+		foreach (string table in new[] { "ExpRatioMap", "MoneyRatioMap" })
+			((System.Collections.IDictionary)typeof(ExpConfig).GetField(table, hidden).GetValue(null)).Clear();
+		SaveLocalMusicResult.getInstance = null;
+		PurchaseMusicLib.getInstance = null;
+		mpDataLib.ClearData();
+		tDataLib.ClearData();
+		GameMain.sIsLogin = false;
+		GameMain.sConnectedToServer = false;
+		GameMain.sIsShowRoomList = false;
+		glButtonsEvents.ClearGameData = false;
+		GameData.instance.sOpenPracticePanel = false;
+		GameData.instance.sPracticePos = Vector3.zero;      // where the free-play list reopens after a song
+		GameData.instance.sMusicDiffTyep = MusicDiffType.EASY;
+		dgDefine.IsPushMap = false;
 	}
 }

@@ -1,0 +1,167 @@
+// Stand-in for the game's servers: the settings and the shared state (accounts and their characters, in memory).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace GameServer
+{
+	/// <summary>key=value lines; '#' starts a comment line. Later entries (or the command line) override earlier ones.</summary>
+	public sealed class Settings
+	{
+		readonly Dictionary<string, string> m_values = new Dictionary<string, string>();
+
+		public static Settings Load(string file)
+		{
+			Settings s = new Settings();
+			foreach (string line in File.ReadAllLines(file))
+				s.Set(line);
+			return s;
+		}
+
+		public void Set(string line)
+		{
+			line = line.Trim();
+			int eq = line.IndexOf('=');
+			if (line.Length == 0 || line.StartsWith("#") || eq < 0)
+				return;
+			m_values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+		}
+
+		public string Get(string key)
+		{
+			string v;
+			return m_values.TryGetValue(key, out v) ? v : "";
+		}
+
+		public int Int(string key)
+		{
+			int v;
+			int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out v);
+			return v;
+		}
+
+		/// <summary>A comma-separated list of entries, each split on ':' into numbers.</summary>
+		public List<uint[]> Rows(string key)
+		{
+			List<uint[]> rows = new List<uint[]>();
+			foreach (string entry in Get(key).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+				rows.Add(Array.ConvertAll(entry.Trim().Split(':'), p => uint.Parse(p, CultureInfo.InvariantCulture)));
+			return rows;
+		}
+	}
+
+	public sealed class Item
+	{
+		public ushort Slot;
+		public uint ItemId;
+		public ushort Count;
+		public byte Equipped;
+		public uint Expiry;     // Unix seconds; 0 = permanent
+	}
+
+	public sealed class Role
+	{
+		public uint Guid;
+		public string Name;
+		public string Tips;
+		public byte Level;
+		public long Exp;
+		public byte Sex;
+		public uint Portrait;
+		public long Gold;
+		public long BGold;
+		public ushort Power;
+		public int PowerSaveTime;
+		// The worn parts in the order of SMSG_UNIT_CREATE: hair, face, cloth, trousers, shoes, left hand, wing,
+		// badge, mask, body effect, wrist effect, foot effect, stockings, up head, shoulder, hand, right hand, suit.
+		// 0 = the sex's default part.
+		public uint[] Look = new uint[18];
+		public List<Item> Items = new List<Item>();
+		public List<uint> Wishes = new List<uint>();
+		public List<uint> Music = new List<uint>();
+		public Dictionary<uint, uint> StageScores = new Dictionary<uint, uint>();   // push-map stage -> best score
+	}
+
+	public sealed class Account
+	{
+		public string Name;
+		public string Password;
+		public bool Bound;      // registered with a name and password (not a guest)
+		public Role Role;       // null until the character is created
+	}
+
+	/// <summary>What every connection shares. Handlers run under a lock on it.</summary>
+	public sealed class World
+	{
+		public readonly Settings Settings;
+		public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+		uint m_nextGuid = 10001;
+
+		public World(Settings settings)
+		{
+			Settings = settings;
+		}
+
+		public static uint Now()
+		{
+			return (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
+		public Account Find(string name)
+		{
+			Account a;
+			return Accounts.TryGetValue(name, out a) ? a : null;
+		}
+
+		public Account AddAccount(string name, string password, bool bound)
+		{
+			Account a = new Account { Name = name, Password = password, Bound = bound };
+			Accounts[name] = a;
+			return a;
+		}
+
+		public bool RoleNameTaken(string name)
+		{
+			foreach (Account a in Accounts.Values)
+			{
+				if (a.Role != null && a.Role.Name == name)
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>A new character: what the client chose, and the start level, money and items of the settings.</summary>
+		public Role NewRole(string name, string tips, byte level, byte sex, uint portrait)
+		{
+			Role r = new Role
+			{
+				Guid = m_nextGuid++,
+				Name = name,
+				Tips = tips,
+				Level = (byte)Math.Max(level, Settings.Int("start_level")),
+				Sex = sex,
+				Portrait = portrait,
+				Gold = Settings.Int("start_gold"),
+				BGold = Settings.Int("start_bgold"),
+				Power = (ushort)Settings.Int("start_power"),
+				PowerSaveTime = (int)Now(),
+			};
+			foreach (uint[] row in Settings.Rows("start_items"))
+				r.Items.Add(new Item { Slot = (ushort)r.Items.Count, ItemId = row[0], Count = (ushort)(row.Length > 1 ? row[1] : 1) });
+			foreach (uint[] row in Settings.Rows("start_music"))
+				r.Music.Add(row[0]);
+			return r;
+		}
+
+		public Role FindRole(uint guid)
+		{
+			foreach (Account a in Accounts.Values)
+			{
+				if (a.Role != null && a.Role.Guid == guid)
+					return a.Role;
+			}
+			return null;
+		}
+	}
+}
