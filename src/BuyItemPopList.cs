@@ -54,8 +54,11 @@ public class BuyItemPopList : MonoBehaviour
 			MallManageObject = GameObject.Find(LanguageUtil.getText("mall_NewPanel"));
 		}
 		
-		// The default selection is applied before pMallManage is looked up below, so its price
-		// update is skipped on this first call.
+		if(MallManageObject != null)
+		{
+			pMallManage = MallManageObject.GetComponent<MallManage>();
+		}
+		
 		if(BuyItemInfo.sInstance.curPopType == PopupType.ClothesPop)
 		{
 			string strForever = LanguageUtil.getText("mall_forever");
@@ -74,11 +77,6 @@ public class BuyItemPopList : MonoBehaviour
 				labelText.text = strNum;
 				OnSelectionChange(strNum);
 			}
-		}
-		
-		if(MallManageObject != null)
-		{
-			pMallManage = MallManageObject.GetComponent<MallManage>();
 		}
 	}
 	
@@ -164,8 +162,6 @@ public class BuyItemPopList : MonoBehaviour
 			itemID = (uint)pItemInfo.itemID;
 		}
 			
-		// GetGoodsSelectType maps every rental label to ForverDay, so the seven- and thirty-day
-		// cases below are never reached and each rental choice costs six times the unit price.
 		GoodsSelectType selectType = GetGoodsSelectType(val);
 		
 		switch(selectType)
@@ -302,11 +298,11 @@ public class BuyItemPopList : MonoBehaviour
 		
 		if(strDay7 == val)
 		{
-			return GoodsSelectType.ForverDay;
+			return GoodsSelectType.SevenDay;
 		}
 		else if(strDay30 == val)
 		{
-			return GoodsSelectType.ForverDay;
+			return GoodsSelectType.ThirtyDay;
 		}
 		else if(strForver == val)
 		{

@@ -268,7 +268,7 @@ public class CreateSocialityList : MonoBehaviour
         }
 
         // descending with time
-        list.Sort(new IcpFansTime());
+        list.Sort(new IcpTalkTime());
 
         socDic.Clear();
         foreach (SocialityInfo info in list)
@@ -656,6 +656,27 @@ public class CreateSocialityList : MonoBehaviour
         public int Compare(SocialityInfo x, SocialityInfo y)
         {
             return -x.passedTime.CompareTo(y.passedTime);
+        }
+    }
+
+    /// <summary>
+    /// By the time of the last mail with the player (csFriendLib), latest first; no mail counts as 0.
+    /// </summary>
+    public class IcpTalkTime : IComparer<SocialityInfo>
+    {
+        public int Compare(SocialityInfo x, SocialityInfo y)
+        {
+            return -LastTalkTime(x.name).CompareTo(LastTalkTime(y.name));
+        }
+
+        static uint LastTalkTime(string name)
+        {
+            List<csFriendLib.Mail> mails;
+            if (csFriendLib.getInstance().m_mailDic.TryGetValue(name, out mails) && mails.Count > 0)
+            {
+                return mails[mails.Count - 1].m_ticker;
+            }
+            return 0;
         }
     }
 

@@ -39,7 +39,7 @@ public class CreateWishList : MonoBehaviour
         float posZ = -0.1f;;
         GameObject itemObject = null;
 
-        foreach (AssetData data in pMananger.instance.personalInfo.wishList)
+        foreach (AssetData data in wishList)
         {
             GameObject obj = (GameObject)GameObject.Instantiate(ResManager.Load("Prefabs/Prefab_Items/pWishItem"));
             obj.name = "ListItem" + countIndex++;

@@ -224,8 +224,8 @@ public class FileLoader : MonoBehaviour
 		if (fileLoaderInfo == null || fileLoaderInfo.fs == null) {
 			return;
 		}
-		// On a ranged response ContentLength may cover only the remainder, so isDone can be false
-		// even after completion.
+		// On a ranged response ContentLength is the whole file's size (from Content-Range), not
+		// the remainder's.
 		fileLoaderInfo.TotalFileSize = response.ContentLength;
 		byte[] bytes = response.GetBufferedData ();
 		if (bytes != null) {
@@ -237,6 +237,10 @@ public class FileLoader : MonoBehaviour
 	
 	private void onTaskFinish (HttpResponse response)
 	{
+		// The finish is posted to the main thread, which may run it before a frame's update hands
+		// over the last bytes received, so they are written here first.
+		if (response.IsResponseOK)
+			updateFileLoaderInfo (response);
 		finishTask (response.Request.Url);
 	}
 	

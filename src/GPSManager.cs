@@ -12,7 +12,7 @@ public class GPSManager : MonoBehaviour {
 
     IEnumerator StartGetPlayerPos () {
         if (!Input.location.isEnabledByUser) {
-            yield return new WaitForSeconds (0f);
+            yield break;
         }
 
         Input.location.Start ();
@@ -27,21 +27,20 @@ public class GPSManager : MonoBehaviour {
         //Time Out
         if (maxWait < 1) {
             Debug.LogError ("Time Out");
-            yield return new WaitForSeconds (0f);
+            yield break;
         }
 
         //GPS Failed
         if (Input.location.status == LocationServiceStatus.Failed) {
             Debug.LogError ("GPS Failed");
-            yield return new WaitForSeconds (0f);
+            yield break;
         }
         //Access Granted
         else {
             latitude = Input.location.lastData.latitude;
             longitude = Input.location.lastData.longitude;
         }
-        // Runs on every path, so after a failure or timeout the stored latitude and longitude
-        // (zero before any fix) are sent.
+        // Reached only with a fix: a disabled service, a timeout or a failure stops above.
         SendPlayerPosition ();
         Input.location.Stop ();
     }
@@ -59,7 +58,7 @@ public class GPSManager : MonoBehaviour {
 
     //玩家重新获取gps信息
     public void ReGetPlayerPosition () {
-        // Each run sends exactly one position report.
+        // Each run that gets a fix sends one position report.
         StartCoroutine ("StartGetPlayerPos");
     }
 }

@@ -404,6 +404,7 @@ public class GameMain : MonoBehaviour
         ExpressionController.LoadAnimExpression();
         SuitConfig.LoadConfig("Configs/Avatar/avatar_suit");   
         ItemDataConfig.LoadConfig(LanguageUtil.getLanguagePath("ItemDataConfig"));
+        ItemDescription.LoadConfig(LanguageUtil.getLanguagePath("ItemDescription"));
         MallCameraController.LoadItemCamera();
         SimulationRankingConfig.instance.LoadConfig("Configs/Simulation_of_ranking");
     }

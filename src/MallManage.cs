@@ -533,11 +533,9 @@ public class MallManage : MonoBehaviour
             AssetData asset = GameMain.instance.GetItemManage().GetItemInfo(item.Key);
             if (asset != null)
             {
-                // Iteration stops at the first entry that is not equipped, so later entries in the
-                // dictionary are not unequipped.
                 if (asset.isEquipped == (byte)0)
                 {
-                    break;
+                    continue;
                 }
                 else
                 {

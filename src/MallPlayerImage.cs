@@ -161,10 +161,10 @@ public class MallPlayerImage : MonoBehaviour
                     else
                     {
                         AssetData curAsset = GameMain.instance.m_localGameData.shopItemTable[batchBuyInfo.itemMallID.ToString()] as AssetData;
-                        iPrice = (int)curAsset.itemPrice;
+                        // The shop's unit price; forever, as the shop tiles show it, is six times it.
+                        iPrice = (int)curAsset.itemPrice * 6;
                     }
-                    // Each unit price is multiplied by six to match the price shown on shop tiles.
-                    iTotalPrice += iPrice * 6;
+                    iTotalPrice += iPrice;
 
                 }
 
@@ -173,9 +173,7 @@ public class MallPlayerImage : MonoBehaviour
                 {
                     GameObject price = panel.transform.FindChild("TotalPrice").gameObject;
                     price.GetComponent<UILabel>().text = iTotalPrice.ToString();
-                    // The stored total is six times the already multiplied sum, e.g. a unit price
-                    // of 10 shows 60 on the label and stores 360.
-                    GameMain.instance.m_localGameData.iGoodsTotalPrice = 6 * iTotalPrice;
+                    GameMain.instance.m_localGameData.iGoodsTotalPrice = iTotalPrice;
                 }
             }
         }

@@ -227,6 +227,7 @@ internal class PersonalInfoContentController : MonoBehaviour
                 {
                     currentInfo.name = name;
                     pMananger.instance.personalInfo.name = name;
+                    pDataLib.getInstance().m_name = name;
                     ProNetWorkMsg.ReqReName(name);
                 }
             }
@@ -236,9 +237,7 @@ internal class PersonalInfoContentController : MonoBehaviour
         string essay = gameObject.transform.Find("ScrollableContent/Edit/InputEssay/Label").GetComponent<UILabel>().text;
         if (essay != currentInfo.tips)
         {
-            // The motto is put in mood1 on currentInfo but in tips on the shared info, and the
-            // refresh below shows currentInfo.tips.
-            currentInfo.mood1 = essay;
+            currentInfo.tips = essay;
             pMananger.instance.personalInfo.tips = essay;
             ProNetWorkMsg.ReqChangeTips(essay);
         }

@@ -112,8 +112,8 @@ public class PhysicalPowerController : MonoBehaviour
         dLocalAccountList.AccountInfo account = dLocalAccountList.getInstance().getDefaultAccount();
         GameObject messageBoxObj = PanelManager.instance.ShowPanel("MessageBoxPanel");
         MessageBoxPanelController messageBox = messageBoxObj.GetComponent<MessageBoxPanelController>();
-        // The quoted price is for the next purchase of the day, hence m_alreadyBuyCount + 1.
-        messageBox.setMessage(LanguageUtil.getText("power_buy"), string.Format(LanguageUtil.getText("power_buy_notice"), ppDataLib.getInstance().costTime(account.m_alreadyBuyCount + 1)));
+        // The quoted price is for the next purchase of the day, hence today's count + 1.
+        messageBox.setMessage(LanguageUtil.getText("power_buy"), string.Format(LanguageUtil.getText("power_buy_notice"), ppDataLib.getInstance().costTime(GetAlreadyBuyCountToday() + 1)));
         messageBox.setYesButton("Yes", GameMain.instance.gameObject, "BuyPhysicalPowerFromServer");
         messageBox.setNoButton("No", null, string.Empty);
     }
@@ -286,9 +286,9 @@ public class PhysicalPowerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills stamina to the cap and counts the purchase. The first purchase on a new day sets the
-    /// count to 0, not 1. Unlike GetAlreadyBuyCountToday, the DateTime.Parse here has no try/catch
-    /// around it.
+    /// Fills stamina to the cap and counts the purchase; the first purchase on a new day sets the
+    /// count to 1. Unlike GetAlreadyBuyCountToday, the DateTime.Parse here has no try/catch around
+    /// it.
     /// </summary>
     public static void BuyFull()
     {
@@ -300,7 +300,7 @@ public class PhysicalPowerController : MonoBehaviour
         }
         else
         {
-            account.m_alreadyBuyCount = 0;
+            account.m_alreadyBuyCount = 1;
             account.m_lastBuyDate = DateTime.Today.ToString();
         }
         dLocalAccountList.getInstance().save();

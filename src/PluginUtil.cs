@@ -30,9 +30,13 @@ public class PluginUtil
 		NativePlugins.SignIn(loginWith != null ? loginWith.gameObject : null, "OnLoginWithFacebook");
 	}
 
+	/// <summary>
+	/// Posts to the Facebook feed; the native side answers GameMain's TaskEventFacebookShare with
+	/// "success" or "failure".
+	/// </summary>
 	public static void ShareFeedByFacebook(string feed, string picture, string link)
 	{
-		NativePlugins.ShareFeed(feed, picture, link);
+		NativePlugins.ShareFeed(feed, picture, link, GameMain.instance != null ? GameMain.instance.gameObject : null, "TaskEventFacebookShare");
 	}
 
 	public static void ShareBySms(string text)

@@ -397,7 +397,7 @@ public static class ProNetWorkMsg
 
             msg.setUInt16(itemInfo.itemMallID);
             msg.setInt8(itemInfo.itemNumber);
-            msg.setInt8(0);
+            msg.setInt8(itemInfo.itemTime);
             GameMain.instance.m_localGameData.SetImagePayTable(uint.Parse((string)item.Key), false, null);
         }
         GameNetWork.send_message(msg);

@@ -25,5 +25,19 @@ public class Script_Btn_Personal : MonoBehaviour
         
         // Must follow ShowPanel so the personal panel exists before it is filled for this player.
         pMananger.instance.Initialize(mPlayerName, "Friend Panel");
+
+        // The page is filled from the server, as every other way into the panel asks for it; the
+        // friend panel's lists know their players by name.
+        Role role = GameMain.instance.GetLocalRoleData();
+        uint guid = 0;
+        if (role.SocialityDic.ContainsKey(mPlayerName))
+        {
+            guid = role.SocialityDic[mPlayerName].guid;
+        }
+        else if (role.introduceFriendDic.ContainsKey(mPlayerName))
+        {
+            guid = role.introduceFriendDic[mPlayerName].guid;
+        }
+        pDataLib.getInstance().load(mPlayerName, guid, false);
     }
 }

@@ -15,7 +15,7 @@ public class SetDisconnectedIcon : MonoBehaviour
 	
 	// Update is called once per frame
 	void Update () {
-	
+		updateState();
 	}
 
     /// <summary>

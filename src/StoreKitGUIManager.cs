@@ -19,6 +19,7 @@ public class StoreKitGUIManager : MonoBehaviour {
 	private bool isSupport = true;
 
 	void Start () {
+		uid = (int)dLocalAccountList.getInstance().getDefaultAccount().m_guid;
 		StartCoroutine(this.LoadGoodsList());
 	}
 	
@@ -57,6 +58,8 @@ public class StoreKitGUIManager : MonoBehaviour {
 		AndroidJavaClass jc = new AndroidJavaClass( "com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 		jo.Call("LaunchPurchaseFlow", o.name);		
+#else
+		Native.NativePlugins.LaunchPurchaseFlow(gameObject, "OnPayResult", o.name);
 #endif
 	}
 	

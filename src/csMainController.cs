@@ -18,16 +18,6 @@ public class csMainController : MonoBehaviour
         sInstance = this;
     }
 
-    void OnDestroy()
-    {
-        // A newer panel may already have taken sInstance over (the lobby is shown again before the
-        // old panel is gone).
-        if (sInstance == this)
-        {
-            sInstance = null;
-        }
-    }
-
     /// <summary>
     /// Hides the mini bar and opens the full screen on the chat of the current scene.
     /// </summary>

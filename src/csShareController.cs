@@ -61,7 +61,6 @@ public class csShareController : MonoBehaviour
             return;
         }
     
-        accessToken = "YOUR_FACEBOOK_ACCESS_TOKEN";
         WWWForm form = new WWWForm();
         form.AddField("message", feed);
         form.AddField("access_token", accessToken);
@@ -77,6 +76,6 @@ public class csShareController : MonoBehaviour
 
     private static bool isInvalid(string accessToken, string expirationDate)
     {
-        return false;
+        return csShareFbController.isInvalid(accessToken, expirationDate);
     }
 }

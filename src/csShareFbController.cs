@@ -42,7 +42,6 @@ public class csShareFbController : MonoBehaviour
             return;
         }
 
-        accessToken = "YOUR_FACEBOOK_ACCESS_TOKEN";
         string url2 = URL_PREFIX_FRIENDS + accessToken;
         ASyncWWWLoader.Instance.Load(url2, onRequestFriendsFinished);
     }
@@ -112,7 +111,7 @@ public class csShareFbController : MonoBehaviour
     /// number, or when the current millisecond time is past that expiry. An empty expiry string
     /// fails the parse and counts as invalid.
     /// </summary>
-    private static bool isInvalid(string accessToken, string expirationDate)
+    internal static bool isInvalid(string accessToken, string expirationDate)
     {
         double expirationDateLong;
         if (!double.TryParse(expirationDate, out expirationDateLong))

@@ -388,7 +388,8 @@ public class wrInvitationController : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads a count byte, then one guid and name per entry, rebuilding all rows from scratch.
+    /// Reads a count byte, then gender, name and guid per entry (the layout WaittingroomPanel reads),
+    /// rebuilding all rows from scratch.
     /// </summary>
     public void receivedInvitation(LorbeVioBuffer msg)
     {
@@ -400,13 +401,15 @@ public class wrInvitationController : MonoBehaviour
         // Shows the current player count out of six.
         m_infoLabel.text = gStaticVarNew.instance.sPlayerInfoList.Count + "/6" + LanguageUtil.getText("invited");
         byte number = 0;
+        byte gender = 0;
         uint guid = 0;
         string name = string.Empty;
         msg.getInt8(ref number);
         for (int i = 0; i < number; i++)
         {
-            msg.getUInt32(ref guid);
+            msg.getInt8(ref gender);
             msg.getString(ref name);
+            msg.getUInt32(ref guid);
             wrInvitationItem obj = Instantiate(m_prefab_item) as wrInvitationItem;
             obj.m_nameLabel.text = name;
             obj.transform.parent = m_scrollPanel.transform;

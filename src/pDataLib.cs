@@ -364,6 +364,8 @@ public class pDataLib
         {
             PanelManager.instance.HidePanel("WaitingPanel");
         }
+        // The profile's older content (PersonalInfoContentController) keeps or takes back its name.
+        EventCenter.Instance.DispatchEvent("NameUpdated", null, successed);
     }
 
     public static void HandleChangeTips(LorbeVioBuffer msg)

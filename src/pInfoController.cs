@@ -140,6 +140,7 @@ public class pInfoController : MonoBehaviour
                 // Saved before the reply so HandleRename can store it on success; the text is
                 // converted with toSBC before it is sent.
                 pDataLib.getInstance().m_name = uUtils.toSBC(m_nameLabel.text.Trim());
+                pMananger.instance.personalInfo.name = pDataLib.getInstance().m_name;
                 ProNetWorkMsg.ReqReName(pDataLib.getInstance().m_name);
             }
         }

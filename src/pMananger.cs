@@ -140,11 +140,15 @@ public class pMananger : MonoBehaviour {
 	/// </summary>
 	public void CreateRoleInfo()
 	{
+		// One's own page opened from the lobby shows the local character and builds no other avatar.
+		if (GameMain.instance.m_otherCharGameObject != null)
+		{
 		GameMain.instance.AddOtherAvatar();
 
 		// SetAvatar later moves this same object to (-0.5, -0.05, 0); which position holds depends
 		// on the order of the calls.
 		GameMain.instance.m_otherCharGameObject.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+		}
 		playerName = personalInfo.name;
 
 		EventCenter.Instance.DispatchEvent("UpdatePersonalInfo", this, personalInfo);
@@ -182,8 +186,7 @@ public class pMananger : MonoBehaviour {
 	
 	/// <summary>
 	/// The waiting panel stays up for 30 seconds or until Handle_Change_Tips hides it. That handler
-	/// hides it only when the old "PersonalCenterPanel" is showing and the profile is the player's
-	/// own.
+	/// hides it only when the profile panel is showing and the profile is the player's own.
 	/// </summary>
 	public void CommitEditTips()
 	{
@@ -277,7 +280,7 @@ public class pMananger : MonoBehaviour {
 		if(m_impressLabel.text == string.Empty) return;
 
 		PanelManager.instance.showWaitingPanel(LanguageUtil.getText("loading"), 30, null, string.Empty);
-		ProNetWorkMsg.ReqAddImpress(playerName, uUtils.toSBC(m_impressLabel.text));
+		ProNetWorkMsg.ReqAddImpress(instance.playerName, uUtils.toSBC(m_impressLabel.text));
 	}
 
 	public void CancelEditImpress()
@@ -403,6 +406,68 @@ public class pMananger : MonoBehaviour {
 		
 		instance.CreateRoleInfo();
 
+	}
+
+	/// <summary>
+	/// The personal-info reply is read by pDataLib.receiveData (the layout above lacks the login,
+	/// channel, location and stage fields). The page it filled is taken from there: the info, the
+	/// lists and the listeners of "UpdatePersonalInfo"; the avatar is pDataLib's.
+	/// </summary>
+	public static void Handle_Personal_Info(pDataLib data)
+	{
+		instance.playerName = data.m_name;
+		instance.isSelf = data.m_isSelf;
+		PersonalSocialityInfo personInfo = instance.personalInfo;
+		personInfo.guid = data.m_guid;
+		personInfo.name = data.m_name;
+		personInfo.tips = data.m_tips;
+		personInfo.iconId = data.m_portraitId;
+		personInfo.attention = data.m_attention;
+		personInfo.sex = data.m_gender;
+		personInfo.level = data.m_level;
+		personInfo.exp = data.m_exp;
+		personInfo.pop = data.m_pop;
+		personInfo.mate = data.m_mate;
+		personInfo.band = data.m_band;
+		personInfo.postion = data.m_location;
+		personInfo.dancingSkill = (uint)data.m_dancingSkill;
+		personInfo.mood1 = personInfo.moodTime1 = personInfo.mood2 = personInfo.moodTime2 = string.Empty;
+		SetMood(data.m_mood);
+		SetWish(data.m_wishes);
+		personInfo.vistorList.Clear();
+		foreach (pDataLib.Guest guest in data.m_guestList)
+		{
+			VistorInfo visitorInfo = new VistorInfo();
+			visitorInfo.guid = guest.m_guid;
+			visitorInfo.name = guest.m_name;
+			visitorInfo.iconId = guest.m_portraitId;
+			visitorInfo.sex = guest.m_gender;
+			visitorInfo.time = guest.m_visitTime;
+			personInfo.vistorList.Add(visitorInfo);
+		}
+		personInfo.impressList.Clear();
+		foreach (pDataLib.Impress impress in data.m_impressList)
+		{
+			ImpressInfo impressInfo = new ImpressInfo();
+			impressInfo.guid = impress.m_guid;
+			impressInfo.name = impress.m_name;
+			impressInfo.impress = impress.m_impress;
+			personInfo.impressList.Add(impressInfo);
+		}
+
+		if (CreateWishList.instance != null)
+		{
+			instance.UpdateWishlist();
+		}
+		if (CreateVistorList.instance != null)
+		{
+			CreateVistorList.instance.CreateVistorItems(personInfo.vistorList);
+		}
+		if (CreateImpressList.instance != null)
+		{
+			CreateImpressList.instance.CreateImpressItems(personInfo.impressList);
+		}
+		EventCenter.Instance.DispatchEvent("UpdatePersonalInfo", instance, personInfo);
 	}
 	
 	/// <summary>
@@ -673,7 +738,7 @@ public class pMananger : MonoBehaviour {
 	
 	/// <summary>
 	/// The pop count is only present, and read, when the flower went to the profile being shown.
-	/// The success tip shows only on "PersonalCenterPanelNew".
+	/// The reply reaches pDataLib.HandleFlowers first, which shows the success tip.
 	/// </summary>
 	public static void Handle_Flowers(ref LorbeVioBuffer msg)
 	{
@@ -688,7 +753,6 @@ public class pMananger : MonoBehaviour {
 		if (PanelManager.instance.IsPanelShowing("PersonalCenterPanelNew"))
 		{
 			instance.CreateRoleInfo();
-			PanelManager.instance.ShowBottomTips(LanguageUtil.getText("gift_flower_success"));
 		}
 
 	}
@@ -701,7 +765,7 @@ public class pMananger : MonoBehaviour {
 	{
 		msg.getString(ref GameMain.instance.GetLocalRoleData().tips);
 		Debug.Log(GameMain.instance.GetLocalRoleData().tips);
-		if(PanelManager.instance.IsPanelShowing("PersonalCenterPanel") && instance.isSelf)
+		if(PanelManager.instance.IsPanelShowing("PersonalCenterPanelNew") && instance.isSelf)
 		{
 			GameObject.Find ("Panel_personality/tips").transform.FindChild ("sprite_input").gameObject.SetActive (false);
 			GameObject.Find ("Panel_personality/tips").transform.FindChild ("label_input").gameObject.SetActive (false);
@@ -726,7 +790,7 @@ public class pMananger : MonoBehaviour {
 		{
 			return;
 		}
-		if(PanelManager.instance.IsPanelShowing("PersonalCenterPanel") && instance.isSelf)
+		if(PanelManager.instance.IsPanelShowing("PersonalCenterPanelNew") && instance.isSelf)
 		{
 			GameObject.Find ("Panel_personality/mood").transform.FindChild ("sprite_input").gameObject.SetActive (false);
 			GameObject.Find ("Panel_personality/mood").transform.FindChild ("label_input").gameObject.SetActive (false);
@@ -751,7 +815,7 @@ public class pMananger : MonoBehaviour {
 		msg.getInt8(ref res);
 		// Returns before hiding the waiting panel if the profile is closed, and the rest of the
 		// message is not read.
-		if(!PanelManager.instance.IsPanelShowing("PersonalCenterPanel")) return;
+		if(!PanelManager.instance.IsPanelShowing("PersonalCenterPanelNew")) return;
 
 		PanelManager.instance.HidePanel("WaitingPanel");
 		if(res == 1)

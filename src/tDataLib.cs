@@ -275,9 +275,8 @@ public class tDataLib {
                 m_taskDic[task.m_taskType].Add(task);
             } catch  {
                 Debug.LogError("Load task [line " + index + "] failed.");
-                // A bad row stops the load, so every row after it is lost as well, not only the
-                // bad one.
-                break;
+                // A bad row is skipped; the rows after it still load.
+                continue;
             }
         }
     }
@@ -499,10 +498,10 @@ public class tDataLib {
             // quest unlocked in the table can never be locked through its record.
             if (!task.m_isLocked || !taskRecord.m_isLocked) { 
                 if (!string.IsNullOrEmpty(task.m_startTime)) {
-                    // Only a value with exactly five ';'-separated numbers
-                    // (year;month;day;hour;minute) is checked; any other shape leaves that end of
-                    // the window open. The times are compared as UTC.
-                    string[] dates = task.m_startTime.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                    // A value of five numbers, year-month-day;hour:minute as documented (or all
+                    // ';'-separated), is checked; any other shape leaves that end of the window
+                    // open. The times are compared as UTC.
+                    string[] dates = task.m_startTime.Split(new char[] { ';', '-', ':' }, StringSplitOptions.RemoveEmptyEntries);
                     if (dates.Length == 5) {
                         DateTime starTime = new DateTime(int.Parse(dates[0]), int.Parse(dates[1]), int.Parse(dates[2]), int.Parse(dates[3]), int.Parse(dates[4]), 0);
                         if (DateTime.UtcNow.CompareTo(starTime) < 0) {
@@ -511,7 +510,7 @@ public class tDataLib {
                     }
                 }
                 if (!string.IsNullOrEmpty(task.m_endTime)) {
-                    string[] dates = task.m_endTime.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] dates = task.m_endTime.Split(new char[] { ';', '-', ':' }, StringSplitOptions.RemoveEmptyEntries);
                     if (dates.Length == 5) {
                         DateTime endTime = new DateTime(int.Parse(dates[0]), int.Parse(dates[1]), int.Parse(dates[2]), int.Parse(dates[3]), int.Parse(dates[4]), 0);
                         if (DateTime.UtcNow.CompareTo(endTime) > 0) {

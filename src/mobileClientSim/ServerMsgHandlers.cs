@@ -1346,7 +1346,12 @@ namespace mobileClientSim
                     break;
                 case CL_GS_Opcodes.SMSG_ROOM_INVITE_LIST:
                     {
-                        if (null != NewWaitroom.sInstance)
+                        // The header's older invitation list reads the same reply while it is shown.
+                        if (null != wrWaitingRoom.sInstance && !wrWaitingRoom.sInstance.m_invitation.m_isHiden)
+                        {
+                            wrWaitingRoom.sInstance.m_invitation.receivedInvitation(msg);
+                        }
+                        else if (null != NewWaitroom.sInstance)
                         {
                             NewWaitroom.sInstance.m_invitation.receivedInvitation(msg);
                         }
@@ -1514,30 +1519,37 @@ namespace mobileClientSim
                 case CL_GS_Opcodes.SMSG_PERSONAL_INFO:
                     {
                         pDataLib.getInstance().receiveData(msg);
+                        pMananger.Handle_Personal_Info(pDataLib.getInstance());
                     }
                     break;
 
                 case CL_GS_Opcodes.SMSG_PRESENT_FLOWER:
                     {
+                        int flowersAt = msg._rd_ptr;
                         pDataLib.HandleFlowers(msg);
+                        msg._rd_ptr = flowersAt;
+                        pMananger.Handle_Flowers(ref msg);
                     }
                     break;
                     //更新个性签名
                 case CL_GS_Opcodes.SMSG_CHANGE_SIGNATURE:
                     {
+                        int tipsAt = msg._rd_ptr;
+                        pMananger.Handle_Change_Tips(ref msg);
+                        msg._rd_ptr = tipsAt;
                         pDataLib.HandleChangeTips(msg);
                     }
                     break;
                 case CL_GS_Opcodes.SMSG_MOOD_TIPS:
                     {
-                        pDataLib.HandleChangeMood(msg);
+                        pMananger.Handle_Change_Mood(ref msg);
 
                         break;
 
                     }
                 case CL_GS_Opcodes.SMSG_IMPRESSION_TIPS:
                     {
-                        pDataLib.HandleImpress(msg);
+                        pMananger.Handle_Impress(ref msg);
                         break;
                     }
                 case CL_GS_Opcodes.SMSG_GET_DIAMONDS_PLS:
@@ -1688,7 +1700,7 @@ namespace mobileClientSim
                         msg.getUInt32(ref MusicId);
                     }
                     break;
-                case CL_GS_Opcodes.CMSG_REFASH_ROOM_DATA:
+                case CL_GS_Opcodes.SMSG_REFASH_ROOM_DATA:
                     {
                         UIRoomListManager.sInstance.UpdateRoomData(ref msg);
                     }

@@ -11,6 +11,7 @@ namespace GameServer
 	public sealed partial class Gate
 	{
 		readonly Server m_server;
+		readonly MemoryStream m_body = new MemoryStream();     // the body of a POST (Profiles.cs reads an upload)
 
 		public Gate(Server server)
 		{
@@ -26,9 +27,11 @@ namespace GameServer
 				if (head == null)
 					return;
 				string target = head.Split(' ')[1];
-				byte[] song = MusicFile(target);
+				byte[] song = MusicFile(target) ?? PhotoFile(target);
 				if (song != null)
 				{
+					if (ServeRange(stream, head, target, song))
+						return;
 					m_server.Log("gate: " + target);
 					byte[] songHeader = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/octet-stream\r\nContent-Length: "
 						+ song.Length + "\r\nConnection: close\r\n\r\n");
@@ -56,6 +59,12 @@ namespace GameServer
 					body = GateConfig();
 					type = "text/xml";
 				}
+				else if (c == "main" && a == "getInventory")
+				{
+					string uid;
+					query.TryGetValue("uid", out uid);
+					body = Inventory(uid);
+				}
 				else if (c == "userinfo")
 				{
 					string uid;
@@ -67,10 +76,12 @@ namespace GameServer
 					if (r == null)
 						body = "{\"error\":\"no such user\"}";
 					else if (a == "getUserInfo")
-						body = "{\"error\":null,\"city\":\"\"}";
+						body = "{\"error\":null,\"city\":\"" + m_server.World.Settings.Get("city") + "\"}";
 					else if (a == "updateUserInfo")
 						body = "{\"error\":null}";
 				}
+				else if (c == "res")
+					body = Photos(a, query, head, m_body.ToArray());
 				byte[] data = Encoding.UTF8.GetBytes(body ?? "not found");
 				string status = body == null ? "404 Not Found" : "200 OK";
 				byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + type + "; charset=utf-8\r\nContent-Length: "
@@ -83,8 +94,8 @@ namespace GameServer
 			}
 		}
 
-		// The request line and headers; a body (the form of a POST) is read and left unused.
-		static string ReadHead(NetworkStream stream)
+		// The request line and headers; a body (the form of a POST) is read into m_body.
+		string ReadHead(NetworkStream stream)
 		{
 			List<byte> bytes = new List<byte>();
 			while (bytes.Count < 4 || bytes[bytes.Count - 4] != '\r' || bytes[bytes.Count - 3] != '\n' || bytes[bytes.Count - 2] != '\r' || bytes[bytes.Count - 1] != '\n')
@@ -107,6 +118,7 @@ namespace GameServer
 						if (r <= 0)
 							break;
 						left -= r;
+						m_body.Write(buf, 0, r);
 					}
 				}
 			}

@@ -48,6 +48,94 @@ namespace GameServer
 		SMSG_PUSHMAP_MISSION_FRIEND_RANK = 353,
 		CMSG_BUY_MUSIC = 380,
 		SMSG_BUY_MUSIC = 381,
+		// the mall and the bag (Mall.cs)
+		CMSG_EQUIP_ITEM = 111,
+		CMSG_UNEQUIP_ITEM = 112,
+		CMSG_BUY_MALL_ITEM = 115,
+		SMSG_ITEM_GAIN = 117,
+		CMSG_ITEM_DROP = 119,
+		CMSG_BATCH_BUY_MALL_ITEM = 120,
+		CMSG_WISH_STH = 131,
+		CMSG_FULFIL_HIS_WISH = 132,
+		CMSG_DEL_WISH = 133,
+		// profiles (Profiles.cs)
+		CMSG_CHAR_RENAME = 26,
+		SMSG_CHAR_RENAME = 27,
+		SMSG_ITEM_UPDATE = 113,
+		SMSG_ITEM_LOSE = 118,
+		CMSG_PERSONAL_INFO = 212,
+		SMSG_PERSONAL_INFO = 213,
+		CMSG_PRESENT_FLOWER = 214,
+		SMSG_PRESENT_FLOWER = 215,
+		CMSG_CHANGE_SIGNATURE = 216,
+		SMSG_CHANGE_SIGNATURE = 217,
+		CMSG_ADD_MOOD_TIPS = 218,
+		SMSG_MOOD_TIPS = 219,
+		CMSG_IMPRESSION_TIPS = 220,
+		SMSG_IMPRESSION_TIPS = 221,
+		CMSG_DEL_IMPRESSION_TIPS = 222,
+		// channels and rooms (Rooms.cs)
+		SMSG_ROOM_LEFT_TIME = 52,
+		CMSG_ROOM_INST_LIST = 61,
+		SMSG_ROOM_INST_LIST = 62,
+		SMSG_ROOM_INST_ADD = 63,
+		SMSG_ROOM_INST_DEL = 64,
+		CMSG_CREATE_ROOM = 65,
+		CMSG_JOIN_ROOM = 66,
+		CMSG_LEAVE_ROOM = 67,
+		SMSG_ROOM_MASTER = 68,
+		CMSG_SELECT_SONG = 70,
+		SMSG_SELECT_SONG = 71,
+		SMSG_UNIT_DESTROY = 81,
+		CMSG_ENTER_DANCE_MODE_ROOM = 140,
+		CMSG_SWITCH_CHANNEL = 141,
+		CMSG_CHANNEL_CROWD = 143,
+		SMSG_CHANNEL_CROWD = 144,
+		CMSG_ROOM_INVITE_LIST = 150,
+		SMSG_ROOM_INVITE_LIST = 151,
+		CMSG_ROOM_INVITE = 152,
+		SMSG_ROOM_INVITE = 153,
+		CMSG_ROOM_INVITE_ACCEPT = 154,
+		CMSG_ROOM_INVITE_REFUSE = 155,
+		CMSG_ROOM_QUICK_INVITE = 156,
+		CMSG_SWAP_GROUP = 260,
+		SMSG_SWAP_GROUP = 261,
+		CMSG_ROOM_KICK = 280,
+		SMSG_ROOM_KICK = 281,
+		CMSG_ROOM_READY = 282,
+		SMSG_ROOM_READY = 283,
+		CMSG_ROOM_HOLD = 284,
+		SMSG_ROOM_HOLD = 285,
+		CMSG_ROOM_START = 286,
+		SMSG_ROOM_START = 287,
+		CMSG_REFASH_ROOM_DATA = 300,
+		SMSG_REFASH_ROOM_DATA = 301,
+		// friends, chat and mail (Social.cs)
+		CMSG_CHAT = 100,
+		SMSG_CHAT = 101,
+		CMSG_SEND_MAIL = 160,
+		SMSG_SYSTEM_MAIL = 161,
+		SMSG_SOCIALITY_LIST = 200,
+		CMSG_ATTENTION = 201,
+		SMSG_UPDATE_ATTENTION = 202,
+		SMSG_SOCIALITY_PLAYERLOGIN = 203,
+		SMSG_SOCIALITY_PLAYERLOGOUT = 204,
+		CMSG_CANCEL_ATTENTION = 207,
+		SMSG_DELETE_ATTENTION = 208,
+		SMSG_INTRODUCE_FRIEND_LIST = 209,
+		SMSG_ADD_INTRODUCE_FRIEND = 210,
+		SMSG_DEL_INTRODUCE_FRIEND = 211,
+		// tasks, stamina and GPS (Tasks.cs)
+		CMSG_PHYSICAL_POWER = 93,
+		CMSG_SYNC_GPS = 205,
+		CMSG_TASK_SAVE = 354,
+		SMSG_TASK_LIST = 355,
+		CMSG_TASK_REWARD = 356,
+		SMSG_TASK_REWARD = 357,
+		CMSG_SINGLE_PLAY_REWARD = 358,
+		SMSG_SINGLE_PLAY_REWARD = 359,
+		CMSG_PHYSICAL_POWER_PURCHASE = 360,
+		SMSG_PHYSICAL_POWER_PURCHASE = 361,
 	}
 
 	// The server's error numbers (the client's CL_SV_ErrorCodes) that the stand-in sends.
@@ -59,6 +147,15 @@ namespace GameServer
 		public const ushort ER_CCR_NameNumberStart = 97;
 		public const ushort ER_CCR_AlreadyExist = 101;
 		public const ushort ER_CCR_ListFull = 102;
+		public const ushort ER_NoSongExist = 103;               // the client shows it as "one player can't start"
+		public const ushort ER_NeedRoomMaster = 104;
+		public const ushort ER_Player_no_Exist = 114;
+		public const ushort CR_NoExistMallItem = 110;
+		public const ushort CR_NoEnoughGold = 111;
+		public const ushort ER_Wishes_Duplicate = 115;
+		public const ushort ER_Wishes_LIST_IS_FULL = 119;
+		public const ushort ER_DanceStartedNoAllowJoin = 133;
+		public const ushort ER_RoomFullOrSexFull = 134;
 	}
 
 	/// <summary>

@@ -68,8 +68,15 @@ namespace GameServer
 							m_clients.Add(client);
 						Thread t = new Thread(() =>
 						{
-							using (client)
-								serve(client);
+							try
+							{
+								using (client)
+									serve(client);
+							}
+							catch (Exception e)
+							{
+								Log("error: " + e);
+							}
 							lock (m_clients)
 								m_clients.Remove(client);
 						});
@@ -82,6 +89,10 @@ namespace GameServer
 				}
 				catch (ObjectDisposedException)
 				{
+				}
+				catch (InvalidOperationException)
+				{
+					// stopped before this thread got to listen
 				}
 			});
 			accept.IsBackground = true;

@@ -29,6 +29,50 @@ namespace GameServer
 			{ Op.CMSG_FINISH_A_DANCE_SINGLE, FinishSoloDance },
 			{ Op.CMSG_PUSHMAP_MISSION_SAVE, SaveStage },
 			{ Op.CMSG_PUSHMAP_MISSION_FRIEND_RANK, StageRanks },
+			{ Op.CMSG_BUY_MALL_ITEM, BuyMallItem },
+			{ Op.CMSG_BATCH_BUY_MALL_ITEM, BatchBuyMallItem },
+			{ Op.CMSG_FULFIL_HIS_WISH, FulfilWish },
+			{ Op.CMSG_WISH_STH, Wish },
+			{ Op.CMSG_DEL_WISH, DeleteWish },
+			{ Op.CMSG_EQUIP_ITEM, EquipItem },
+			{ Op.CMSG_UNEQUIP_ITEM, UnEquipItem },
+			{ Op.CMSG_ITEM_DROP, DropItem },
+			{ Op.CMSG_PERSONAL_INFO, PersonalInfo },
+			{ Op.CMSG_CHAR_RENAME, Rename },
+			{ Op.CMSG_CHANGE_SIGNATURE, ChangeSignature },
+			{ Op.CMSG_ADD_MOOD_TIPS, AddMood },
+			{ Op.CMSG_PRESENT_FLOWER, PresentFlower },
+			{ Op.CMSG_IMPRESSION_TIPS, AddImpression },
+			{ Op.CMSG_DEL_IMPRESSION_TIPS, DeleteImpression },
+			{ Op.CMSG_CHANNEL_CROWD, ChannelCrowd },
+			{ Op.CMSG_SWITCH_CHANNEL, SwitchChannel },
+			{ Op.CMSG_ROOM_INST_LIST, RoomList },
+			{ Op.CMSG_REFASH_ROOM_DATA, RefreshRooms },
+			{ Op.CMSG_CREATE_ROOM, CreateRoom },
+			{ Op.CMSG_JOIN_ROOM, JoinRoom },
+			{ Op.CMSG_ENTER_DANCE_MODE_ROOM, QuickMatch },
+			{ Op.CMSG_LEAVE_ROOM, LeaveRoom },
+			{ Op.CMSG_ROOM_READY, Ready },
+			{ Op.CMSG_ROOM_HOLD, Hold },
+			{ Op.CMSG_ROOM_START, Start },
+			{ Op.CMSG_SELECT_SONG, SelectSong },
+			{ Op.CMSG_ROOM_KICK, Kick },
+			{ Op.CMSG_ROOM_INVITE_LIST, InviteList },
+			{ Op.CMSG_ROOM_INVITE, Invite },
+			{ Op.CMSG_ROOM_QUICK_INVITE, QuickInvite },
+			{ Op.CMSG_ROOM_INVITE_ACCEPT, AcceptInvite },
+			{ Op.CMSG_ROOM_INVITE_REFUSE, RefuseInvite },
+			{ Op.CMSG_SWAP_GROUP, SwapGroup },
+			{ Op.CMSG_CHAT, Chat },
+			{ Op.CMSG_SEND_MAIL, SendMail },
+			{ Op.CMSG_ATTENTION, Follow },
+			{ Op.CMSG_CANCEL_ATTENTION, Unfollow },
+			{ Op.CMSG_TASK_SAVE, SaveTask },
+			{ Op.CMSG_TASK_REWARD, TaskReward },
+			{ Op.CMSG_SINGLE_PLAY_REWARD, SinglePlayReward },
+			{ Op.CMSG_PHYSICAL_POWER, SavePower },
+			{ Op.CMSG_PHYSICAL_POWER_PURCHASE, BuyPower },
+			{ Op.CMSG_SYNC_GPS, SyncGps },
 		};
 
 		// The client's own rules for a registered name and password (aRegController, aBindingController).
@@ -73,6 +117,10 @@ namespace GameServer
 			catch (ObjectDisposedException)
 			{
 			}
+			lock (m_world)
+				LeaveRoom();
+			lock (m_world)
+				SocialLeave();
 			m_server.Log("game: connection closed" + (m_account != null ? " (" + m_account.Name + ")" : ""));
 		}
 
@@ -240,8 +288,11 @@ namespace GameServer
 				p.U32(m);
 			Send(p);
 
+			SendTasks(r);
+
 			// i32 channel, u8 ask (1 = the lobby), i32 seconds to start, i32 room, u8 mode, u8 single mode
 			Send(new Packet(Op.SMSG_ENTER_LEVEL).I32(set.Int("channel")).U8(1).I32(0).I32(0).U8(0).U8(0));
+			SocialEnter(r);
 			m_server.Log("game: " + m_account.Name + " entered as " + r.Name + " (guid " + r.Guid + ", level " + r.Level + ")");
 		}
 
@@ -284,6 +335,8 @@ namespace GameServer
 
 		static void Logout(Session s, Packet p)
 		{
+			s.LeaveRoom();
+			s.SocialLeave();
 			s.m_account = s.m_preAuthed = null;
 		}
 

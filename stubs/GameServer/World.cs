@@ -81,6 +81,20 @@ namespace GameServer
 		public List<uint> Wishes = new List<uint>();
 		public List<uint> Music = new List<uint>();
 		public Dictionary<uint, uint> StageScores = new Dictionary<uint, uint>();   // push-map stage -> best score
+		public Profile Profile = new Profile();     // its profile page, head photo and album (Profiles.cs)
+		// The friend lists (stubs/GameServer/Social.cs), by the other character's guid -> Unix time: whom this one
+		// follows (CMSG_ATTENTION) since when, its last mail with each partner, its last dance with each dancer.
+		public Dictionary<uint, uint> Follows = new Dictionary<uint, uint>();
+		public Dictionary<uint, uint> MailedAt = new Dictionary<uint, uint>();
+		public Dictionary<uint, uint> DancedAt = new Dictionary<uint, uint>();
+		public uint LastOffline;    // when its connection last closed
+		// Tasks, stamina and GPS (stubs/GameServer/Tasks.cs): the tasks by id; the refills bought on PowerBuyDay
+		// and the single-play coins claimed on SinglePlayDay (yyyyMMdd); where the device last was.
+		public Dictionary<uint, TaskRecord> Tasks = new Dictionary<uint, TaskRecord>();
+		public int PowerBuyDay, PowerBuys;
+		public int SinglePlayDay;
+		public long SinglePlayClaimed;
+		public float Latitude, Longitude;
 	}
 
 	public sealed class Account
@@ -96,6 +110,9 @@ namespace GameServer
 	{
 		public readonly Settings Settings;
 		public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+		public readonly List<Session> Online = new List<Session>();     // the connections whose character is in the world
+		public readonly List<Room> Rooms = new List<Room>();           // the dance rooms of every channel (Rooms.cs)
+		public int NextRoomId = 1001;
 		uint m_nextGuid = 10001;
 
 		public World(Settings settings)

@@ -10,7 +10,7 @@ static class Scenes
 		{ "StartUp", BuildStartUp },
 		{ "LoginScene", delegate { BuildScene(_enScene.LoginScene); } },
 		{ "GameLabby", BuildGameLabby },
-		{ "WaitingRoom", delegate { BuildScene(_enScene.WaitingRoom); } },
+		{ "WaitingRoom", BuildWaitingRoom },
 		{ "DanceGame", delegate { BuildScene(_enScene.DanceGame); } },
 		{ "Stand_alone", BuildStandAlone },
 	};
@@ -65,6 +65,8 @@ static class Scenes
 		GameObject loading = Make("LoadingPanel", ui);
 		UIPanel loadingPanel = loading.AddComponent<UIPanel>();
 		loading.AddComponent<LoadingAction>().TipText = Label("TipText", loading, "");
+		UILabel fps = Label("FPS", loading, "");
+		fps.gameObject.AddComponent<ShowFPS>().curLabel = fps;     // the frame rate while it loads
 
 		GameObject login = Make("LoginPanel", ui);
 		login.SetActive(false);
@@ -118,10 +120,37 @@ static class Scenes
 		buttons3D.Inventory_Revert = Make("Inventory_Revert", buttons3D.gameObject);
 		foreach (Transform button in buttons3D.transform)
 			button.gameObject.AddComponent<BoxCollider>();
+		// What the fitting room's and the wardrobe's scripts (MallPlayerImage, BagPlayerImage) take a tap on:
+		// buy the tried-on outfit, undo it; save the outfit, back to the default look.
+		Make("EnterSpace_allBuy", buttons3D.Mall_Buy).AddComponent<BoxCollider>();
+		Make("EnterSpace_returnBuy", buttons3D.Mall_Cancel).AddComponent<BoxCollider>();
+		Make("EnterSpace_Save", buttons3D.Inventory_Save).AddComponent<BoxCollider>();
+		Make("EnterSpace_Recover", buttons3D.Inventory_Revert).AddComponent<BoxCollider>();
 		GameObject camera = BuildScene(_enScene.GameLabby);
+		// The stamina bar, the connection icon (grey while not logged in) and the GPS report.
+		GameObject ui = GameObject.Find("PanelParent");
+		GameObject power = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Prefab_UIs/PhysicalPowerBar"));
+		power.name = "PhysicalPowerBar";
+		power.transform.parent = ui.transform;
+		GameObject icon = Make("DisconnectedIcon", ui);
+		icon.AddComponent<UISlicedSprite>().spriteName = "connected";
+		icon.AddComponent<SetDisconnectedIcon>();
+		Make("GPSManager", null).AddComponent<GPSManager>();
 		camera.AddComponent<Bag3DobjectControl>();
 		camera.AddComponent<CameraController>();
 		camera.AddComponent<MouseController>().cameraUI = GameObject.Find("PanelParent").camera;
+	}
+
+	// The waiting room: the room's UI (ready, start, song, invite, members, countdown, friends, romantic
+	// teams) under the UI root, and the camera's tap on the other dancers (SocialAnimControl).
+	static void BuildWaitingRoom()
+	{
+		GameObject camera = BuildScene(_enScene.WaitingRoom);
+		GameObject ui = GameObject.Find("PanelParent");
+		camera.AddComponent<SocialAnimControl>().cameraUI = ui.camera;
+		GameObject room = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/WaitingRoom/WaitingRoomUI"));
+		room.name = "WaitingRoomUI";
+		room.transform.parent = ui.transform;
 	}
 
 	// The solo dance: the song clock and the song, the stage, the dancers' places and the dance UI
@@ -129,6 +158,7 @@ static class Scenes
 	static void BuildStandAlone()
 	{
 		BuildScene(_enScene.Stand_alone);
+		Make("DanceMonitoring", null).AddComponent<dgDanceMonitoringContol>();   // the frame-rate tip, at the stage's set-up
 		GameObject.Find("Game/Dancers").AddComponent<gsStanceMananger>();
 		GameObject dance = Make("Dance", null);
 		dance.AddComponent<uTimer>();

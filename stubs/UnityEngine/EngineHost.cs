@@ -31,7 +31,7 @@ namespace UnityEngine
 
 		// ---- the frame ----
 
-		// One frame: time, main-thread actions, Start, FixedUpdate, Update, coroutines, Invokes, LateUpdate, Destroys,
+		// One frame: time, main-thread actions, Start, FixedUpdate, Update, coroutines, Invokes, LateUpdate, OnGUI, Destroys,
 		// then the input edges (button down/up) end.
 		public static void RunFrame()
 		{
@@ -55,6 +55,7 @@ namespace UnityEngine
 			Scheduler.RunCoroutines();
 			Scheduler.RunInvokes();
 			RunHook(count, 2);
+			RunHook(count, 3);
 			RunDestroys();
 			s_behaviours.RemoveAll(mb => mb.m_destroyed);
 			Input.EndFrame();
@@ -132,7 +133,7 @@ namespace UnityEngine
 			}
 		}
 
-		// which: 0 FixedUpdate, 1 Update, 2 LateUpdate; for started scripts that are enabled on active objects.
+		// which: 0 FixedUpdate, 1 Update, 2 LateUpdate, 3 OnGUI; for started scripts that are enabled on active objects.
 		static void RunHook(int count, int which)
 		{
 			for (int i = 0; i < count; i++)
@@ -146,8 +147,9 @@ namespace UnityEngine
 					mb.m_fixedUpdate = Messages.FrameHook(mb, "FixedUpdate");
 					mb.m_update = Messages.FrameHook(mb, "Update");
 					mb.m_lateUpdate = Messages.FrameHook(mb, "LateUpdate");
+					mb.m_onGUI = Messages.FrameHook(mb, "OnGUI");
 				}
-				Action hook = which == 0 ? mb.m_fixedUpdate : which == 1 ? mb.m_update : mb.m_lateUpdate;
+				Action hook = which == 0 ? mb.m_fixedUpdate : which == 1 ? mb.m_update : which == 2 ? mb.m_lateUpdate : mb.m_onGUI;
 				if (hook == null)
 					continue;
 				try

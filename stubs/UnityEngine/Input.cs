@@ -108,20 +108,45 @@ namespace UnityEngine
 
 	public struct LocationInfo
 	{
-		public float latitude { get; }
-		public float longitude { get; }
+		public float latitude { get; internal set; }
+		public float longitude { get; internal set; }
 	}
 
-	// The location service of a desktop player: the user never enabled it, so it never runs.
+	// The location service of a desktop player: the user never enabled it, so it never runs, unless the
+	// setting DEVICE_LOCATION = "latitude,longitude" gives the device a place: then it is enabled and
+	// starts at once with that fix.
 	public class LocationService
 	{
+		public const string LOCATION_SETTING = "DEVICE_LOCATION";
+
 		LocationServiceStatus m_status = LocationServiceStatus.Stopped;
 
-		public bool isEnabledByUser { get { return false; } }
-		public LocationServiceStatus status { get { return m_status; } }
-		public LocationInfo lastData { get { return new LocationInfo(); } }
+		static string[] Fix()
+		{
+			string setting = Environment.GetEnvironmentVariable(LOCATION_SETTING);
+			string[] parts = string.IsNullOrEmpty(setting) ? null : setting.Split(',');
+			return parts != null && parts.Length == 2 ? parts : null;
+		}
 
-		public void Start() { m_status = LocationServiceStatus.Failed; }
+		public bool isEnabledByUser { get { return Fix() != null; } }
+		public LocationServiceStatus status { get { return m_status; } }
+
+		public LocationInfo lastData
+		{
+			get
+			{
+				string[] fix = Fix();
+				LocationInfo info = new LocationInfo();
+				if (fix != null && m_status == LocationServiceStatus.Running)
+				{
+					info.latitude = float.Parse(fix[0], System.Globalization.CultureInfo.InvariantCulture);
+					info.longitude = float.Parse(fix[1], System.Globalization.CultureInfo.InvariantCulture);
+				}
+				return info;
+			}
+		}
+
+		public void Start() { m_status = Fix() != null ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
 		public void Stop() { m_status = LocationServiceStatus.Stopped; }
 	}
 }

@@ -12,6 +12,7 @@ namespace UnityEngine
 		internal bool m_started;       // Start has run
 		internal bool m_hooksFound;
 		internal Action m_fixedUpdate, m_update, m_lateUpdate;
+		internal Action m_onGUI;     // OnGUI, run once a frame after LateUpdate (nothing is drawn)
 
 		public void Invoke(string methodName, float time)
 		{

@@ -56,6 +56,8 @@ namespace UnityEngine
 					m_bytes = File.ReadAllBytes(path);
 					return;
 				}
+				if (Native.NativePlugins.Graph(m_url, content, out m_bytes, out m_error))
+					return;     // the Facebook Graph API: its stand-in answers
 				using (HttpRequestMessage request = new HttpRequestMessage(content == null ? HttpMethod.Get : HttpMethod.Post, m_url))
 				{
 					request.Content = content;

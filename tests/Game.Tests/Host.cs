@@ -47,6 +47,8 @@ static class Host
 			((System.Collections.Hashtable)typeof(ScoreConfig).GetField(table, hidden).GetValue(null)).Clear();
 		foreach (string table in new[] { "ExpRatioMap", "MoneyRatioMap" })
 			((System.Collections.IDictionary)typeof(ExpConfig).GetField(table, hidden).GetValue(null)).Clear();
+		foreach (Type store in new[] { typeof(csFriendLib), typeof(csLobbyLib) })   // the chat's stores: mail is read from the account's folder
+			store.GetField("sInstance", hidden).SetValue(null, null);
 		SaveLocalMusicResult.getInstance = null;
 		PurchaseMusicLib.getInstance = null;
 		mpDataLib.ClearData();
@@ -59,5 +61,6 @@ static class Host
 		GameData.instance.sPracticePos = Vector3.zero;      // where the free-play list reopens after a song
 		GameData.instance.sMusicDiffTyep = MusicDiffType.EASY;
 		dgDefine.IsPushMap = false;
+		dgDefine.IdanceModel = IsDanceModel.NetWork_Dance;   // its start value; a solo dance leaves Local_Dance
 	}
 }

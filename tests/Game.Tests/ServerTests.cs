@@ -14,7 +14,7 @@ public class ServerTests
 {
 	// The servers, and the game's Resources seen through a copy whose AppInfoXML names this gate: the boot
 	// asks it for the dispatch server, which names the game server.
-	sealed class Online : IDisposable
+	internal sealed class Online : IDisposable
 	{
 		public readonly Server Server;
 		public readonly List<string> Log = new List<string>();
@@ -72,7 +72,6 @@ public class ServerTests
 			try
 			{
 				GameNetWork.Release();
-				RunUntil(() => !GameMain.sConnectedToServer);
 				EngineHost.RunFor(0.1f);          // GameMain takes the disconnect
 			}
 			finally
@@ -203,6 +202,7 @@ public class ServerTests
 			if (message == null)
 			{
 				Assert.True(RunUntil(() => GameMain.sIsLogin));
+				EngineHost.RunFor(0.2f);
 				Assert.Equal("dancer01", Guest);
 				Assert.Equal("老舞者", dLocalAccountList.getInstance().getDefaultAccount().m_nickName);
 				Assert.NotNull(GameObject.Find("PanelParent/LobbyPanel"));

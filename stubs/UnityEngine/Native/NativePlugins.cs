@@ -1,7 +1,9 @@
-// Stand-in for the phone's native plug-ins: sign-in, analytics, notifications, sharing, store purchase, photo picker.
+// Stand-in for the phone's native plug-ins: sign-in, analytics, notifications, sharing, store purchase, photo picker;
+// and for the Facebook Graph API the game calls over HTTP (its friends and feed).
 using System;
 using System.Globalization;
 using System.IO;
+using System.Net.Http;
 using System.Text;
 using UnityEngine;
 
@@ -10,12 +12,15 @@ namespace Native
 	// A desktop player has no native side, so the answers come from settings:
 	// NATIVE_SIGNIN_USER = "id,name,gender" is the user who signs in (unset: the sign-in is cancelled),
 	// NATIVE_PICKER_FILE names the image file the photo picker hands back (unset: nothing is picked).
+	// NATIVE_FB_FRIENDS = "id:name,id:name" are the signed-in user's Facebook friends (unset: none).
 	// Like a native plug-in, an answer reaches the game on a later frame by SendMessage to the
 	// receiving object. Everything else only logs a line.
 	public static class NativePlugins
 	{
 		public const string SIGNIN_USER_SETTING = "NATIVE_SIGNIN_USER";
 		public const string PICKER_FILE_SETTING = "NATIVE_PICKER_FILE";
+		public const string FB_FRIENDS_SETTING = "NATIVE_FB_FRIENDS";
+		const string GRAPH_URL = "https://graph.facebook.com/";
 
 		// How long a made-up sign-in stays valid.
 		const double TOKEN_LIFETIME_DAYS = 60;
@@ -95,9 +100,88 @@ namespace Native
 			Log("share by SMS: " + text);
 		}
 
-		public static void ShareFeed(string feed, string picture, string link)
+		// The feed goes nowhere; like the plug-in, it then tells receiver.method "success" (when a receiver is given).
+		public static void ShareFeed(string feed, string picture, string link, GameObject receiver = null, string method = null)
 		{
 			Log("share feed: " + feed + " | " + picture + " | " + link);
+			if (receiver != null)
+				Answer(receiver, method, "success");
+		}
+
+		// The store's billing service (the Android LaunchPurchaseFlow): nothing is ever paid on this player, so
+		// receiver.method gets "unpaid: <product>". Only a test sets PurchaseAnswer to answer otherwise.
+		public static string PurchaseAnswer = null;
+
+		public static void LaunchPurchaseFlow(GameObject receiver, string method, string productId)
+		{
+			string answer = PurchaseAnswer ?? "unpaid: " + productId;
+			Log("store purchase of " + productId + ": " + answer);
+			Answer(receiver, method, answer);
+		}
+
+		// A request to the Graph API (WWW asks here first; false for any other URL): GET me/friends answers the
+		// friends of NATIVE_FB_FRIENDS as {"data":[{"id","name"}]}, POST me/feed logs the post and answers its id.
+		// A token the sign-in above did not give is refused (400), as Facebook refuses it.
+		public static bool Graph(string url, HttpContent form, out byte[] answer, out string error)
+		{
+			answer = new byte[0];
+			error = null;
+			if (url == null || !url.StartsWith(GRAPH_URL, StringComparison.Ordinal))
+				return false;
+			string path = url.Substring(GRAPH_URL.Length);
+			int q = path.IndexOf('?');
+			string fields = form != null ? form.ReadAsStringAsync().Result : q >= 0 ? path.Substring(q + 1) : "";
+			if (q >= 0)
+				path = path.Substring(0, q);
+			string token = Field(fields, "access_token");
+			string json;
+			if (!token.StartsWith("standin-token-", StringComparison.Ordinal))
+			{
+				Log("facebook " + path + ": invalid access token \"" + token + "\"");
+				json = "{\"error\":{\"message\":\"Invalid OAuth access token.\",\"code\":190}}";
+				error = "400 Bad Request";
+			}
+			else if (path == "me/friends" && form == null)
+			{
+				StringBuilder sb = new StringBuilder("{\"data\":[");
+				string setting = Environment.GetEnvironmentVariable(FB_FRIENDS_SETTING) ?? "";
+				foreach (string friend in setting.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					int colon = friend.IndexOf(':');
+					if (colon < 0)
+						continue;
+					if (sb[sb.Length - 1] != '[')
+						sb.Append(',');
+					sb.Append("{\"id\":").Append(Quote(friend.Substring(0, colon).Trim())).Append(",\"name\":").Append(Quote(friend.Substring(colon + 1).Trim())).Append('}');
+				}
+				json = sb.Append("]}").ToString();
+				Log("facebook friends: " + json);
+			}
+			else if (path == "me/feed" && form != null)
+			{
+				Log("facebook feed: " + Field(fields, "message"));
+				json = "{\"id\":\"" + token.Substring("standin-token-".Length) + "_1\"}";
+			}
+			else
+			{
+				Log("facebook " + path + ": not a call the stand-in knows");
+				json = "{\"error\":{\"message\":\"Unsupported request.\",\"code\":100}}";
+				error = "400 Bad Request";
+			}
+			answer = Encoding.UTF8.GetBytes(json);
+			return true;
+		}
+
+		// The value of one field of "a=1&b=2" (url-encoded), or "".
+		static string Field(string fields, string name)
+		{
+			foreach (string pair in fields.Split('&'))
+			{
+				int eq = pair.IndexOf('=');
+				if (eq > 0 && Uri.UnescapeDataString(pair.Substring(0, eq)) == name)
+					return Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+			}
+			return "";
 		}
 
 		static void Answer(GameObject receiver, string method, string value)

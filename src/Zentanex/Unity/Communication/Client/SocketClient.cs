@@ -80,9 +80,10 @@ namespace Zentanex.Unity.Communication.Client
             // runs connectArgs_Completed twice per completion.
             this.connectArgs.Completed += connectArgs_Completed;
             this.connectArgs.RemoteEndPoint = new IPEndPoint(ip, port);
-            // The return value of ConnectAsync is ignored, so a synchronous completion never
-            // reaches connectArgs_Completed and listening never starts.
-            this.clientSocket.ConnectAsync(connectArgs);
+            // A synchronous completion (ConnectAsync returns false) raises no Completed event, so
+            // it is handed to connectArgs_Completed here.
+            if (!this.clientSocket.ConnectAsync(connectArgs))
+                connectArgs_Completed(this, connectArgs);
         }
 
         /// <summary>
@@ -150,11 +151,12 @@ namespace Zentanex.Unity.Communication.Client
         /// </summary>
         private void doNextMessageReceiving()
         {
-            // When ReceiveAsync returns false the data is already in receiveArgs, but this path
-            // treats it as end of stream without reading it.
+            // When ReceiveAsync returns false the data is already in receiveArgs and no Completed
+            // event follows, so it is read on a pool thread (a recursive call could overflow the
+            // stack on a long download).
             if (!clientSocket.ReceiveAsync(receiveArgs))
             {
-                onAllMessageReceived();
+                System.Threading.ThreadPool.QueueUserWorkItem(delegate { onMessageReceived(this, receiveArgs); });
             }
         }
 

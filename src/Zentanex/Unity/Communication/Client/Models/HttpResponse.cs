@@ -65,7 +65,7 @@ namespace Zentanex.Unity.Communication.Client.Models
                 {
                     return contentLen;
                 }
-                if (Headers.ContainsKey("content-length"))
+                if (Headers.ContainsKey("content-length") && !Headers.ContainsKey("content-range"))
                 {
                     string len = Headers["content-length"];
                     contentLen = long.Parse(len);
