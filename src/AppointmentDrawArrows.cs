@@ -72,9 +72,7 @@ public class AppointmentDrawArrows : MonoBehaviour
             AppointmentTeam team = (AppointmentTeam)m_teamList[i];
             if (team.m_partnerGuid == 0)
             {
-                // This exits the whole method, not just this entry, so a team with no partner
-                // stops arrows being drawn for every later team.
-                return;
+                continue;
             }
             Vector3 selfPos = GetPlayerPosition(team.m_selfGuid);
             Vector3 parPos = GetPlayerPosition(team.m_partnerGuid);

@@ -188,6 +188,7 @@ public class MallManage : MonoBehaviour
             AssetData curAsset = playerItemList[i];
             if (GameData.instance.IsItemInBag(curAsset.item_id))
             {
+                GameMain.instance.m_localGameData.GetMallBatchInfo().Remove(curAsset.item_id.ToString());
                 continue;
             }
 

@@ -184,14 +184,14 @@ public static class ProNetWorkMsg
     }
 
     #region??????
-    public static void ReqRhythmHit(byte hit, int score, int teamScore, byte isFinish)
+    public static void ReqRhythmHit(byte hit, int score, int teamScore, byte scoreChannel)
     {
         LorbeVioBuffer msg = new LorbeVioBuffer();
         msg.setMsgType(CL_GS_Opcodes.CMSG_RHYTHM_HIT);
         msg.setInt8(hit);
         msg.setInt32(score);
         msg.setInt32(teamScore);
-        msg.setInt8(isFinish);
+        msg.setInt8(scoreChannel);
         GameNetWork.send_message(msg);
     }
     public static void ReqFinishMulDance()

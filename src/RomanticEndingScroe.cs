@@ -33,8 +33,8 @@ public class RomanticEndingScroe : MonoBehaviour
         if (index >= gStaticVarNew.instance.sPlayerInfoList.Count - 1) 
         { return; }
 
-        PlayerInfo myInfo = (PlayerInfo)gStaticVarNew.instance.sPlayerInfoList[index];
-        PlayerInfo partnerInfo = (PlayerInfo)gStaticVarNew.instance.sPlayerInfoList[++index];
+        PlayerInfo myInfo = (PlayerInfo)gStaticFun.GetTeamOrderedPlayers()[index];
+        PlayerInfo partnerInfo = (PlayerInfo)gStaticFun.GetTeamOrderedPlayers()[++index];
         m_partnerName.text = partnerInfo.m_name;
         m_partnerScroe.text = partnerInfo.m_score.ToString();
         m_selfName.text = myInfo.m_name;

@@ -35,8 +35,8 @@ public class RomanticScroe : MonoBehaviour
         if ((num + 1) >= gStaticVarNew.instance.sPlayerInfoList.Count)
         { return;}
 
-        PlayerInfo selfInfo = (PlayerInfo)gStaticVarNew.instance.sPlayerInfoList[num];
-        PlayerInfo partnerInfo = (PlayerInfo)gStaticVarNew.instance.sPlayerInfoList[++num];
+        PlayerInfo selfInfo = (PlayerInfo)gStaticFun.GetTeamOrderedPlayers()[num];
+        PlayerInfo partnerInfo = (PlayerInfo)gStaticFun.GetTeamOrderedPlayers()[++num];
 
         m_selfName.text = selfInfo.m_name;
         m_partnerName.text = partnerInfo.m_name;

@@ -658,11 +658,10 @@ public class UIRoomListManager : MonoBehaviour
 
     private void CheckCurChannel()
     {
-        // The label is rebuilt only when the group ID changes, not when only the channel within
-        // the group does.
-        if (curChannelID != chnChannel.instance.currentGroupId)
+        // The label is rebuilt when the channel changes.
+        if (curChannelID != chnChannel.instance.currentChannelId)
         {
-            curChannelID = chnChannel.instance.currentGroupId;   
+            curChannelID = chnChannel.instance.currentChannelId;   
             chnChannel.ChannelGroup group = chnChannel.instance.groupById(chnChannel.instance.currentGroupId);
             chnChannel.Channel channel = chnChannel.instance.channelById(chnChannel.instance.currentChannelId);
             m_channelLabel.text = group.m_name + ":" + channel.m_name;

@@ -98,6 +98,8 @@ public class WaittingroomPanel : MonoBehaviour {
 
     private void CreateFullLobbyItem(LorbeVioBuffer msg)
     {
+        // As CreateLobbyItem: the rows shown from the previous reply give way to this one's.
+        ClearItemList();
         byte count = 0;
         byte gender = 0;
         String name = string.Empty;

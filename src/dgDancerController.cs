@@ -474,7 +474,7 @@ public class dgDancerController : MonoBehaviour {
             {
                ch.GetComponent<dgDancerController>().SetPlayerOutline = false;
                dgAniLib.instance.playAnimation(ch.GetComponent<dgDancerController>().m_modelAni, DGPLAYERSTANDBY);
-               return;
+               continue;
             }
 
             UpdateOtherComboParticle(ch);

@@ -62,7 +62,7 @@ public class dgGestureLibrary
 			m_id = musicId;
 			string m_file = GameData.instance.GetFileName(musicId);
 			
-			TextAsset asset = ResManager.Load("Configs/"+m_file) as TextAsset ;
+			TextAsset asset = ResManager.Load("Configs/"+m_file+"_rhythm") as TextAsset ;
 			
 			string data = asset.text;
 			
@@ -212,7 +212,7 @@ public class dgGestureLibrary
 				{
 				   return  GestureType.kArrowDown;
 				}
-				return (GestureType)Random.Range((int)GestureType.kArrowUp, (int)GestureType.kArrowRight + 1);
+				return (GestureType)Random.Range((int)GestureType.kArrowRight, (int)GestureType.kArrowDown + 1);
 			case 3:
 				if(index == 1)
 				{
@@ -231,7 +231,7 @@ public class dgGestureLibrary
 				   return GestureType.kArrowDownRight;
 				}
 				
-				return (GestureType)Random.Range((int)GestureType.kArrowUpLeft, (int)GestureType.kArrowDownRight + 1);
+				return (GestureType)Random.Range((int)GestureType.kArrowUpRight, (int)GestureType.kArrowDownRight + 1);
 			case 4:
 				if(index == 1)
 				{

@@ -140,9 +140,9 @@ public class dgMultiResultItem : MonoBehaviour
 			m_masterSprite.enabled = false;
 		}	
 		
-		// The saved result always comes from the local player's counters, whichever player this
-		// row shows.
-		UpdateLocalMusicData();
+		// The saved result comes from the local player's counters: only the local player's row saves it.
+		if(m_selectedSprite.enabled)
+			UpdateLocalMusicData();
 	}
 	
 	#region 本地单机评价

@@ -18,7 +18,6 @@ public class dgSectionController : MonoBehaviour
 
 	private float m_startX;
 	private float m_speed;
-	private bool m_isPlaced = false;
 
 	public void initWithSection(dgSection sec, DanceMode mode)
 	{
@@ -48,36 +47,19 @@ public class dgSectionController : MonoBehaviour
 	void Start()
 	{
 		m_startX = transform.localPosition.x;
-		float duration = m_section.m_duration > 0f ? m_section.m_duration : dgDefine.GESTURE_DURATION_MIN;
-		m_speed = (dgDefine.GESTURE_TARGET_POS - m_startX) / duration;
+		m_speed = (dgDefine.GESTURE_TARGET_POS - m_startX) / m_section.m_duration;
 
 		for (int i = 0; i < m_gestures.Count; i++)
 		{
 			dgGestureController ges = (dgGestureController)m_gestures[i];
-			if (ges == null)
-			{
-				continue;
-			}
 			ges.transform.localPosition = new Vector3(-(float)m_offsets[i] * m_speed, 0f, 0f);
 		}
-		m_isPlaced = true;
 	}
 
 	void Update()
 	{
-		if (!m_isPlaced)
-		{
-			return;
-		}
 		Vector3 pos = transform.localPosition;
-		if (uTimer.instance != null)
-		{
-			pos.x = m_startX + m_speed * (uTimer.instance.timer - m_section.m_startTime);
-		}
-		else
-		{
-			pos.x += m_speed * Time.deltaTime;
-		}
+		pos.x = m_startX + m_speed * (uTimer.instance.timer - m_section.m_startTime);
 		transform.localPosition = pos;
 
 		if (m_results.Count >= m_gestures.Count)

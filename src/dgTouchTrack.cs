@@ -86,10 +86,6 @@ public class dgTouchTrack
 	/// </summary>
 	private void checkGesture(GestureType type)
 	{
-		if (dgGestureManager.sInstance == null)
-		{
-			return;
-		}
 		dgGestureController ges = dgGestureManager.sInstance.getLastestGesture();
 		if (ges == null)
 		{

@@ -46,7 +46,7 @@ public class dgUIResultController : MonoBehaviour
 		RememberResult( name );
 		
 		// In the special game type only misses make a sound; other judgements stay silent.
-		if( vpGestureManager.sInstance.gameType == vpGameType.kSpecial )
+		if( vpGestureManager.sInstance != null && vpGestureManager.sInstance.gameType == vpGameType.kSpecial )
 		{
 			if( name.Equals( dgDefine.RESULT_STRING_MISS ) )
 			{

@@ -30,6 +30,7 @@ public class dgUIScoreController : MonoBehaviour
 	
 	public void addScore( int score )
 	{
+		m_score += score;
 		if( dgDefine.IdanceModel == IsDanceModel.NetWork_Dance )
 		{
 			// The hit result is cast to a byte, so values outside 0..255 wrap.

@@ -214,7 +214,8 @@ public class gStaticFun
 
     /// <summary>
     /// Stores a player's score and team score (the local score controller, or SMSG_MY_SCORE for
-    /// everyone). Returns true when the score changed.
+    /// the others) and, when the score changed, redraws the live rank rows of a network dance.
+    /// Returns true when the score changed.
     /// </summary>
     public static bool receiveScore(int guid, int score, int teamScore)
     {
@@ -226,6 +227,10 @@ public class gStaticFun
         bool changed = info.m_score != score;
         info.m_score = score;
         info.m_teamScore = teamScore;
+        if (changed && dgUIScoreRankController.sInstance != null)
+        {
+            dgUIScoreRankController.sInstance.updateScore();
+        }
         return changed;
     }
 
@@ -546,6 +551,18 @@ public class gStaticFun
             }
         }
 
+        ArrayList ordered = GetTeamOrderedPlayers();
+        gStaticVarNew.instance.sPlayerInfoList.Clear();
+        gStaticVarNew.instance.sPlayerInfoList.AddRange(ordered);
+    }
+
+    /// <summary>
+    /// The players of the list team by team (male, then female), so entries 2k and 2k+1 are the
+    /// couple of team k+1 whatever order the rank views have sorted the list into; players left
+    /// without a place (teams full) keep their order after the couples.
+    /// </summary>
+    public static ArrayList GetTeamOrderedPlayers()
+    {
         ArrayList ordered = new ArrayList();
         foreach (TeamInfo team in gStaticVarNew.instance.sTeamInfoList)
         {
@@ -560,7 +577,6 @@ public class gStaticFun
                 ordered.Add(female);
             }
         }
-        // Players left without a place (teams full) keep their order after the couples.
         foreach (PlayerInfo info in gStaticVarNew.instance.sPlayerInfoList)
         {
             if (!ordered.Contains(info))
@@ -568,8 +584,7 @@ public class gStaticFun
                 ordered.Add(info);
             }
         }
-        gStaticVarNew.instance.sPlayerInfoList.Clear();
-        gStaticVarNew.instance.sPlayerInfoList.AddRange(ordered);
+        return ordered;
     }
 
     //浪漫模式的舞伴

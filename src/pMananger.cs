@@ -91,18 +91,6 @@ public class pMananger : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// Moves the local avatar out of view so that only the other player's avatar, placed near the
-	/// origin, shows on the profile stage.
-	/// </summary>
-	void Awake () {
-		GameObject obj = GameMain.instance.m_localCharGameObject;
-		if(obj)
-		{
-			obj.transform.localPosition = new Vector3(1000.0f, 1000.0f, 1000.0f);
-		}
-	}
-
     /// <summary>
     /// isSelf is set by comparing names, so Initialize must run before any handler that checks
     /// isSelf to hide the local player in the visitor list or to update the edit widgets.
@@ -186,7 +174,8 @@ public class pMananger : MonoBehaviour {
 	
 	/// <summary>
 	/// The waiting panel stays up for 30 seconds or until Handle_Change_Tips hides it. That handler
-	/// hides it only when the profile panel is showing and the profile is the player's own.
+	/// hides it only when the old "PersonalCenterPanel" is showing and the profile is the player's
+	/// own.
 	/// </summary>
 	public void CommitEditTips()
 	{
@@ -455,6 +444,10 @@ public class pMananger : MonoBehaviour {
 			personInfo.impressList.Add(impressInfo);
 		}
 
+		if (EnterPersonalPersonality.instance != null)
+		{
+			EnterPersonalPersonality.instance.ResetButtons();
+		}
 		if (CreateWishList.instance != null)
 		{
 			instance.UpdateWishlist();
@@ -765,7 +758,7 @@ public class pMananger : MonoBehaviour {
 	{
 		msg.getString(ref GameMain.instance.GetLocalRoleData().tips);
 		Debug.Log(GameMain.instance.GetLocalRoleData().tips);
-		if(PanelManager.instance.IsPanelShowing("PersonalCenterPanelNew") && instance.isSelf)
+		if(PanelManager.instance.IsPanelShowing("PersonalCenterPanel") && instance.isSelf)
 		{
 			GameObject.Find ("Panel_personality/tips").transform.FindChild ("sprite_input").gameObject.SetActive (false);
 			GameObject.Find ("Panel_personality/tips").transform.FindChild ("label_input").gameObject.SetActive (false);

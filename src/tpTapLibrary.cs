@@ -47,7 +47,7 @@ public class tpTapLibrary
         try
         {
             string fileName = GameData.instance.GetFileName(musicId);
-            TextAsset xmlAsset = ResManager.Load("Configs/" + fileName) as TextAsset;
+            TextAsset xmlAsset = ResManager.Load("Configs/" + fileName + "_tap") as TextAsset;
             string xml = xmlAsset.text;
 
             // The queue is cleared before parsing, so a failed load leaves it partly filled.

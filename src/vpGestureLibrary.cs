@@ -236,7 +236,7 @@ public class vpGestureLibrary {
 			ScoreConfig.HashDifficutyValue.Clear();
 			// The path comes from the part of the music name and the chart file name before their
 			// first dots.
-			string musicTapFileName = GameData.instance.OtherGetFileName(musicId);
+			string musicTapFileName = GameData.instance.getMusicData(musicId).MODFile;
 			string[] splitName = musicTapFileName.Split(new char[] { '.' });
 
 			string name = GameData.instance.GetMusicName(musicId);
@@ -490,6 +490,22 @@ public class vpGestureLibrary {
 	public void update()
 	{
 		updateElement();
+		// The prompts of a section with gestures come m_timer seconds after it starts; the
+		// romantic mode first draws the places of both partners' prompts.
+		if (m_isCreate) {
+			m_timer -= Time.deltaTime;
+			if (m_timer <= 0) {
+				m_isCreate = false;
+				if (gStaticVarNew.instance.sDanceMode == DanceMode.kRomantic) {
+					vpGestureManager.sInstance.SetRandomElement();
+					vpGestureManager.sInstance.createRomanticSelfSection();
+					vpGestureManager.sInstance.createRomanticPartnerSection();
+				}
+				else {
+					vpGestureManager.sInstance.createSection();
+				}
+			}
+		}
 	}
 	
 
@@ -539,7 +555,6 @@ public class vpGestureLibrary {
 
 				//每段舞曲结束都会调用这个函数，检查是否达到mvp数，刷新画面
 				dgDanceParticleControl.sInstance.UpdateTeamFoodParticle();
-				// m_timer is set here but not read in this class.
 				if (sec.m_gesList.Count > 0) {
 					m_isCreate = true;
 					if (vpGestureManager.sInstance.gameType == vpGameType.kSpecial) {

@@ -231,8 +231,8 @@ public class vpGestureManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Fills the pool with one slot per gesture of both players, without clearing, so it must run
-    /// once per section before the index arrays are drawn.
+    /// Fills the pool with one slot per gesture of both players; it must run once per section
+    /// before the index arrays are drawn.
     /// </summary>
     public void SetRandomElement() {
 
@@ -244,12 +244,13 @@ public class vpGestureManager : MonoBehaviour {
 
         int total = sec.m_gesList.Count + sec.m_partnerGesList.Count;
 
+        randomArray.Clear();
         for (int i = 0; i < total; i++) {
             randomArray.Add(i);
         }
 
-        // Integer division runs before CeilToInt, so it rounds down: 5 gestures give 2.
-        halfNum = Mathf.CeilToInt(total/2);
+        // Half the slots, rounded up: 5 gestures give 3.
+        halfNum = Mathf.CeilToInt(total/2f);
     }
 
     private int GetCreateIndex() {

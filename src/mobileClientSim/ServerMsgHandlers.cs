@@ -1534,9 +1534,6 @@ namespace mobileClientSim
                     //更新个性签名
                 case CL_GS_Opcodes.SMSG_CHANGE_SIGNATURE:
                     {
-                        int tipsAt = msg._rd_ptr;
-                        pMananger.Handle_Change_Tips(ref msg);
-                        msg._rd_ptr = tipsAt;
                         pDataLib.HandleChangeTips(msg);
                     }
                     break;

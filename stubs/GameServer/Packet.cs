@@ -136,6 +136,17 @@ namespace GameServer
 		SMSG_SINGLE_PLAY_REWARD = 359,
 		CMSG_PHYSICAL_POWER_PURCHASE = 360,
 		SMSG_PHYSICAL_POWER_PURCHASE = 361,
+		// the multiplayer dance and the social moves (Dance.cs)
+		CMSG_RHYTHM_HIT = 74,
+		SMSG_RHYTHM_HIT = 75,
+		SMSG_MY_SCORE = 76,
+		CMSG_FINISH_A_DANCE_MULTI = 78,
+		SMSG_AUTO_START_DANCE = 79,
+		SMSG_SELF_ABSTRACT_INFO = 86,
+		CMSG_I_CHOOSE_U_DATE_MODE = 240,
+		SMSG_I_CHOOSE_U_DATE_MODE = 241,
+		CMSG_SOCIAL_ANIMATION = 370,
+		SMSG_SOCIAL_ANIMATION = 371,
 	}
 
 	// The server's error numbers (the client's CL_SV_ErrorCodes) that the stand-in sends.

@@ -273,9 +273,10 @@ namespace GameServer
 				Enter(room);
 		}
 
-		// The song first (so the client knows it when the waiting room starts), SMSG_ENTER_LEVEL into the
-		// room, then each member's unit (his own marked as his), the master and the countdown. The others get
-		// the newcomer's unit; in romantic mode everyone gets the teams.
+		// What the lobby keeps into the waiting room first: the song (the waiting room starts with it), the
+		// master and the other members' units (the scene change drops their models and the waiting room
+		// builds them again from these); then SMSG_ENTER_LEVEL into the room, the player's own unit and the
+		// countdown. The others get the newcomer's unit; in romantic mode everyone gets the teams.
 		void Enter(Room room)
 		{
 			Role r = Playing;
@@ -285,16 +286,17 @@ namespace GameServer
 			if (room.Mode == 2)
 				PlaceInTeam(room, r);
 			m_server.Log("game: " + r.Name + " enters room " + room.Id + " (" + room.Members.Count + " in it)");
+			int place = room.Members.Count - 1;
 			Send(new Packet(Op.SMSG_SELECT_SONG).I32((int)room.Music));
-			Send(new Packet(Op.SMSG_ENTER_LEVEL).I32(room.Channel).U8(0).I32(SecondsLeft(room)).I32(room.Id).U8(room.Mode).U8(0));
-			for (int i = 0; i < room.Members.Count; i++)
+			Send(new Packet(Op.SMSG_ROOM_MASTER).U32(room.Master.Playing.Guid));
+			for (int i = 0; i < place; i++)
 			{
 				Session m = room.Members[i];
-				Send(Unit(m.Playing, room.Ready.Contains(m.Playing.Guid), m == this, i));
-				if (m != this)
-					m.Send(Unit(r, false, false, room.Members.Count - 1));
+				Send(Unit(m.Playing, room.Ready.Contains(m.Playing.Guid), false, i));
+				m.Send(Unit(r, false, false, place));
 			}
-			Send(new Packet(Op.SMSG_ROOM_MASTER).U32(room.Master.Playing.Guid));
+			Send(new Packet(Op.SMSG_ENTER_LEVEL).I32(room.Channel).U8(0).I32(SecondsLeft(room)).I32(room.Id).U8(room.Mode).U8(0));
+			Send(Unit(r, false, true, place));
 			Send(new Packet(Op.SMSG_ROOM_LEFT_TIME).I32(SecondsLeft(room)));
 			if (room.Mode == 2)
 				SendTeams(room, null);
@@ -397,9 +399,11 @@ namespace GameServer
 		void StartDance(Room room)
 		{
 			room.Dancing = true;
+			DancedTogether(room.Members);       // the friend lists' recent dancers (Social.cs)
 			room.Countdown.Dispose();
 			m_server.Log("game: room " + room.Id + " starts with " + room.Members.Count + " players, song " + room.Music);
 			ToRoom(room, new Packet(Op.SMSG_ROOM_START));
+			BeginDance(room);                   // Dance.cs
 		}
 
 		// i32 music (the master) -> SMSG_SELECT_SONG i32 music to the room
@@ -486,6 +490,7 @@ namespace GameServer
 			}
 			if (room.Mode == 2)
 				SendTeams(room, null);
+			EndDanceIfAllFinished(room);        // the others may all have finished the dance (Dance.cs)
 		}
 
 		// ---- invitations ----

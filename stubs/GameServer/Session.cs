@@ -73,6 +73,10 @@ namespace GameServer
 			{ Op.CMSG_PHYSICAL_POWER, SavePower },
 			{ Op.CMSG_PHYSICAL_POWER_PURCHASE, BuyPower },
 			{ Op.CMSG_SYNC_GPS, SyncGps },
+			{ Op.CMSG_RHYTHM_HIT, RhythmHit },
+			{ Op.CMSG_FINISH_A_DANCE_MULTI, FinishMultiDance },
+			{ Op.CMSG_I_CHOOSE_U_DATE_MODE, ChooseDatePartner },
+			{ Op.CMSG_SOCIAL_ANIMATION, SocialAnimation },
 		};
 
 		// The client's own rules for a registered name and password (aRegController, aBindingController).

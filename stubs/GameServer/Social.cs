@@ -27,23 +27,27 @@ namespace GameServer
 			if (r == null)
 				return;
 			s.m_server.Log("game: chat " + type + " from " + r.Name + ": " + text);
-			List<Session> to = new List<Session>();
+			Packet line = new Packet(Op.SMSG_CHAT).U8(type).U32(r.Guid).Str(r.Name).Str(text);
 			foreach (Session other in s.m_world.Online)
 			{
-				bool sameRoom = other.m_room != null && other.m_room == s.m_room;
-				if (other.Playing == null)
-					continue;
-				if (type == CHAT_ROOM ? sameRoom
-					: type == CHAT_SERVER ? true
-					: type == CHAT_INTERECTIVE ? (s.m_room != null ? sameRoom : other.m_room == null && other.Channel == s.Channel)
-					: other.Channel == s.Channel)
-					to.Add(other);
+				if (other.Playing != null && (other == s || s.Reaches(other, type)))
+					other.Send(line);
 			}
-			if (!to.Contains(s))
-				to.Add(s);
-			Packet line = new Packet(Op.SMSG_CHAT).U8(type).U32(r.Guid).Str(r.Name).Str(text);
-			foreach (Session other in to)
-				other.Send(line);
+		}
+
+		// Whether a chat line of that type from this player reaches the other one.
+		bool Reaches(Session other, byte type)
+		{
+			bool sameRoom = m_room != null && other.m_room == m_room;
+			if (type == CHAT_ROOM)
+				return sameRoom;
+			if (type == CHAT_SERVER)
+				return true;
+			if (type == CHAT_INTERECTIVE && m_room != null)
+				return sameRoom;
+			if (type == CHAT_INTERECTIVE)
+				return other.m_room == null && other.Channel == Channel;
+			return other.Channel == Channel;
 		}
 
 		// u32 guid, str text -> SMSG_SYSTEM_MAIL u32 sender guid, u8 friend request, str sender name, str text,
@@ -148,6 +152,23 @@ namespace GameServer
 				Role o = other.Playing;
 				if (o != null && Relation(o, r) != 0)
 					other.Send(new Packet(Op.SMSG_SOCIALITY_PLAYERLOGOUT).U32(r.Guid).I32((int)r.LastOffline));
+			}
+		}
+
+		// A room starts its dance: each dancer's last dance with each other one is now (SR_RECENTLY_DANCE), and
+		// each gets the others' records (SMSG_SOCIALITY_PLAYERLOGIN adds or replaces a player of his list).
+		static void DancedTogether(List<Session> dancers)
+		{
+			uint now = World.Now();
+			foreach (Session a in dancers)
+			{
+				foreach (Session b in dancers)
+				{
+					if (a == b || a.Playing == null || b.Playing == null)
+						continue;
+					a.Playing.DancedAt[b.Playing.Guid] = now;
+					a.Send(a.Record(new Packet(Op.SMSG_SOCIALITY_PLAYERLOGIN), a.Playing, b.Playing));
+				}
 			}
 		}
 

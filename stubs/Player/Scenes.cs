@@ -11,7 +11,7 @@ static class Scenes
 		{ "LoginScene", delegate { BuildScene(_enScene.LoginScene); } },
 		{ "GameLabby", BuildGameLabby },
 		{ "WaitingRoom", BuildWaitingRoom },
-		{ "DanceGame", delegate { BuildScene(_enScene.DanceGame); } },
+		{ "DanceGame", BuildDanceGame },
 		{ "Stand_alone", BuildStandAlone },
 	};
 
@@ -127,12 +127,8 @@ static class Scenes
 		Make("EnterSpace_Save", buttons3D.Inventory_Save).AddComponent<BoxCollider>();
 		Make("EnterSpace_Recover", buttons3D.Inventory_Revert).AddComponent<BoxCollider>();
 		GameObject camera = BuildScene(_enScene.GameLabby);
-		// The stamina bar, the connection icon (grey while not logged in) and the GPS report.
-		GameObject ui = GameObject.Find("PanelParent");
-		GameObject power = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Prefab_UIs/PhysicalPowerBar"));
-		power.name = "PhysicalPowerBar";
-		power.transform.parent = ui.transform;
-		GameObject icon = Make("DisconnectedIcon", ui);
+		// The connection icon (grey while not logged in) and the GPS report.
+		GameObject icon = Make("DisconnectedIcon", GameObject.Find("PanelParent"));
 		icon.AddComponent<UISlicedSprite>().spriteName = "connected";
 		icon.AddComponent<SetDisconnectedIcon>();
 		Make("GPSManager", null).AddComponent<GPSManager>();
@@ -151,6 +147,32 @@ static class Scenes
 		GameObject room = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/WaitingRoom/WaitingRoomUI"));
 		room.name = "WaitingRoomUI";
 		room.transform.parent = ui.transform;
+	}
+
+	// A room's dance: as the solo dance (the song clock and the song, the stage, the dance UI), with the room's
+	// dancers on the stance points of the mode (gsStanceMananger) and, beside them, the romantic partner's presses
+	// (RomanticNetData), the romantic show time (PlayerShowTime, RomanticDance) and the dating mode's pick, arrows
+	// and moves; the 3D camera stands under Game/Cameras, where the dating mode's pick looks for it.
+	static void BuildDanceGame()
+	{
+		GameObject camera = BuildScene(_enScene.DanceGame);
+		camera.transform.parent = Make("Cameras", GameObject.Find("Game")).transform;
+		Make("DanceMonitoring", null).AddComponent<dgDanceMonitoringContol>();
+		GameObject dancers = GameObject.Find("Game/Dancers");
+		dancers.AddComponent<gsStanceMananger>();
+		dancers.AddComponent<RomanticNetData>();
+		dancers.AddComponent<RomanticDance>();
+		dancers.AddComponent<PlayerShowTime>();
+		dancers.AddComponent<AppointmentSelectedPartner>();
+		dancers.AddComponent<AppointmentDrawArrows>();
+		dancers.AddComponent<AppointmentMove>();
+		GameObject dance = Make("Dance", null);
+		dance.AddComponent<uTimer>();
+		dance.AddComponent<dgMusicController>();
+		Make("Stage", null).AddComponent<dgSceneManager>();
+		GameObject ui = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/DanceGame/DanceUI"));
+		ui.name = "DanceUI";
+		ui.transform.parent = GameObject.Find("PanelParent").transform;
 	}
 
 	// The solo dance: the song clock and the song, the stage, the dancers' places and the dance UI

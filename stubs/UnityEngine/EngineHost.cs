@@ -108,6 +108,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			PlayerPrefs.Forget();
 			Input.SetMouse(Vector3.zero, false);   // no button left held from before
+			Input.SetTouches();                     // nor a finger
 			Random.Reset();
 			Input.EndFrame();
 		}

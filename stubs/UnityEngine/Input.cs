@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (mouse state set by the host, no touches, no keys), Touch, KeyCode and the location service.
+// Stand-in for the Unity engine: Input (mouse state and touches set by the host, no keys), Touch, KeyCode and the location service.
 using System;
 
 namespace UnityEngine
@@ -46,12 +46,23 @@ namespace UnityEngine
 		// "Mouse X", "Mouse Y", "Mouse ScrollWheel" and every other axis rest at 0.
 		public static float GetAxis(string axisName) { return 0f; }
 
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return s_noTouches; } }
+		// Not in the engine's API: the fingers on the screen, as the host sets them (none until it does);
+		// they stay as set, phases included, until the host sets them again.
+		public static void SetTouches(params Touch[] fingers)
+		{
+			s_touches = fingers ?? s_noTouches;
+		}
+
+		static Touch[] s_touches = s_noTouches;
+
+		public static int touchCount { get { return s_touches.Length; } }
+		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 
 		public static Touch GetTouch(int index)
 		{
-			throw new ArgumentException("Index out of bounds.");
+			if (index < 0 || index >= s_touches.Length)
+				throw new ArgumentException("Index out of bounds.");
+			return s_touches[index];
 		}
 
 		public static LocationService location { get { return s_location; } }
@@ -66,9 +77,18 @@ namespace UnityEngine
 		Canceled = 4,
 	}
 
-	// A finger on the screen; this player reports none.
+	// A finger on the screen; this player reports none unless the host sets them (Input.SetTouches).
 	public struct Touch
 	{
+		// Not in the engine's API: the host makes the fingers it reports.
+		public Touch(int fingerId, Vector2 position, TouchPhase phase)
+		{
+			this.fingerId = fingerId;
+			this.position = position;
+			deltaPosition = Vector2.zero;
+			this.phase = phase;
+		}
+
 		public int fingerId { get; }
 		public Vector2 position { get; }
 		public Vector2 deltaPosition { get; }
@@ -113,13 +133,15 @@ namespace UnityEngine
 	}
 
 	// The location service of a desktop player: the user never enabled it, so it never runs, unless the
-	// setting DEVICE_LOCATION = "latitude,longitude" gives the device a place: then it is enabled and
-	// starts at once with that fix.
+	// setting DEVICE_LOCATION = "latitude,longitude" gives the device a place: then it is enabled and,
+	// like a phone's GPS, has its fix a few seconds (FIX_SECONDS of game time) after Start.
 	public class LocationService
 	{
 		public const string LOCATION_SETTING = "DEVICE_LOCATION";
+		public const float FIX_SECONDS = 5f;
 
 		LocationServiceStatus m_status = LocationServiceStatus.Stopped;
+		float m_started;
 
 		static string[] Fix()
 		{
@@ -129,7 +151,16 @@ namespace UnityEngine
 		}
 
 		public bool isEnabledByUser { get { return Fix() != null; } }
-		public LocationServiceStatus status { get { return m_status; } }
+
+		public LocationServiceStatus status
+		{
+			get
+			{
+				if (m_status == LocationServiceStatus.Initializing && Time.time - m_started >= FIX_SECONDS)
+					m_status = LocationServiceStatus.Running;
+				return m_status;
+			}
+		}
 
 		public LocationInfo lastData
 		{
@@ -137,7 +168,7 @@ namespace UnityEngine
 			{
 				string[] fix = Fix();
 				LocationInfo info = new LocationInfo();
-				if (fix != null && m_status == LocationServiceStatus.Running)
+				if (fix != null && status == LocationServiceStatus.Running)
 				{
 					info.latitude = float.Parse(fix[0], System.Globalization.CultureInfo.InvariantCulture);
 					info.longitude = float.Parse(fix[1], System.Globalization.CultureInfo.InvariantCulture);
@@ -146,7 +177,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void Start() { m_status = Fix() != null ? LocationServiceStatus.Running : LocationServiceStatus.Failed; }
+		public void Start()
+		{
+			m_status = Fix() != null ? LocationServiceStatus.Initializing : LocationServiceStatus.Failed;
+			m_started = Time.time;
+		}
+
 		public void Stop() { m_status = LocationServiceStatus.Stopped; }
 	}
 }

@@ -257,11 +257,12 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		// The layers the game names; any other name is unknown (-1).
+		// The layers the game names; any other name is unknown (-1). Device3D is the characters' layer 30
+		// (GameMain puts them there), which the taps on the scene test for the dancers and the floor.
 		static readonly Dictionary<string, int> s_layers = new Dictionary<string, int>
 		{
 			{ "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
-			{ "Device3D", 8 },
+			{ "Device3D", 30 },
 		};
 
 		int m_mask;

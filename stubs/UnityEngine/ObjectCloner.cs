@@ -77,8 +77,9 @@ namespace UnityEngine
 		}
 
 		// The class's own fields down to the engine's base classes, public and private. Left as the constructor made them:
-		// [NonSerialized] and readonly fields, delegates, and collections other than arrays and List<T> (the engine
-		// would not save those in a prefab, and sharing them between copies would tie the copies together).
+		// [NonSerialized] and readonly fields, delegates, collections other than arrays and List<T>, and objects of
+		// plain classes not marked [Serializable] (the engine would not save those in a prefab, and sharing them
+		// between copies would tie the copies together).
 		static FieldInfo[] CopiedFields(Type type)
 		{
 			FieldInfo[] found;
@@ -105,6 +106,8 @@ namespace UnityEngine
 				return false;
 			if (typeof(Object).IsAssignableFrom(type) || type.IsArray || type == typeof(string) || IsList(type))
 				return true;
+			if (type.IsClass && !type.IsDefined(typeof(SerializableAttribute), false))
+				return false;
 			return !typeof(IEnumerable).IsAssignableFrom(type);
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: prefab views, JSON files under Resources that describe a GameObject template.
-//   { "name": "Panel", "active": true, "components": { "ClassName": { "field": value, ... }, "Transform": { ... } },
+//   { "name": "Panel", "active": true, "layer": 0, "components": { "ClassName": { "field": value, ... }, "Transform": { ... } },
 //     "children": [ { ... } ] }
 // A component key may carry a "#suffix" to put two components of one class on an object ("UIButtonMessage#2").
 // Fields by name (public or [SerializeField]), else a public settable property. Values: numbers, strings, bools,
@@ -69,6 +69,8 @@ namespace UnityEngine
 			}
 			if (e.TryGetProperty("active", out value))
 				go.m_activeSelf = value.GetBoolean();
+			if (e.TryGetProperty("layer", out value))
+				go.layer = value.GetInt32();
 			if (e.TryGetProperty("components", out value))
 			{
 				foreach (JsonProperty p in value.EnumerateObject())

@@ -55,6 +55,8 @@ static class Host
 		tDataLib.ClearData();
 		GameMain.sIsLogin = false;
 		GameMain.sConnectedToServer = false;
+		GameMain.sPhoneInvalid = false;      // and no connection yet: a change of network then tells none (wifi_3g_status_change)
+		typeof(GameNetWork).GetField("clientHelper", hidden).SetValue(null, null);
 		GameMain.sIsShowRoomList = false;
 		glButtonsEvents.ClearGameData = false;
 		GameData.instance.sOpenPracticePanel = false;
@@ -62,5 +64,6 @@ static class Host
 		GameData.instance.sMusicDiffTyep = MusicDiffType.EASY;
 		dgDefine.IsPushMap = false;
 		dgDefine.IdanceModel = IsDanceModel.NetWork_Dance;   // its start value; a solo dance leaves Local_Dance
+		gStaticVarNew.instance.sDanceMode = DanceMode.kVisualPad;   // its start value; the dance-mode tests set others
 	}
 }

@@ -92,7 +92,7 @@ public class SocialTests
 	}
 
 	// A new run of the player online, into the lobby as a new guest with this role, logged in.
-	static Role QuickStartAs(ServerTests.Online online, string name)
+	static GameServer.Role QuickStartAs(ServerTests.Online online, string name)
 	{
 		Host.BootFresh(offline: false);
 		Click("PanelParent/LoginPanel/QuickStart");
@@ -105,7 +105,17 @@ public class SocialTests
 			return online.Server.World.Find(dLocalAccountList.getInstance().getDefaultAccount().m_account).Role;
 	}
 
-	static bool Follows(ServerTests.Online online, Role who, uint guid)
+	// A new run offline, into the lobby with a new role (the account whose folder keeps the mail).
+	static void OfflineLobby()
+	{
+		Host.BootFresh(offline: true);
+		Click("PanelParent/LoginPanel/QuickStart");
+		EngineHost.RunFor(1f);
+		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = "舞王阿杰";
+		Click("PanelParent/CreateRolePanel/Submit");
+	}
+
+	static bool Follows(ServerTests.Online online, GameServer.Role who, uint guid)
 	{
 		lock (online.Server.World)
 			return who.Follows.ContainsKey(guid);
@@ -117,7 +127,7 @@ public class SocialTests
 		using (ServerTests.Online online = new ServerTests.Online())
 		using (Peer peer = new Peer(online.Server, "dancer02", "小乙"))
 		{
-			Role me = QuickStartAs(online, "舞王阿杰");
+			GameServer.Role me = QuickStartAs(online, "舞王阿杰");
 
 			Click("PanelParent/LobbyPanel/Friend");
 			Assert.Equal(LanguageUtil.getText("online_at_present"), Text(Friends + "biaoti_temp_label"));
@@ -155,7 +165,7 @@ public class SocialTests
 		using (ServerTests.Online online = new ServerTests.Online())
 		using (Peer peer = new Peer(online.Server, "dancer02", "小乙"))
 		{
-			Role me = QuickStartAs(online, "舞王阿杰");
+			GameServer.Role me = QuickStartAs(online, "舞王阿杰");
 			for (int i = 1; i <= 12; i++)
 				peer.Send(new Packet(Op.CMSG_CHAT).U8((byte)csLobbyLib.Type.kSpecialChannel).Str("[ff0000]第" + i + "句[-]"));
 			Assert.True(RunUntil(() => csLobbyLib.getInstance().msgList(csLobbyLib.Type.kChannel).Count == 12));
@@ -194,13 +204,14 @@ public class SocialTests
 	[InlineData("大家好", "大家好")]
 	public void TheLoudspeakerStarsFilteredWords(string typed, string sent)
 	{
+		Host.Boot(offline: true);
 		Assert.Equal(sent, FilterWordLibrary.getInstance().replaceWith('*', typed));
 	}
 
 	[Fact]
 	public void TheMailFileKeepsTheLast50OfEachPartnerAndReadsBackAsWritten()
 	{
-		Host.BootFresh(offline: true);
+		OfflineLobby();
 		csFriendLib lib = csFriendLib.getInstance();
 		for (uint i = 1; i <= 60; i++)
 			lib.receive(7, csFriendLib.Type.kReceive, "小乙", "第" + i + "封", 1000 + i, i % 2 == 0);
@@ -225,11 +236,7 @@ public class SocialTests
 	[InlineData(10, CreateSocialityList.SoclialityListType.LT_ATTENTION)]
 	public void TheFriendsPanelOpensOnTheRecommendedListBelow10FollowsElseOnTheFollowList(int follows, CreateSocialityList.SoclialityListType opened)
 	{
-		Host.BootFresh(offline: true);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = "舞王阿杰";
-		Click("PanelParent/CreateRolePanel/Submit");
+		OfflineLobby();
 		Role role = GameMain.instance.GetLocalRoleData();
 		role.SocialityDic.Clear();
 		role.introduceFriendDic.Clear();
@@ -248,7 +255,7 @@ public class SocialTests
 	[Fact]
 	public void TheRecentListsPutTheLastDanceOrTheLastMailFirst()
 	{
-		Host.BootFresh(offline: true);
+		OfflineLobby();
 		Role role = GameMain.instance.GetLocalRoleData();
 		role.SocialityDic.Clear();
 		foreach (string name in new[] { "甲", "乙", "丙" })

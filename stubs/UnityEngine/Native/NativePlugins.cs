@@ -14,7 +14,7 @@ namespace Native
 	// NATIVE_PICKER_FILE names the image file the photo picker hands back (unset: nothing is picked).
 	// NATIVE_FB_FRIENDS = "id:name,id:name" are the signed-in user's Facebook friends (unset: none).
 	// Like a native plug-in, an answer reaches the game on a later frame by SendMessage to the
-	// receiving object. Everything else only logs a line.
+	// receiving object. The store's billing and a shared feed answer too (below); everything else only logs a line.
 	public static class NativePlugins
 	{
 		public const string SIGNIN_USER_SETTING = "NATIVE_SIGNIN_USER";
