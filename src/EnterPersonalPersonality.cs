@@ -35,6 +35,11 @@ public class EnterPersonalPersonality : MonoBehaviour
     void Start()
     {
         ResetButtons();
+
+        //hidden mainActor.
+        GameObject mainActor = GameMain.instance.m_localCharGameObject;
+        if (mainActor)
+            mainActor.transform.localPosition = new Vector3(1000, 1000, 1000);
     }
 
     //重置按钮显示及状态

@@ -91,6 +91,18 @@ public class pMananger : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Moves the local avatar out of view so that only the other player's avatar, placed near the
+	/// origin, shows on the profile stage.
+	/// </summary>
+	void Awake () {
+		GameObject obj = GameMain.instance.m_localCharGameObject;
+		if(obj)
+		{
+			obj.transform.localPosition = new Vector3(1000.0f, 1000.0f, 1000.0f);
+		}
+	}
+
     /// <summary>
     /// isSelf is set by comparing names, so Initialize must run before any handler that checks
     /// isSelf to hide the local player in the visitor list or to update the edit widgets.

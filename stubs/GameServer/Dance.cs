@@ -3,6 +3,7 @@
 // taken from what the clients send; the room and its members are Rooms.cs's.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 
@@ -29,8 +30,20 @@ namespace GameServer
 			{
 				lock (m_world)
 				{
-					if (room.Dancing && room.Members.Count > 0)
-						ToRoom(room, start);
+					foreach (Session m in room.Dancing ? room.Members.ToArray() : new Session[0])
+					{
+						try
+						{
+							m.Send(start);
+						}
+						catch (IOException)
+						{
+							// its connection is closing: its session leaves the room (this is no handler's thread)
+						}
+						catch (ObjectDisposedException)
+						{
+						}
+					}
 				}
 			}, null, Math.Max(0, m_world.Settings.Int("dance_start_delay")) * 1000, Timeout.Infinite);
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
@@ -139,6 +138,14 @@ public class MultiDanceTests
 		EngineHost.RunFor(0.5f);
 	}
 
+	// The master starts: the room locks, and a second later both dancers are on the stage.
+	static void StartDance(Peer master)
+	{
+		master.Send(new Packet(Op.CMSG_ROOM_START));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "DanceGame"));
+		EngineHost.RunFor(0.1f);
+	}
+
 	[Fact]
 	public void TheMastersStartTakesBothToTheStageAndTheirHitsAndScoresPassBetweenThem()
 	{
@@ -148,11 +155,9 @@ public class MultiDanceTests
 			QuickStartAs("舞王阿杰");
 			JoinPeersRoom(master, 1);
 
-			master.Send(new Packet(Op.CMSG_ROOM_START));
+			StartDance(master);
 			Packet start = master.Next(Op.SMSG_AUTO_START_DANCE);
 			Assert.Equal((1, 1, 1), (start.ReadI32(), start.ReadU8(), start.ReadI32()));    // song, hot dance, stage
-			Assert.True(RunUntil(() => Application.loadedLevelName == "DanceGame"));
-			EngineHost.RunFor(0.1f);
 			uint me = GameMain.instance.m_localCharGUID;
 			Assert.Equal(new Vector3(-1.5f, 0f, -1f), gsStanceMananger.sInstance.GetPlayer(me).transform.position);
 			Assert.Equal(Vector3.zero, gsStanceMananger.sInstance.GetPlayer(master.Guid).transform.position);   // the master leads
@@ -189,7 +194,6 @@ public class MultiDanceTests
 				Assert.Equal(16, online.Server.World.FindRole(me).Exp);
 			}
 			Assert.True(RunUntil(() => Text(Room + "Header/Count") == "2/6"));
-			EngineHost.RunFor(3f);
 		}
 	}
 
@@ -204,9 +208,7 @@ public class MultiDanceTests
 		{
 			QuickStartAs("舞王阿杰", male: true);
 			JoinPeersRoom(master, 2, 2);
-			master.Send(new Packet(Op.CMSG_ROOM_START));
-			Assert.True(RunUntil(() => Application.loadedLevelName == "DanceGame"));
-			EngineHost.RunFor(0.1f);
+			StartDance(master);
 			uint me = GameMain.instance.m_localCharGUID;
 			Assert.Equal(master.Guid, gsStanceMananger.sInstance.GetPartnerGUIDByGUID(me));
 			Assert.Equal(new Vector3(-3.6f, 0f, 0f), gsStanceMananger.sInstance.GetPlayer(me).transform.position);   // team 1's male
@@ -269,9 +271,7 @@ public class MultiDanceTests
 		{
 			QuickStartAs("舞王阿杰", male: true);
 			JoinPeersRoom(master, 3, 2);
-			master.Send(new Packet(Op.CMSG_ROOM_START));
-			Assert.True(RunUntil(() => Application.loadedLevelName == "DanceGame"));
-			EngineHost.RunFor(0.1f);
+			StartDance(master);
 			uint me = GameMain.instance.m_localCharGUID;
 
 			RunTo(5.6f);
@@ -396,5 +396,6 @@ public class MultiDanceTests
 		UILabel[] labels = panel.GetComponentsInChildren<UILabel>();
 		Assert.Equal(new[] { "p3", "200", "p4", "100", team.ToString() }, labels.Select(l => l.text));
 		Assert.Equal(team, gStaticVarNew.instance.sTeamInfoList[1].m_teamScore);
+		gStaticFun.clearPlayer();
 	}
 }
