@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Solo;
 
 /// <summary>
 /// The other dance modes (issue 8) on song01 (120 BPM): tap lanes (Resources/Configs/song01_tap.xml: taps in
@@ -243,24 +244,6 @@ public class DanceModeTests
 		return counts;
 	}
 
-	// A new player, offline, in the lobby.
-	static void EnterLobby()
-	{
-		Host.BootFresh(offline: true);
-		Click("PanelParent/LoginPanel/QuickStart");
-		if (GameObject.Find("PanelParent/CreateRolePanel/Submit") != null)
-			Click("PanelParent/CreateRolePanel/Submit");
-	}
-
-	// Song01 from the free-play list, the way a player starts it (GameMain.OnSelecteMusic: the visual pad).
-	static void StartSong01()
-	{
-		EnterLobby();
-		Click("PanelParent/LobbyPanel/Practice");
-		Click("PanelParent/LocalMusicPanel/MusicPanel/LocalMusicItem(Clone)0");
-		Click("PanelParent/MusicInfoPanel_new/Play");
-	}
-
 	// Song01 in the solo dance scene in the given mode: OnSelecteMusic's settings with that mode, the mode's chart.
 	static void StartMode(DanceMode mode)
 	{
@@ -274,26 +257,6 @@ public class DanceModeTests
 		gStaticVarNew.instance.sDgBackgroundID = -1;
 		GameMain.instance.LoadGestureConfig(1);
 		GameMain.instance.ChangeScene(_enScene.Stand_alone);
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no " + path);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		if (go != null && go.activeInHierarchy)
-		{
-			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		}
-		EngineHost.RunFor(1f);
-	}
-
-	static void RunTo(float songTime)
-	{
-		while (uTimer.instance.timer < songTime - 0.001f)
-			EngineHost.RunFrame();
 	}
 
 	static void Press(string lane, float at)

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Solo;
 
 /// <summary>
 /// Songs and the solo dance (issue 6): the free-play list, a song played in RingStar with presses at
@@ -234,43 +235,6 @@ public class DanceTests
 
 	// ---- helpers ----
 
-	// A new player, offline, in the lobby: a fresh run of the game with no saved files.
-	static void EnterLobby()
-	{
-		Host.BootFresh(offline: true);
-		Click("PanelParent/LoginPanel/QuickStart");
-		if (GameObject.Find("PanelParent/CreateRolePanel/Submit") != null)
-			Click("PanelParent/CreateRolePanel/Submit");
-	}
-
-	static void StartSong01()
-	{
-		EnterLobby();
-		Click("PanelParent/LobbyPanel/Practice");
-		Click("PanelParent/LocalMusicPanel/MusicPanel/LocalMusicItem(Clone)0");
-		Click(Info + "Play");
-	}
-
-	// As the player's click: press, a frame, release and click, then a second of frames.
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no " + path);
-		Click(go);
-	}
-
-	static void Click(GameObject go)
-	{
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		if (go != null && go.activeInHierarchy)
-		{
-			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		}
-		EngineHost.RunFor(1f);
-	}
-
 	// The first active object of that name under the UI root.
 	static GameObject Named(string name)
 	{
@@ -288,12 +252,6 @@ public class DanceTests
 		GameObject go = GameObject.Find(path);
 		Assert.True(go != null, "no " + path);
 		return go.GetComponent<UILabel>().text;
-	}
-
-	static void RunTo(float songTime)
-	{
-		while (uTimer.instance.timer < songTime - 0.001f)
-			EngineHost.RunFrame();
 	}
 
 	static GameObject Note(string path)

@@ -1,10 +1,13 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts the game in the engine stand-in the way the player does: its paths, its scene table.</summary>
+/// <summary>Starts the game in the engine stand-in the way the player does: its paths, its scene table; and the
+/// player's hands on it (clicks, typing, quick start), which the tests take with <c>using static Host</c>.</summary>
 static class Host
 {
 	static bool sReady;
@@ -65,5 +68,157 @@ static class Host
 		dgDefine.IsPushMap = false;
 		dgDefine.IdanceModel = IsDanceModel.NetWork_Dance;   // its start value; a solo dance leaves Local_Dance
 		gStaticVarNew.instance.sDanceMode = DanceMode.kVisualPad;   // its start value; the dance-mode tests set others
+	}
+
+	// ---- the player's hands ----
+
+	// Frames, with real time for the socket threads between them (pause, in milliseconds), until done or the time is up.
+	public static bool RunUntil(Func<bool> done, float seconds = 10f, int pause = 5)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!done() && DateTime.UtcNow < end)
+		{
+			EngineHost.RunFrame();
+			Thread.Sleep(pause);
+		}
+		return done();
+	}
+
+	public static void Click(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, "no active " + path);
+		Click(go);
+	}
+
+	// Like the player's click: press, a frame, release and click; then a little game time.
+	public static void Click(GameObject go)
+	{
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.RunFrame();
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		EngineHost.RunFor(0.2f);
+	}
+
+	public static void Type(string path, string text)
+	{
+		GameObject.Find(path).GetComponent<UIInput>().text = text;
+	}
+
+	// The label's text, or null when no such object is active.
+	public static string Text(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	// Quick start on the login panel: to the role panel of a new guest, or the lobby of a known one.
+	public static void QuickStart()
+	{
+		Click("PanelParent/LoginPanel/QuickStart");
+		EngineHost.RunFor(1f);
+	}
+
+	// A new run of the player online: quick start, to the role panel of a new guest.
+	public static void QuickStartOnline()
+	{
+		BootFresh(offline: false);
+		QuickStart();
+	}
+
+	// ... and a role named so (male, or the panel's female), until glLogin has logged the guest in in the lobby.
+	// pause: RunUntil's, between the frames.
+	public static void NewGuestOnline(string name, bool male = false, int pause = 5)
+	{
+		QuickStartOnline();
+		if (male)
+			Click("PanelParent/CreateRolePanel/Male");
+		Type("PanelParent/CreateRolePanel/NameInput", name);
+		Click("PanelParent/CreateRolePanel/Submit");
+		Assert.True(RunUntil(() => GameMain.sIsLogin, pause: pause));
+	}
+
+	// A new guest online, in the lobby as this name.
+	public static void Login(string name)
+	{
+		NewGuestOnline(name);
+		EngineHost.RunFor(0.3f);
+	}
+
+	// ... and the guest's role on the server.
+	public static GameServer.Role QuickStartAs(ServerTests.Online online, string name)
+	{
+		Login(name);
+		lock (online.Server.World)
+			return online.Server.World.Find(dLocalAccountList.getInstance().getDefaultAccount().m_account).Role;
+	}
+
+	// The same guest's next run of the player, straight into the lobby.
+	public static void Relogin(int pause = 5)
+	{
+		Boot(offline: false);
+		Click("PanelParent/LoginPanel/QuickStart");
+		Assert.True(RunUntil(() => GameMain.sIsLogin, pause: pause));
+		EngineHost.RunFor(0.3f);
+	}
+
+	// A new guest with this role, then the next run of the player online, logged in in the lobby (the lobby's
+	// model of the run that made the role keeps the guid it had before the login, 0).
+	public static void SecondRunAs(string name, bool male = false, int pause = 5)
+	{
+		NewGuestOnline(name, male, pause);
+		GameNetWork.Release();
+		Assert.True(RunUntil(() => !GameMain.sConnectedToServer, pause: pause));
+		Relogin(pause);
+	}
+}
+
+/// <summary>The solo dance's hands (DanceTests, DanceModeTests): clicks that give the scene a second, offline starts.</summary>
+static class Solo
+{
+	// As the player's click: press, a frame, release and click, then a second of frames.
+	public static void Click(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, "no " + path);
+		Click(go);
+	}
+
+	public static void Click(GameObject go)
+	{
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.RunFrame();
+		if (go != null && go.activeInHierarchy)
+		{
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+		EngineHost.RunFor(1f);
+	}
+
+	// A new player, offline, in the lobby: a fresh run of the game with no saved files.
+	public static void EnterLobby()
+	{
+		Host.BootFresh(offline: true);
+		Click("PanelParent/LoginPanel/QuickStart");
+		if (GameObject.Find("PanelParent/CreateRolePanel/Submit") != null)
+			Click("PanelParent/CreateRolePanel/Submit");
+	}
+
+	// Song01 from the free-play list, the way a player starts it (GameMain.OnSelecteMusic: the visual pad).
+	public static void StartSong01()
+	{
+		EnterLobby();
+		Click("PanelParent/LobbyPanel/Practice");
+		Click("PanelParent/LocalMusicPanel/MusicPanel/LocalMusicItem(Clone)0");
+		Click("PanelParent/MusicInfoPanel_new/Play");
+	}
+
+	// Frames until the song's clock reaches that time.
+	public static void RunTo(float songTime)
+	{
+		while (uTimer.instance.timer < songTime - 0.001f)
+			EngineHost.RunFrame();
 	}
 }

@@ -1,31 +1,14 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>Quick start offline into the lobby: the guest account, a new role, the lobby menu.</summary>
 public class LobbyTests
 {
-	// Like the player's click: press, a frame, release and click; then a little game time.
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFor(0.2f);
-	}
-
-	static void QuickStart()
-	{
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-	}
-
 	static void SubmitName(string name)
 	{
-		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = name;
+		Type("PanelParent/CreateRolePanel/NameInput", name);
 		Click("PanelParent/CreateRolePanel/Submit");
 	}
 

@@ -1,9 +1,8 @@
-using System;
-using System.Threading;
 using GameServer;
 using SRole = GameServer.Role;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>The mall and the bag against the stand-in server (stubs/GameServer/Mall.cs): buying one item or the
 /// tried-on outfit, wishes and gifts, trying on, saving, using and dropping what the bag holds.</summary>
@@ -14,28 +13,6 @@ public class MallTests
 	const string Buy = "PanelParent/BuyItemPanel/";
 	const string Box = "PanelParent/MallImagePanel/";
 	const uint Coat = 10031002, Trousers = 10041002, Flower = 30010004;   // a female role's mall (Configs/MallItems)
-
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		return done();
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFor(0.2f);
-	}
 
 	// A tap on a 3D button of the scene (EnterSpace_allBuy ...): the mouse goes down and up while rays hit it.
 	static void Tap(string name)
@@ -54,12 +31,6 @@ public class MallTests
 			EngineHost.RaycastHook = null;
 		}
 		EngineHost.RunFor(0.2f);
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
 	}
 
 	// Whether a tips panel or a message box shows the text.
@@ -87,12 +58,7 @@ public class MallTests
 	// A new guest online with a new (female) role, logged in, in the fitting room or the wardrobe of the lobby.
 	static SRole Enter(ServerTests.Online online, string room)
 	{
-		Host.BootFresh(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = "舞王阿杰";
-		Click("PanelParent/CreateRolePanel/Submit");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
+		NewGuestOnline("舞王阿杰");
 		EngineHost.RunFor(0.5f);
 		Click("PanelParent/LobbyPanel/" + room);
 		EngineHost.RunFor(0.5f);

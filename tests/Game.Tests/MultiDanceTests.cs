@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using System.Net.Sockets;
 using System.Threading;
 using GameServer;
 using mobileClientSim;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>
 /// The multiplayer dance (issue 7) against the stand-in server: the master's start, the live hits and scores,
@@ -18,75 +18,10 @@ public class MultiDanceTests
 	const string Notes = "RingStar(Clone)/Notes/";
 	const string RankRow = "PanelParent/DanceUI/GamePanel/Normal/Rank/ScoreRankItem(Clone)/";
 
-	// Another player on another device: a plain client of the game server, logged in with a role of its own.
-	sealed class Peer : IDisposable
-	{
-		readonly TcpClient m_client;
-		readonly NetworkStream m_stream;
-		public readonly uint Guid;
-
-		public Peer(Server server, string account, string role, byte sex)
-		{
-			lock (server.World)
-			{
-				Account a = server.World.AddAccount(account, "abc123", true);
-				a.Role = server.World.NewRole(role, "", 1, sex, 1);
-				Guid = a.Role.Guid;
-			}
-			m_client = new TcpClient("127.0.0.1", server.GamePort);
-			m_stream = m_client.GetStream();
-			m_stream.ReadTimeout = 10000;
-			Send(new Packet(Op.CMSG_PREAUTH).Str(account).Str("abc123").U8(1));
-			Next(Op.SMSG_PREAUTH_READY);
-			Send(new Packet(Op.CMSG_AUTH).Str(account).Str("abc123"));
-			Next(Op.SMSG_SELECT_CHAR);
-			Send(new Packet(Op.CMSG_ENTER_GAME).U8(0).U8(1).I64(0).U8(0));
-			Next(Op.SMSG_ENTER_LEVEL);
-		}
-
-		public void Send(Packet p)
-		{
-			byte[] frame = p.ToFrame();
-			m_stream.Write(frame, 0, frame.Length);
-		}
-
-		// The next message of that kind; the ones before it are dropped.
-		public Packet Next(Op op)
-		{
-			Packet p;
-			while ((p = Packet.ReadFrom(m_stream)) != null && p.Op != op)
-			{
-			}
-			Assert.NotNull(p);
-			return p;
-		}
-
-		public void Dispose()
-		{
-			m_client.Close();
-		}
-	}
-
+	// Host's RunUntil with 2 ms of real time between the frames (not its 5).
 	static bool RunUntil(Func<bool> done, float seconds = 10f)
 	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(2);
-		}
-		return done();
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFor(0.2f);
+		return Host.RunUntil(done, seconds, pause: 2);
 	}
 
 	static void RunTo(float songTime)
@@ -98,29 +33,11 @@ public class MultiDanceTests
 		}
 	}
 
-	static string Text(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
-
-	// A new guest with this role, logged in in the lobby (the second run of the player: see RoomTests).
+	// A new guest with this role, logged in in the lobby (the second run of the player: see RoomTests), with
+	// RunUntil's 2 ms.
 	static void QuickStartAs(string name, bool male = false)
 	{
-		Host.BootFresh(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-		if (male)
-			Click("PanelParent/CreateRolePanel/Male");
-		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = name;
-		Click("PanelParent/CreateRolePanel/Submit");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
-		GameNetWork.Release();
-		Assert.True(RunUntil(() => !GameMain.sConnectedToServer));
-		Host.Boot(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
-		EngineHost.RunFor(0.3f);
+		SecondRunAs(name, male, pause: 2);
 	}
 
 	// The peer makes a room of the mode with the song; the game joins it from the rooms' list and waits in it.
@@ -150,7 +67,7 @@ public class MultiDanceTests
 	public void TheMastersStartTakesBothToTheStageAndTheirHitsAndScoresPassBetweenThem()
 	{
 		using (ServerTests.Online online = new ServerTests.Online())
-		using (Peer master = new Peer(online.Server, "dancer01", "老舞者", 0))
+		using (Peer master = new Peer(online.Server, "dancer01", "老舞者", 0, readTimeout: 10000))
 		{
 			QuickStartAs("舞王阿杰");
 			JoinPeersRoom(master, 1);
@@ -204,7 +121,7 @@ public class MultiDanceTests
 	public void ARomanticCoupleSeesThePartnersPressesAndScoresAndShowTimeMovesThem()
 	{
 		using (ServerTests.Online online = new ServerTests.Online("start_music=2"))
-		using (Peer master = new Peer(online.Server, "dancer01", "小美", 1))
+		using (Peer master = new Peer(online.Server, "dancer01", "小美", 1, readTimeout: 10000))
 		{
 			QuickStartAs("舞王阿杰", male: true);
 			JoinPeersRoom(master, 2, 2);
@@ -267,7 +184,7 @@ public class MultiDanceTests
 	public void InTheDatingModeTheChoicesAreSentDrawnAfterTheCountdownAndTheDancersMove()
 	{
 		using (ServerTests.Online online = new ServerTests.Online("start_music=2"))
-		using (Peer master = new Peer(online.Server, "dancer01", "小美", 1))
+		using (Peer master = new Peer(online.Server, "dancer01", "小美", 1, readTimeout: 10000))
 		{
 			QuickStartAs("舞王阿杰", male: true);
 			JoinPeersRoom(master, 3, 2);
@@ -312,7 +229,7 @@ public class MultiDanceTests
 	public void InTheWaitingRoomATappedDancerIsHuggedWhenNearAndBothPlayTheMoveTheServerSends()
 	{
 		using (ServerTests.Online online = new ServerTests.Online())
-		using (Peer master = new Peer(online.Server, "dancer01", "小美", 1))
+		using (Peer master = new Peer(online.Server, "dancer01", "小美", 1, readTimeout: 10000))
 		{
 			QuickStartAs("舞王阿杰", male: true);
 			JoinPeersRoom(master, 1);

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using GameServer;
 using SRole = GameServer.Role;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>Profiles against the stand-in server (stubs/GameServer/Profiles.cs): a player's page, names,
 /// follows and flowers, portraits and head photos, the album, and the page's older content.</summary>
@@ -30,39 +30,6 @@ public class ProfileTests : IDisposable
 		m_online.Dispose();
 	}
 
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		return done();
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFor(0.2f);
-	}
-
-	static void Type(string path, string text)
-	{
-		GameObject.Find(path).GetComponent<UIInput>().text = text;
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
-
 	const string Page = "PanelParent/PersonalCenterPanelNew/";
 
 	// Another player, as his own device left him on the server.
@@ -79,27 +46,6 @@ public class ProfileTests : IDisposable
 	SRole Self
 	{
 		get { lock (m_server.World) return m_server.World.FindRole(GameMain.instance.m_localCharGUID); }
-	}
-
-	// A new guest online, in the lobby as this name.
-	static void Login(string name)
-	{
-		Host.BootFresh(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-		Type("PanelParent/CreateRolePanel/NameInput", name);
-		Click("PanelParent/CreateRolePanel/Submit");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
-		EngineHost.RunFor(0.3f);
-	}
-
-	// The same guest's next run of the player, straight into the lobby.
-	static void Relogin()
-	{
-		Host.Boot(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
-		EngineHost.RunFor(0.3f);
 	}
 
 	// Visit from a player's action popup (csOperationController.OnClickVisit), until the page has him.

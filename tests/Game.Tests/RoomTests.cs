@@ -1,94 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
-using System.Threading;
 using GameServer;
 using mobileClientSim;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>Channels, the rooms' list, creating and joining rooms and the waiting room, against the stand-in server.</summary>
 public class RoomTests
 {
 	const string Room = "PanelParent/WaitingRoomUI/";
-
-	// Another player on another device: a plain client of the game server, logged in with a role of its own.
-	sealed class Peer : IDisposable
-	{
-		readonly TcpClient m_client;
-		readonly NetworkStream m_stream;
-		public readonly uint Guid;
-
-		public Peer(Server server, string account, string role, byte sex = 1)
-		{
-			lock (server.World)
-			{
-				Account a = server.World.AddAccount(account, "abc123", true);
-				a.Role = server.World.NewRole(role, "", 1, sex, 1);
-				Guid = a.Role.Guid;
-			}
-			m_client = new TcpClient("127.0.0.1", server.GamePort);
-			m_stream = m_client.GetStream();
-			m_stream.ReadTimeout = 5000;
-			Send(new Packet(Op.CMSG_PREAUTH).Str(account).Str("abc123").U8(1));
-			Next(Op.SMSG_PREAUTH_READY);
-			Send(new Packet(Op.CMSG_AUTH).Str(account).Str("abc123"));
-			Next(Op.SMSG_SELECT_CHAR);
-			Send(new Packet(Op.CMSG_ENTER_GAME).U8(0).U8(1).I64(0).U8(0));
-			Next(Op.SMSG_ENTER_LEVEL);
-		}
-
-		public void Send(Packet p)
-		{
-			byte[] frame = p.ToFrame();
-			m_stream.Write(frame, 0, frame.Length);
-		}
-
-		// The next message of that kind; the ones before it are dropped.
-		public Packet Next(Op op)
-		{
-			Packet p;
-			while ((p = Packet.ReadFrom(m_stream)) != null && p.Op != op)
-			{
-			}
-			Assert.NotNull(p);
-			return p;
-		}
-
-		public void Dispose()
-		{
-			m_client.Close();
-		}
-	}
-
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		return done();
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFor(0.2f);
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
 
 	// SMSG_UNIT_CREATE: u8 ready, u8 own, i16 x, y, z, u8 dir, u32 time, str name, str tips, u32 guid, ...
 	static uint UnitGuid(Packet p)
@@ -105,31 +27,13 @@ public class RoomTests
 		return p.ReadU32();
 	}
 
-	// A new guest with this role, then the next run of the player online, logged in in the lobby (the lobby's
-	// model of the run that made the role keeps the guid it had before the login, 0).
-	static void QuickStartAs(string name)
-	{
-		Host.BootFresh(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = name;
-		Click("PanelParent/CreateRolePanel/Submit");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
-		GameNetWork.Release();
-		Assert.True(RunUntil(() => !GameMain.sConnectedToServer));
-		Host.Boot(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
-		EngineHost.RunFor(0.3f);
-	}
-
 	[Fact]
 	public void ThePlayerSeesAnotherPlayersNewRoomJoinsItAndTheMasterStartsIt()
 	{
 		using (ServerTests.Online online = new ServerTests.Online())
 		using (Peer master = new Peer(online.Server, "dancer01", "老舞者"))
 		{
-			QuickStartAs("舞王阿杰");
+			SecondRunAs("舞王阿杰");
 			Click("PanelParent/LobbyPanel/GameLobby");
 			Assert.True(RunUntil(() => Text("PanelParent/RoomListPanel/Channel/Label") == "新手区:新手1"));
 
@@ -165,7 +69,7 @@ public class RoomTests
 		{
 			master.Send(new Packet(Op.CMSG_CREATE_ROOM).Str("老舞者的房间").U8(1).U32(1));
 			master.Next(Op.SMSG_ROOM_LEFT_TIME);       // the last of the room's entry
-			QuickStartAs("舞王阿杰");
+			SecondRunAs("舞王阿杰");
 			Click("PanelParent/LobbyPanel/GameLobby");
 			const string Row = "PanelParent/RoomListPanel/Rooms/UIRoomItem(Clone)/";
 			Assert.True(RunUntil(() => Text(Row + "Song") == "第一首歌"));
@@ -246,7 +150,7 @@ public class RoomTests
 		using (ServerTests.Online online = new ServerTests.Online())
 		using (Peer master = new Peer(online.Server, "dancer01", "老舞者"))
 		{
-			QuickStartAs("舞王阿杰");
+			SecondRunAs("舞王阿杰");
 			master.Send(new Packet(Op.CMSG_CREATE_ROOM).Str("老舞者的房间").U8(1).U32(1));
 			master.Next(Op.SMSG_ROOM_LEFT_TIME);       // the last of the room's entry
 			master.Send(new Packet(Op.CMSG_ROOM_INVITE_LIST));

@@ -8,6 +8,7 @@ using GameServer;
 using mobileClientSim;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>The game online against the stand-in servers (stubs/GameServer), started here on free ports.</summary>
 public class ServerTests
@@ -83,52 +84,10 @@ public class ServerTests
 		}
 	}
 
-	// Frames, with real time for the socket threads between them, until done or the time is up.
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		return done();
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFor(0.2f);
-	}
-
-	static void Type(string path, string text)
-	{
-		GameObject.Find(path).GetComponent<UIInput>().text = text;
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
-
-	// A new run of the player online: quick start, to the role panel of a new guest.
-	static void QuickStart()
-	{
-		Host.BootFresh(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-	}
-
-	// ... and a role named so: the lobby, where glLogin logs the guest in.
+	// A new run of the player online, quick start with a role named so: the lobby, where glLogin logs the guest in.
 	static void QuickStartAs(string name)
 	{
-		QuickStart();
+		QuickStartOnline();
 		Type("PanelParent/CreateRolePanel/NameInput", name);
 		Click("PanelParent/CreateRolePanel/Submit");
 	}
@@ -191,7 +150,7 @@ public class ServerTests
 		using (Online online = new Online())
 		{
 			AddAccount(online, "dancer01", "abc123", "老舞者");
-			QuickStart();
+			QuickStartOnline();
 			PanelManager.instance.ShowPanel("AccountLoginPanel");
 			EngineHost.RunFrame();
 			Type("PanelParent/AccountLoginPanel/Account", "dancer01");
@@ -227,7 +186,7 @@ public class ServerTests
 		using (Online online = new Online())
 		{
 			AddAccount(online, "dancer01", "abc123", "老舞者");
-			QuickStart();
+			QuickStartOnline();
 			PanelManager.instance.ShowPanel("AccountRegPanel");
 			EngineHost.RunFrame();
 			Type("PanelParent/AccountRegPanel/Account", name);

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>Friends, chat and mail: the friends panel and follows, lobby chat, private mail, player actions, sharing.</summary>
 public class SocialTests
@@ -14,104 +13,12 @@ public class SocialTests
 	const string Chat = "PanelParent/ChatSystemPanel/FullScreen/";
 	const string Friends = "PanelParent/Friend Panel/";
 
-	// A second player on another device: a plain client of the game server, logged in with a role of its own.
-	sealed class Peer : IDisposable
-	{
-		readonly TcpClient m_client;
-		readonly NetworkStream m_stream;
-		public readonly uint Guid;
-
-		public Peer(Server server, string account, string role)
-		{
-			lock (server.World)
-			{
-				Account a = server.World.AddAccount(account, "abc123", true);
-				a.Role = server.World.NewRole(role, "", 1, 1, 1);
-				Guid = a.Role.Guid;
-			}
-			m_client = new TcpClient("127.0.0.1", server.GamePort);
-			m_stream = m_client.GetStream();
-			m_stream.ReadTimeout = 5000;
-			Send(new Packet(Op.CMSG_PREAUTH).Str(account).Str("abc123").U8(1));
-			Next(Op.SMSG_PREAUTH_READY);
-			Send(new Packet((Op)10).Str(account).Str("abc123"));              // CMSG_AUTH
-			Next(Op.SMSG_SELECT_CHAR);
-			Send(new Packet(Op.CMSG_ENTER_GAME).U8(0).U8(1).I64(0).U8(0));
-			Next(Op.SMSG_INTRODUCE_FRIEND_LIST);
-		}
-
-		public void Send(Packet p)
-		{
-			byte[] frame = p.ToFrame();
-			m_stream.Write(frame, 0, frame.Length);
-		}
-
-		// The next message of that kind; the ones before it are dropped.
-		public Packet Next(Op op)
-		{
-			Packet p;
-			while ((p = Packet.ReadFrom(m_stream)) != null && p.Op != op)
-			{
-			}
-			Assert.NotNull(p);
-			return p;
-		}
-
-		public void Dispose()
-		{
-			m_client.Close();
-		}
-	}
-
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		return done();
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFor(0.2f);
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
-
-	// A new run of the player online, into the lobby as a new guest with this role, logged in.
-	static GameServer.Role QuickStartAs(ServerTests.Online online, string name)
-	{
-		Host.BootFresh(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = name;
-		Click("PanelParent/CreateRolePanel/Submit");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
-		EngineHost.RunFor(0.3f);
-		lock (online.Server.World)
-			return online.Server.World.Find(dLocalAccountList.getInstance().getDefaultAccount().m_account).Role;
-	}
-
 	// A new run offline, into the lobby with a new role (the account whose folder keeps the mail).
 	static void OfflineLobby()
 	{
 		Host.BootFresh(offline: true);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = "舞王阿杰";
+		QuickStart();
+		Type("PanelParent/CreateRolePanel/NameInput", "舞王阿杰");
 		Click("PanelParent/CreateRolePanel/Submit");
 	}
 
@@ -125,7 +32,7 @@ public class SocialTests
 	public void TheFriendsPanelRecommendsAnotherPlayerToFollowThenUnfollowsHimFromTheFollowListAfterTheConfirmBox()
 	{
 		using (ServerTests.Online online = new ServerTests.Online())
-		using (Peer peer = new Peer(online.Server, "dancer02", "小乙"))
+		using (Peer peer = new Peer(online.Server, "dancer02", "小乙", entered: Op.SMSG_INTRODUCE_FRIEND_LIST))
 		{
 			GameServer.Role me = QuickStartAs(online, "舞王阿杰");
 
@@ -163,7 +70,7 @@ public class SocialTests
 	public void AnotherPlayersLinesAndMailShowInTheChatAndTheThreadIsSavedOnPause()
 	{
 		using (ServerTests.Online online = new ServerTests.Online())
-		using (Peer peer = new Peer(online.Server, "dancer02", "小乙"))
+		using (Peer peer = new Peer(online.Server, "dancer02", "小乙", entered: Op.SMSG_INTRODUCE_FRIEND_LIST))
 		{
 			GameServer.Role me = QuickStartAs(online, "舞王阿杰");
 			for (int i = 1; i <= 12; i++)

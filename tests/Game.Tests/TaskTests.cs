@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using Native;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>
 /// Tasks, stamina, the in-app store and the lobby's small jobs (issue 12): today's tasks, progress from a
@@ -76,7 +76,7 @@ public class TaskTests
 			}
 			else
 			{
-				Assert.True(RunUntil(() => Label("PanelParent/TipsPanel/Label") == LanguageUtil.getText("notice_receive_outnumber")));
+				Assert.True(RunUntil(() => Text("PanelParent/TipsPanel/Label") == LanguageUtil.getText("notice_receive_outnumber")));
 				Assert.Equal(coins, role.BGold);
 			}
 			Assert.Equal(0, tDataLib.getInstance().m_singlePlayRecord.getPlayedCount());   // not sent again
@@ -218,7 +218,7 @@ public class TaskTests
 			{
 				account.m_physicalPower = 2;
 				Click("PanelParent/LobbyPanel/PhysicalPowerBar/GetMore");
-				Assert.Equal(string.Format(LanguageUtil.getText("power_buy_notice"), prices[i]), Label("PanelParent/MessageBoxPanel/content"));
+				Assert.Equal(string.Format(LanguageUtil.getText("power_buy_notice"), prices[i]), Text("PanelParent/MessageBoxPanel/content"));
 				long gold = role.Gold;
 				Click("PanelParent/MessageBoxPanel/btn_yes");
 
@@ -230,9 +230,9 @@ public class TaskTests
 
 			account.m_physicalPower = 2;
 			Assert.False(PhysicalPowerController.expend(5));                 // no refill left to offer
-			Assert.Equal(string.Format(LanguageUtil.getText("power_notice_not_enough"), 5), Label("PanelParent/MessageBoxPanel/content"));
+			Assert.Equal(string.Format(LanguageUtil.getText("power_notice_not_enough"), 5), Text("PanelParent/MessageBoxPanel/content"));
 			GameMain.instance.BuyPhysicalPowerFromServer();                  // the server counts too
-			Assert.True(RunUntil(() => Label("PanelParent/TipsPanel/Label") == LanguageUtil.getText("notice_power_out_number")));
+			Assert.True(RunUntil(() => Text("PanelParent/TipsPanel/Label") == LanguageUtil.getText("notice_power_out_number")));
 			Assert.Equal(2, account.m_physicalPower);
 		}
 	}
@@ -263,18 +263,18 @@ public class TaskTests
 			long gold = role.Gold;
 			PanelManager.instance.ShowPanel("PaymentPanelRoot");
 
-			Assert.True(RunUntil(() => Label("PanelParent/PaymentPanelRoot/Info") == LanguageUtil.getText("diamond_select")));
+			Assert.True(RunUntil(() => Text("PanelParent/PaymentPanelRoot/Info") == LanguageUtil.getText("diamond_select")));
 			Assert.True(online.Logged("a=getInventory&uid=" + role.Guid + "&locale=zh_cn"));
-			Assert.Equal("60钻石", Label("PanelParent/PaymentPanelRoot/List/diamond_60/Name"));
-			Assert.Equal("30", Label("PanelParent/PaymentPanelRoot/List/diamond_300/Price"));
+			Assert.Equal("60钻石", Text("PanelParent/PaymentPanelRoot/List/diamond_60/Name"));
+			Assert.Equal("30", Text("PanelParent/PaymentPanelRoot/List/diamond_300/Price"));
 
 			Click("PanelParent/PaymentPanelRoot/List/diamond_60");
-			Assert.Equal("unpaid: diamond_60", Label("PanelParent/PaymentPanelRoot/Dialog/Message"));
+			Assert.Equal("unpaid: diamond_60", Text("PanelParent/PaymentPanelRoot/Dialog/Message"));
 			NativePlugins.PurchaseAnswer = "paid";
 			try
 			{
 				Click("PanelParent/PaymentPanelRoot/List/diamond_300");
-				Assert.Equal("paid", Label("PanelParent/PaymentPanelRoot/Dialog/Message"));   // shown, nothing more
+				Assert.Equal("paid", Text("PanelParent/PaymentPanelRoot/Dialog/Message"));   // shown, nothing more
 			}
 			finally
 			{
@@ -321,7 +321,7 @@ public class TaskTests
 	{
 		Host.BootFresh(offline: true);
 		EngineHost.RunFor(0.6f);
-		Assert.Equal("30.00", Label("PanelParent/LoadingPanel/FPS"));    // averaged over half a second
+		Assert.Equal("30.00", Text("PanelParent/LoadingPanel/FPS"));    // averaged over half a second
 		Click("PanelParent/LoginPanel/QuickStart");
 		Click("PanelParent/CreateRolePanel/Submit");
 
@@ -333,7 +333,7 @@ public class TaskTests
 		Assert.False(PanelManager.instance.IsPanelShowing("WaitingPanel"));   // timed out
 
 		ProErrorCodes.PushMessage(LanguageUtil.getText("error_panel"));
-		Assert.Equal("界面不存在", Label("ErrorCodeTips/Camera/Anchor/UnlockPanel/NeedMoney"));
+		Assert.Equal("界面不存在", Text("ErrorCodeTips/Camera/Anchor/UnlockPanel/NeedMoney"));
 		Input.SetMouse(Vector3.zero, true);                              // any tap hides it
 		EngineHost.RunFrame();
 		Input.SetMouse(Vector3.zero, false);
@@ -380,20 +380,6 @@ public class TaskTests
 		Click("PanelParent/CreateRolePanel/Submit");
 	}
 
-	// A new run of the player online, into the lobby as a new guest with this role, logged in.
-	static GameServer.Role QuickStartAs(ServerTests.Online online, string name)
-	{
-		Host.BootFresh(offline: false);
-		Click("PanelParent/LoginPanel/QuickStart");
-		EngineHost.RunFor(1f);
-		GameObject.Find("PanelParent/CreateRolePanel/NameInput").GetComponent<UIInput>().text = name;
-		Click("PanelParent/CreateRolePanel/Submit");
-		Assert.True(RunUntil(() => GameMain.sIsLogin));
-		EngineHost.RunFor(0.3f);
-		lock (online.Server.World)
-			return online.Server.World.Find(dLocalAccountList.getInstance().getDefaultAccount().m_account).Role;
-	}
-
 	static bool Saved(ServerTests.Online online, GameServer.Role role, uint id, Func<GameServer.TaskRecord, bool> test)
 	{
 		lock (online.Server.World)
@@ -408,40 +394,5 @@ public class TaskTests
 	static tTaskItemController Row(Transform rows, int i)
 	{
 		return rows.GetChild(i).GetComponent<tTaskItemController>();
-	}
-
-	// Frames, with real time for the socket threads between them, until done or the time is up.
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done() && DateTime.UtcNow < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		return done();
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		Click(go);
-	}
-
-	// As the player's click: press, a frame, release and click, then a little game time.
-	static void Click(GameObject go)
-	{
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFrame();
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineHost.RunFor(0.2f);
-	}
-
-	static string Label(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
 	}
 }
