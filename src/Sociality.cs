@@ -86,11 +86,10 @@ public class Sociality
 		UpdateSocialityList();
 	}
 
+	// The same record as a login's: added or replaced.
 	public static void Handle_Sociality_Attention_Update(ref LorbeVioBuffer msg, ref Role role)
 	{
-		SocialityInfo info = ReadSocialityInfo(msg);
-		role.SocialityDic[info.name] = info;
-		UpdateSocialityList();
+		Handle_Sociality_PlayerLogin(ref msg, ref role);
 	}
 
 	/// <summary>
