@@ -65,7 +65,9 @@ namespace GameServer
 		}
 
 		// str name, u32 item, u8 time: the buyer pays one of the item (or its rental), the named player gets it and
-		// it leaves his wishes (SMSG_ITEM_GAIN and SMSG_WISH_LIST to him, when connected).
+		// it leaves his wishes (SMSG_ITEM_GAIN and SMSG_WISH_LIST to him, when connected). Refused with
+		// ER_Wishes_no_Exist when the item is not on his wishes (any more), ER_Wishes_YouHavePermanent when he owns
+		// it for good.
 		static void FulfilWish(Session s, Packet p)
 		{
 			Role r = s.Playing;
@@ -80,6 +82,10 @@ namespace GameServer
 				s.Error(ErrorCode.ER_Player_no_Exist);
 			else if (row == null)
 				s.Error(ErrorCode.CR_NoExistMallItem);
+			else if (!to.Wishes.Contains(item))
+				s.Error(ErrorCode.ER_Wishes_no_Exist);
+			else if (!s.Consumable(item) && to.Items.Exists(x => x.ItemId == item && x.Expiry == 0))
+				s.Error(ErrorCode.ER_Wishes_YouHavePermanent);
 			else if (s.PayDiamonds(r, s.MallPrice(row, 1, time)))
 			{
 				s.m_server.Log("game: " + r.Name + " fulfils " + to.Name + "'s wish " + item);

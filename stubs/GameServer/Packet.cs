@@ -23,6 +23,7 @@ namespace GameServer
 		SMSG_REGISTER_ACC = 14,
 		CMSG_BINDING_ACC = 15,
 		SMSG_BINDING_ACC = 16,
+		SMSG_DROP_CLIENT = 17,
 		CMSG_PREAUTH_RECONNECT = 18,
 		SMSG_PREAUTH_RECONNECT = 19,
 		CMSG_CHAR_CREATE = 20,
@@ -30,6 +31,7 @@ namespace GameServer
 		CMSG_PLAYER_LOGOUT = 40,
 		SMSG_ENTER_LEVEL = 50,
 		SMSG_UNIT_CREATE = 80,
+		CMSG_MOVE = 91,
 		SMSG_SELF_INFO = 83,
 		SMSG_ITEM_LIST = 110,
 		SMSG_ITEM_MALL_LIST = 114,
@@ -164,7 +166,9 @@ namespace GameServer
 		public const ushort CR_NoExistMallItem = 110;
 		public const ushort CR_NoEnoughGold = 111;
 		public const ushort ER_Wishes_Duplicate = 115;
+		public const ushort ER_Wishes_no_Exist = 116;
 		public const ushort ER_Wishes_LIST_IS_FULL = 119;
+		public const ushort ER_Wishes_YouHavePermanent = 131;
 		public const ushort ER_DanceStartedNoAllowJoin = 133;
 		public const ushort ER_RoomFullOrSexFull = 134;
 	}

@@ -23,6 +23,7 @@ namespace GameServer
 			{ Op.CMSG_BINDING_ACC, Bind },
 			{ Op.CMSG_PLAYER_LOGOUT, Logout },
 			{ Op.SMSG_UPDATE_SHOW, UpdateShow },
+			{ Op.CMSG_MOVE, Move },
 			{ Op.CMSG_BUY_MUSIC, BuyMusic },
 			{ Op.CMSG_FETCH_RECOMMEND_SONGS, RecommendSongs },
 			{ Op.CMSG_REFRESH_RECOMMEND_SONGS, RefreshRecommendSongs },
@@ -178,6 +179,7 @@ namespace GameServer
 			if (a != null && a.Password == password && a.Role != null)
 			{
 				s.m_preAuthed = s.m_account = a;
+				s.DropOthers(a);
 				s.Send(new Packet(Op.SMSG_PREAUTH_RECONNECT));
 				return;
 			}
@@ -193,7 +195,25 @@ namespace GameServer
 				return;
 			}
 			s.m_account = a;
+			s.DropOthers(a);
 			s.SendSelectChar();
+		}
+
+		// Logged in elsewhere: another connection that holds the account gets SMSG_DROP_CLIENT (u8 reason, which the
+		// client does not read), leaves the world and is closed.
+		void DropOthers(Account a)
+		{
+			foreach (Session other in m_world.Online.ToArray())
+			{
+				if (other == this || other.m_account != a)
+					continue;
+				m_server.Log("game: " + a.Name + " logged in elsewhere, the older connection is dropped");
+				other.Send(new Packet(Op.SMSG_DROP_CLIENT).U8(0));
+				other.LeaveRoom();
+				other.SocialLeave();
+				other.m_account = other.m_preAuthed = null;
+				other.m_stream.Close();
+			}
 		}
 
 		// u32 now, u8 n, n x {str account, str name, u8 level}: the account's character, if it has one.
@@ -269,7 +289,7 @@ namespace GameServer
 				p.U16(it.Slot).U32(it.ItemId).U16(it.Count).U8(it.Equipped).U32(it.Expiry);
 			Send(p);
 
-			p = new Packet(Op.SMSG_UNIT_CREATE).U8(0).U8(1).I16(0).I16(0).I16(0).U8(0).U32(World.Now())
+			p = new Packet(Op.SMSG_UNIT_CREATE).U8(0).U8(1).I16(r.X).I16(r.Y).I16(r.Z).U8(r.Dir).U32(World.Now())
 				.Str(r.Name).Str(r.Tips).U32(r.Guid).U8(r.Level).I64(r.Exp).U8(r.Sex).U32(r.Portrait);
 			foreach (uint part in r.Look)
 				p.U32(part);
@@ -352,6 +372,19 @@ namespace GameServer
 				return;
 			foreach (int i in new[] { 0, 1, 2, 3, 4, 5, 6, 17 })
 				r.Look[i] = p.ReadU32();
+		}
+
+		// i16 x, i16 y, i16 z (hundredths of a unit), u8 dir (tens of degrees): where the character stopped in the
+		// lobby, sent back in its SMSG_UNIT_CREATE at the next login.
+		static void Move(Session s, Packet p)
+		{
+			Role r = s.Playing;
+			if (r == null)
+				return;
+			r.X = (short)p.ReadU16();
+			r.Y = (short)p.ReadU16();
+			r.Z = (short)p.ReadU16();
+			r.Dir = p.ReadU8();
 		}
 	}
 }

@@ -77,6 +77,8 @@ namespace GameServer
 		// badge, mask, body effect, wrist effect, foot effect, stockings, up head, shoulder, hand, right hand, suit.
 		// 0 = the sex's default part.
 		public uint[] Look = new uint[18];
+		public short X, Y, Z;       // where it stopped in the lobby (CMSG_MOVE), in hundredths of a unit
+		public byte Dir;
 		public List<Item> Items = new List<Item>();
 		public List<uint> Wishes = new List<uint>();
 		public List<uint> Music = new List<uint>();
