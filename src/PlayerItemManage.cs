@@ -196,8 +196,8 @@ public class PlayerItemManage
 				//判断是不是默认服装
 				UInt16 defautAvatarID = GetDefaultAvatarSlotID(curType);
 				// The default item is only marked unequipped when its slot is recorded as a lock
-				// item, so that slot is then expected in mPlayerItemMng.
-				if (IsDefaultEquip(defautAvatarID))
+				// item, so that slot is then expected in mPlayerItemMng; not when it is the one worn.
+				if (IsDefaultEquip(defautAvatarID) && defautAvatarID != slot_id)
 				{
 					mPlayerItemMng[defautAvatarID].isEquipped = 0;
 				}

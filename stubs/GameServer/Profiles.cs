@@ -30,6 +30,7 @@ namespace GameServer
 	public sealed partial class Session
 	{
 		const uint ITEM_FLOWER = 30010004;      // pDataLib.ITEM_FLOWER_ID
+		const uint ITEM_RENAME_CARD = 30030003; // PersonalInfoContentController's rename card
 		const byte RENAME_FAILED = 142;         // the error the client takes as a refused rename
 		const int MAX_MOODS = 2, MAX_VISITORS = 10, MAX_IMPRESSIONS = 4;
 
@@ -81,7 +82,8 @@ namespace GameServer
 			}
 		}
 
-		// str name -> u8 1 renamed; a name against the rules of a new character's (4 to 12 UTF-8 bytes, not
+		// str name -> u8 1 renamed, one rename card (item 30030003) used up when the bag holds one (its bag change
+		// as for a used consumable); a name against the rules of a new character's (4 to 12 UTF-8 bytes, not
 		// starting with a digit) or taken by another is refused with error 142, then u8 0.
 		static void Rename(Session s, Packet p)
 		{
@@ -93,6 +95,9 @@ namespace GameServer
 			Role holder = s.FindRoleByName(name);
 			bool ok = bytes >= NameMinBytes && bytes <= NameMaxBytes && !char.IsDigit(name[0]) && (holder == null || holder == r);
 			s.m_server.Log("game: " + r.Name + " renames to " + name + (ok ? "" : ": refused"));
+			Item card = r.Items.Find(it => it.ItemId == ITEM_RENAME_CARD);
+			if (ok && card != null)
+				s.TakeOne(r, card);
 			if (ok)
 				r.Name = name;
 			else

@@ -152,7 +152,8 @@ namespace GameServer
 		}
 
 		// -> u8 0 bought: the day's n-th refill costs the n-th price of power_supply (n:diamonds, the client's
-		// Configs/Physical_PowerSupply), out of the diamonds; 1 no refill left today; 2 not enough diamonds.
+		// Configs/Physical_PowerSupply), out of the diamonds, and the stamina is full from now (max_power of the
+		// role's level); 1 no refill left today; 2 not enough diamonds.
 		static void BuyPower(Session s, Packet p)
 		{
 			Role r = s.Playing;
@@ -180,6 +181,12 @@ namespace GameServer
 				result = 0;
 				r.PowerBuys++;
 				r.Gold -= cost;
+				foreach (uint[] row in s.m_world.Settings.Rows("max_power"))
+				{
+					if (row[0] <= r.Level)
+						r.Power = (ushort)row[1];
+				}
+				r.PowerSaveTime = (int)World.Now();
 				s.Send(new Packet(Op.SMSG_SELF_CHANGE_FORTUNE).U8(1).I64(r.Gold));
 			}
 			s.m_server.Log("game: " + r.Name + " buys stamina (" + r.PowerBuys + " today): " + result);

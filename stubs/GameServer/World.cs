@@ -150,7 +150,8 @@ namespace GameServer
 			return false;
 		}
 
-		/// <summary>A new character: what the client chose, and the start level, money and items of the settings.</summary>
+		/// <summary>A new character: what the client chose, and the start level, money and items of the settings, then the
+		/// default pieces of its sex, worn.</summary>
 		public Role NewRole(string name, string tips, byte level, byte sex, uint portrait)
 		{
 			Role r = new Role
@@ -168,6 +169,8 @@ namespace GameServer
 			};
 			foreach (uint[] row in Settings.Rows("start_items"))
 				r.Items.Add(new Item { Slot = (ushort)r.Items.Count, ItemId = row[0], Count = (ushort)(row.Length > 1 ? row[1] : 1) });
+			foreach (uint[] row in Settings.Rows("default_items_" + sex))
+				r.Items.Add(new Item { Slot = (ushort)r.Items.Count, ItemId = row[0], Count = 1, Equipped = 1 });
 			foreach (uint[] row in Settings.Rows("start_music"))
 				r.Music.Add(row[0]);
 			return r;

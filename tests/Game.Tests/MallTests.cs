@@ -235,6 +235,11 @@ public class MallTests
 			Assert.Empty(other.Wishes);
 			Assert.Equal(1000 - 15, role.Gold);
 			Assert.InRange(Held(other, Trousers).Expiry, World.Now() + 7 * 86400 - 60, World.Now() + 7 * 86400);
+
+			wish.SendMessage("OnClickSendGift", wish.gameObject);          // the fulfilled wish again: refused, free
+			Click(Buy + "Pay");
+			Assert.True(RunUntil(() => Shown(ErrorString.GetErrorString(116))));
+			Assert.Equal(1000 - 15, role.Gold);
 		}
 	}
 
@@ -268,6 +273,7 @@ public class MallTests
 			Click(Bag + "Right/usedItem/useItem_btn");
 			Click("PanelParent/ConfirmPanel/btn_confirm");
 			Assert.True(RunUntil(() => Held(role, Coat) == null && !GameData.instance.IsItemInBag(Coat)));
+			Assert.True(RunUntil(() => dLocalAccountList.getInstance().getDefaultAccount().listBag.Exists(x => x.item_id == 10031001 && x.isEquipped == 1)));   // the default coat worn again
 
 			Click(Bag + "Lock");
 			Assert.Equal("这个格子还没有开放", Text("PanelParent/TipsUI/Label"));

@@ -410,6 +410,7 @@ public class ProfileTests : IDisposable
 		lock (m_server.World)
 			Assert.Equal(name, Self.Name);
 		Assert.Equal((name, name, "新的签名"), (GameMain.instance.GetLocalRoleData().char_name, Text(Page + "Old/Content/Name"), Text(Page + "Old/Content/Essay")));
+		Assert.True(RunUntil(() => !GameMain.instance.GetItemManage().GetPlayerIsOwnItem(30030003)));   // the card used up
 	}
 
 	[Fact]
