@@ -954,6 +954,7 @@ namespace mobileClientSim
                             }
 
                             GameMain.instance.m_localCharGUID = otherRole.char_guid;
+                            GameMain.instance.m_localCharGameObject.GetComponent<CharacterData>().RoleData.char_guid = otherRole.char_guid;
 
                             UILabel _localRoleNameLabel = GameMain.instance.m_localCharGameObject.GetComponentInChildren<UILabel>();
                             if (null != _localRoleNameLabel)

@@ -78,8 +78,10 @@ namespace GameServer
 			}
 		}
 
-		// i64 exp, i64 coins the dance gave -> SMSG_SELF_ABSTRACT_INFO with the new totals. When every member has
-		// finished, the dance is over: the ranking goes to the log and the room counts down again.
+		// i64 exp, i64 coins the dance gave -> SMSG_SELF_ABSTRACT_INFO with the new totals, then as on entering the
+		// room the player's own unit (back in the waiting room, the client rebuilds its member list on it) and the
+		// master (whose title the unit's name label overwrote). When every member has finished, the dance is over:
+		// the ranking goes to the log and the room counts down again.
 		static void FinishMultiDance(Session s, Packet p)
 		{
 			long exp = p.ReadI64(), coins = p.ReadI64();
@@ -94,6 +96,8 @@ namespace GameServer
 			Settings set = s.m_world.Settings;
 			s.Send(new Packet(Op.SMSG_SELF_ABSTRACT_INFO).U8((byte)set.Int("bag_extension")).U8((byte)set.Int("wish_max")).U8(r.Level)
 				.I64(r.Exp).U8(r.Sex).U32(r.Portrait).U32(0).U32(0).I64(r.Gold).I64(r.BGold));
+			s.Send(Unit(r, room.Ready.Contains(r.Guid), true, room.Members.IndexOf(s)));
+			s.Send(new Packet(Op.SMSG_ROOM_MASTER).U32(room.Master.Playing.Guid));
 			s.EndDanceIfAllFinished(room);
 		}
 

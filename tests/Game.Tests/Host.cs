@@ -162,16 +162,6 @@ static class Host
 		Assert.True(RunUntil(() => GameMain.sIsLogin, pause: pause));
 		EngineHost.RunFor(0.3f);
 	}
-
-	// A new guest with this role, then the next run of the player online, logged in in the lobby (the lobby's
-	// model of the run that made the role keeps the guid it had before the login, 0).
-	public static void SecondRunAs(string name, bool male = false, int pause = 5)
-	{
-		NewGuestOnline(name, male, pause);
-		GameNetWork.Release();
-		Assert.True(RunUntil(() => !GameMain.sConnectedToServer, pause: pause));
-		Relogin(pause);
-	}
 }
 
 /// <summary>The solo dance's hands (DanceTests, DanceModeTests): clicks that give the scene a second, offline starts.</summary>

@@ -33,11 +33,10 @@ public class MultiDanceTests
 		}
 	}
 
-	// A new guest with this role, logged in in the lobby (the second run of the player: see RoomTests), with
-	// RunUntil's 2 ms.
+	// A new guest with this role, logged in in the lobby, with RunUntil's 2 ms.
 	static void QuickStartAs(string name, bool male = false)
 	{
-		SecondRunAs(name, male, pause: 2);
+		NewGuestOnline(name, male, pause: 2);
 	}
 
 	// The peer makes a room of the mode with the song; the game joins it from the rooms' list and waits in it.
@@ -110,7 +109,7 @@ public class MultiDanceTests
 				Assert.False(online.Server.World.Rooms[0].Dancing);
 				Assert.Equal(16, online.Server.World.FindRole(me).Exp);
 			}
-			Assert.True(RunUntil(() => Text(Room + "Header/Count") == "2/6"));
+			Assert.True(RunUntil(() => Text(Room + "Header/Count") == "2/6" && GameObject.Find(Room + "Members/List").transform.childCount == 2));
 		}
 	}
 

@@ -33,7 +33,7 @@ public class RoomTests
 		using (ServerTests.Online online = new ServerTests.Online())
 		using (Peer master = new Peer(online.Server, "dancer01", "老舞者"))
 		{
-			SecondRunAs("舞王阿杰");
+			NewGuestOnline("舞王阿杰");
 			Click("PanelParent/LobbyPanel/GameLobby");
 			Assert.True(RunUntil(() => Text("PanelParent/RoomListPanel/Channel/Label") == "新手区:新手1"));
 
@@ -60,6 +60,32 @@ public class RoomTests
 		}
 	}
 
+	// A role made in this run: a card of the create panel's song pick (song 2, which new characters own here)
+	// makes the room with it, and the room counts its master once.
+	[Fact]
+	public void ACardPickedOnTheCreatePanelMakesTheRoomWithThatSong()
+	{
+		using (ServerTests.Online online = new ServerTests.Online("start_music=2"))
+		using (Peer other = new Peer(online.Server, "dancer02", "新舞者", 0))
+		{
+			NewGuestOnline("舞王阿杰");
+			Click("PanelParent/LobbyPanel/GameLobby");
+			Click("PanelParent/RoomListPanel/CreateRoom");
+			Assert.True(RunUntil(() => GameData.instance.sRecommendSongs.Count > 0));
+			Click("PanelParent/UICreateRoomPanel/RandomMusic");
+			Click("PanelParent/RefashMusicPanel/Card2");
+			Assert.Equal("* 第二首歌 *", Text("PanelParent/UICreateRoomPanel/MusicName"));
+			Click("PanelParent/UICreateRoomPanel/Create");
+			Assert.True(RunUntil(() => Text(Room + "Header/Count") == "1/6"));
+			lock (online.Server.World)
+				Assert.Equal(2u, online.Server.World.Rooms[0].Music);
+
+			other.Send(new Packet(Op.CMSG_JOIN_ROOM).I32(1001));
+			Assert.True(RunUntil(() => Text(Room + "Header/Count") == "2/6"));
+			Assert.Equal(2, GameObject.Find(Room + "Members/List").transform.childCount);
+		}
+	}
+
 	[Fact]
 	public void TheRefreshReplyUpdatesTheShownRoomsSongAndSeats()
 	{
@@ -69,7 +95,7 @@ public class RoomTests
 		{
 			master.Send(new Packet(Op.CMSG_CREATE_ROOM).Str("老舞者的房间").U8(1).U32(1));
 			master.Next(Op.SMSG_ROOM_LEFT_TIME);       // the last of the room's entry
-			SecondRunAs("舞王阿杰");
+			NewGuestOnline("舞王阿杰");
 			Click("PanelParent/LobbyPanel/GameLobby");
 			const string Row = "PanelParent/RoomListPanel/Rooms/UIRoomItem(Clone)/";
 			Assert.True(RunUntil(() => Text(Row + "Song") == "第一首歌"));
@@ -150,7 +176,7 @@ public class RoomTests
 		using (ServerTests.Online online = new ServerTests.Online())
 		using (Peer master = new Peer(online.Server, "dancer01", "老舞者"))
 		{
-			SecondRunAs("舞王阿杰");
+			NewGuestOnline("舞王阿杰");
 			master.Send(new Packet(Op.CMSG_CREATE_ROOM).Str("老舞者的房间").U8(1).U32(1));
 			master.Next(Op.SMSG_ROOM_LEFT_TIME);       // the last of the room's entry
 			master.Send(new Packet(Op.CMSG_ROOM_INVITE_LIST));
