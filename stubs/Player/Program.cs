@@ -125,10 +125,12 @@ static class Program
 			path = cut < 0 ? rest : rest.Substring(0, cut);
 			text = cut < 0 ? "" : rest.Substring(cut + 1);
 		}
-		GameObject go = Find(path);
+		// The UI camera's touches reach only objects with an enabled collider.
+		bool touch = command == "click" || command == "press" || command == "swipe";
+		GameObject go = Find(path, touch);
 		if (go == null)
 		{
-			Console.WriteLine("error: no active object " + path);
+			Console.WriteLine("error: no active " + (touch ? "clickable " : "") + "object " + path);
 			return;
 		}
 		switch (command)
@@ -149,7 +151,7 @@ static class Program
 					break;
 				go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 				EngineHost.RunFrame();
-				if (go == null || !go.activeInHierarchy)
+				if (go == null || !go.activeInHierarchy || !Clickable(go))
 					break;
 				go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -226,9 +228,9 @@ static class Program
 		return true;
 	}
 
-	/// <summary>A GameObject.Find path, else the full path or the name of any active object; PATH#N is the
-	/// N-th of the objects whose full path is or ends with PATH (copies of one item in a list).</summary>
-	static GameObject Find(string path)
+	/// <summary>A GameObject.Find path, else the full path or the name of any active object (of those with an enabled
+	/// collider when touched); PATH#N is the N-th of them whose full path is or ends with PATH (copies of one item in a list).</summary>
+	static GameObject Find(string path, bool touched)
 	{
 		int hash = path.LastIndexOf('#');
 		int nth;
@@ -238,24 +240,34 @@ static class Program
 			foreach (Transform t in ActiveObjects())
 			{
 				string at = PathOf(t);
-				if ((at == key || at.EndsWith("/" + key)) && --nth == 0)
+				if ((at == key || at.EndsWith("/" + key)) && (!touched || Clickable(t.gameObject)) && --nth == 0)
 					return t.gameObject;
 			}
 			return null;
 		}
 		GameObject go = GameObject.Find(path);
-		if (go != null)
+		if (go != null && (!touched || Clickable(go)))
 			return go;
 		string full = path.TrimStart('/');
 		GameObject byName = null;
 		foreach (Transform t in ActiveObjects())
 		{
+			if (touched && !Clickable(t.gameObject))
+				continue;
 			if (PathOf(t) == full)
 				return t.gameObject;
 			if (byName == null && t.name == path)
 				byName = t.gameObject;
 		}
 		return byName;
+	}
+
+	static bool Clickable(GameObject go)
+	{
+		foreach (Collider c in go.GetComponents<Collider>())
+			if (c.enabled)
+				return true;
+		return false;
 	}
 
 	static List<Transform> ActiveObjects()
@@ -296,7 +308,7 @@ static class Program
 				Console.WriteLine("  " + PathOf(t) + " [input] \"" + OneLine(input.text) + "\"");
 			else if (label != null && label.enabled)
 				Console.WriteLine("  " + PathOf(t) + " \"" + OneLine(label.text) + "\"");
-			if (go.GetComponent<Collider>() != null || go.GetComponent<UIButtonMessage>() != null)
+			if (Clickable(go))
 				clickable.Add(PathOf(t) + (t.root.GetComponentInChildren<UICamera>() == null ? " at " + t.position : ""));   // 3D objects: where they stand
 		}
 		foreach (string path in clickable)

@@ -42,6 +42,7 @@ static class Scenes
 	static void Button(string name, GameObject parent, string text, string functionName)
 	{
 		GameObject go = Make(name, parent);
+		go.AddComponent<BoxCollider>();
 		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
 		message.target = parent;
 		message.functionName = functionName;

@@ -91,14 +91,24 @@ static class Host
 		Click(go);
 	}
 
-	// Like the player's click: press, a frame, release and click; then a little game time.
+	// Like the player's click: on an object with an enabled collider, press, a frame, release and click; then a little game time.
 	public static void Click(GameObject go)
 	{
+		Assert.True(Clickable(go), "no enabled collider on " + go.name);
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		EngineHost.RunFrame();
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineHost.RunFor(0.2f);
+	}
+
+	// What the UI camera's touches reach: an object with an enabled collider.
+	public static bool Clickable(GameObject go)
+	{
+		foreach (Collider c in go.GetComponents<Collider>())
+			if (c.enabled)
+				return true;
+		return false;
 	}
 
 	public static void Type(string path, string text)
@@ -187,9 +197,10 @@ static class Solo
 
 	public static void Click(GameObject go)
 	{
+		Assert.True(Host.Clickable(go), "no enabled collider on " + go.name);
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		EngineHost.RunFrame();
-		if (go != null && go.activeInHierarchy)
+		if (go != null && go.activeInHierarchy && Host.Clickable(go))
 		{
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);

@@ -156,6 +156,7 @@ public class MallTests
 				Click(Buy + "PopupClothes");
 				Click(Buy + "Pay");
 				Assert.True(RunUntil(() => GameData.instance.IsItemInBag(Coat)));
+				Click(Mall + "ClothesSub/Hair");      // the open tab's button is off (FontTabEvent): away and back
 				Click(Mall + "ClothesSub/Coat");
 			}
 			Assert.Equal("已拥有", Text(Mall + "Items/MallInventory/1000/Bought/Label"));
@@ -166,6 +167,7 @@ public class MallTests
 			Assert.Equal(10031001, Worn("BodyUp"));
 			Assert.Empty(GameMain.instance.GetItemManage().GetTryonData());
 
+			Click(Mall + "ClothesSub/Hair");
 			foreach (string tab in new[] { "Coat", "Trousers", "Shoes" })
 			{
 				Click(Mall + "ClothesSub/" + tab);
