@@ -33,6 +33,8 @@ public class LobbyTests
 		Assert.Equal("1234567", guest.m_password);
 		Assert.False(guest.m_isCreate);
 		Assert.True(File.Exists(Application.dataPath + "/localAccountList.xml"));
+		Click("PanelParent/CreateRolePanel/Portrait");         // the portrait's choice
+		Click("PanelParent/ChangePortraitPanel/Close");
 
 		Click("PanelParent/CreateRolePanel/Male");
 		Click("PanelParent/CreateRolePanel/ArrowRight");
