@@ -412,7 +412,8 @@ public class pMananger : MonoBehaviour {
 	/// <summary>
 	/// The personal-info reply is read by pDataLib.receiveData (the layout above lacks the login,
 	/// channel, location and stage fields). The page it filled is taken from there: the info, the
-	/// lists and the listeners of "UpdatePersonalInfo"; the avatar is pDataLib's.
+	/// lists (the wish list is built by its tab's button) and the listeners of "UpdatePersonalInfo";
+	/// the avatar is pDataLib's.
 	/// </summary>
 	public static void Handle_Personal_Info(pDataLib data)
 	{
@@ -459,10 +460,6 @@ public class pMananger : MonoBehaviour {
 		if (EnterPersonalPersonality.instance != null)
 		{
 			EnterPersonalPersonality.instance.ResetButtons();
-		}
-		if (CreateWishList.instance != null)
-		{
-			instance.UpdateWishlist();
 		}
 		if (CreateVistorList.instance != null)
 		{

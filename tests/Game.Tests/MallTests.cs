@@ -209,10 +209,17 @@ public class MallTests
 			Click(Mall + "WishTab");
 			Assert.Equal("120", Text(Mall + "Items/MallInventory/1000/itemPrice"));
 
-			Click(Mall + "Items/MallInventory/1000/Remove");
+			// Removed from one's page, the wish tab's list (a mall tile has no delete).
+			Click(Mall + "Close");
+			Click("PanelParent/LobbyPanel/Person");
+			Assert.True(RunUntil(() => !PanelManager.instance.IsPanelShowing("WaitingPanel")));
+			Click("PanelParent/PersonalCenterPanelNew/Tabs/WishTab");
+			Click("PanelParent/PersonalCenterPanelNew/Wish/Panel_wish/Panel_wish_List/ListItem0");
 			Click("PanelParent/ConfirmPanel/btn_confirm");
-			Assert.True(RunUntil(() => GameObject.Find(Mall + "Items/MallInventory/1000") == null));
-			Assert.Empty(role.Wishes);
+			Assert.Null(GameObject.Find("PanelParent/PersonalCenterPanelNew/Wish/Panel_wish/Panel_wish_List/ListItem0"));
+			Assert.True(RunUntil(() => { lock (sWorld) return role.Wishes.Count == 0; }));
+			Click("PanelParent/PersonalCenterPanelNew/Back");
+			Click("PanelParent/LobbyPanel/Shop");
 
 			// Another player's wish, as his page lists it: a tile of his wish list, its owner the page's player.
 			SRole other;

@@ -376,7 +376,9 @@ public class ProfileTests : IDisposable
 		Assert.Equal((star.Name, "爱跳舞", "LV 2:"), (Text(Page + "Old/Content/Name"), Text(Page + "Old/Content/Essay"), Text(Page + "Old/Content/Level")));
 		Assert.NotNull(GameObject.Find(Page + "Old/Content/ScrollableContent/Visitors/Heads/" + fan.Name));
 		Assert.Equal(fan.Name, Text(Page + "Panel_Vistor/Panel_Vistor_List/ListItem0/Name"));
-		Assert.Equal(GameMain.instance.m_localGameData.allShopItemList[10010002].assetName, Text(Page + "Panel_wish/Panel_wish_List/ListItem0/itemName"));
+		Assert.Null(GameObject.Find(Page + "Wish/Panel_wish"));      // under the wish tab
+		Click(Page + "Tabs/WishTab");
+		Assert.Equal(GameMain.instance.m_localGameData.allShopItemList[10010002].assetName, Text(Page + "Wish/Panel_wish/Panel_wish_List/ListItem0/itemName"));
 		Assert.Equal("跳得真好", Text(Page + "Panel_personality/impress/ListItem0/impress"));
 		Assert.Equal((false, true, true), (GameObject.Find(Page + "Old/Content/Add") != null, GameObject.Find(Page + "Old/Content/Remove") != null, GameObject.Find(Page + "Old/Content/SendMsg") != null));
 		Assert.Equal(star.Name, pMananger.instance.personalInfo.wishList.Count == 1 ? pMananger.instance.playerName : null);
