@@ -1428,18 +1428,15 @@ namespace mobileClientSim
                         dLocalAccountList.AccountInfo _tempAccInfo = dLocalAccountList.getInstance().getDefaultAccount();
                         long _tempGram = 0;
                         long _tempBGram = 0;
-                        // Only one currency is sent per message, chosen by money_type: 1 sets Gold
-                        // and 2 sets BGold. The saved account is not updated from these values
-                        // here; save() only writes what the account already holds.
                         if (1 == localRole.money_type)
                         {
                             msg.getInt64(ref _tempGram);
-                            localRole.Gold = _tempGram;
+                            localRole.Gold = _tempAccInfo.m_Gold = _tempGram;
                         }
                         else if (2 == localRole.money_type)
                         {
                             msg.getInt64(ref _tempBGram);
-                            localRole.BGold = _tempBGram;
+                            localRole.BGold = _tempAccInfo.m_BGold = _tempBGram;
                         }
                         dLocalAccountList.getInstance().save();
                         //更新GD,BGD

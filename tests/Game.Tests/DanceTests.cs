@@ -233,6 +233,24 @@ public class DanceTests
 		Assert.False(PurchaseMusicLib.getInstance.IsPurchasedMuisc(2));
 	}
 
+	[Fact]
+	public void ASongsPriceStaysPaidInTheCoinsASoloDancesEndSends()
+	{
+		using (ServerTests.Online online = new ServerTests.Online("start_bgold=1000"))
+		{
+			GameServer.Role role = Host.QuickStartAs(online, "舞王阿杰");
+			Click("PanelParent/LobbyPanel/Practice");
+			Click("PanelParent/LocalMusicPanel/NORMAL");
+			Click("PanelParent/LocalMusicPanel/MusicPanel/LocalMusicItem(Clone)0");
+			Click("PanelParent/BuyMusicPanel/Ok");
+			Assert.True(Host.RunUntil(() => PurchaseMusicLib.getInstance.IsPurchasedMuisc(2)));
+
+			ProNetWorkMsg.ReqFinishSingleDance();   // as a solo dance's end does (dgGameEffect.EndDance)
+			Assert.True(Host.RunUntil(() => online.Logged("finished a dance")));
+			Assert.Equal(1000 - 100, role.BGold);   // song 2's price, in coins
+		}
+	}
+
 	// ---- helpers ----
 
 	// The first active object of that name under the UI root.
