@@ -64,7 +64,7 @@ static class Program
 			if (!Quitting)
 				RunFor(CommandTime);
 		}
-		EngineHost.SendToAll("OnApplicationQuit");
+		EngineHost.Quit();
 	}
 
 	// Once the game has opened a connection to its servers, each frame also takes FrameStep of real time,

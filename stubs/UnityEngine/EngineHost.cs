@@ -89,6 +89,15 @@ namespace UnityEngine
 			}
 		}
 
+		// The application's end: OnApplicationQuit to every script, then every object is disabled and destroyed
+		// (OnDisable, OnDestroy).
+		public static void Quit()
+		{
+			SendToAll("OnApplicationQuit");
+			foreach (GameObject root in Roots())
+				DestroyNow(root);
+		}
+
 		// Destroys everything now and clears the clock, timers, coroutines, caches and the mouse (between tests).
 		public static void Reset()
 		{
