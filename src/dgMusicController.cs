@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the current song in a dance scene, kept on the song clock (uTimer): the song starts as
-/// soon as it is loaded, PauseMusic stops it (pause menu, end of the dance) and PlayMusic goes on
-/// from the clock's time. dgUIMusicController is the song's title on the game panel.
+/// soon as it is loaded, PauseMusic stops it and the clock (pause menu, end of the dance) and
+/// PlayMusic goes on from the clock's time. dgUIMusicController is the song's title on the game panel.
 /// </summary>
 public class dgMusicController : MonoBehaviour
 {
@@ -53,6 +53,10 @@ public class dgMusicController : MonoBehaviour
 	public void PauseMusic()
 	{
 		m_isPaused = true;
+		if (uTimer.instance != null)
+		{
+			uTimer.instance.enabled = false;
+		}
 		if (m_clip != null)
 		{
 			m_audio.Stop();
@@ -62,6 +66,10 @@ public class dgMusicController : MonoBehaviour
 	public void PlayMusic()
 	{
 		m_isPaused = false;
+		if (uTimer.instance != null)
+		{
+			uTimer.instance.enabled = true;
+		}
 		if (m_clip == null)
 		{
 			return;

@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The song clock of a dance scene: seconds since the scene's dance began, which the charts'
-/// note, section and event times are compared with. It runs on scaled game time, so the pause
-/// menu (timeScale 0) stops it; instance is null outside a dance scene.
+/// note, section and event times are compared with. It runs on scaled game time while the song
+/// plays: dgMusicController.PauseMusic (the pause menu, the dance's end) stops it, so a timeline
+/// does not go on after a game over; instance is null outside a dance scene.
 /// </summary>
 public class uTimer : MonoBehaviour
 {

@@ -131,7 +131,7 @@ public class DanceTests
 		GameMain.instance.OnSelecteMusic(1, true);
 		EngineHost.RunFor(25f);
 		Assert.True(dgUILifeBarController.sInstance.life < dgUILifeBarController.sInstance.PUSH_MAP_MIN_LIFE);
-		Assert.NotNull(GameObject.Find("PanelParent/DanceUI/EndPanel/PushMapFailed(Clone)"));
+		Assert.Single(GameObject.Find("PanelParent/DanceUI/EndPanel").GetComponentsInChildren<mpFailedEnding>());   // the song's end comes no more
 		Assert.False(mpDataLib.getInstance().m_recordDic[1002].m_passed);
 	}
 

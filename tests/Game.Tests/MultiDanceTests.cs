@@ -93,7 +93,7 @@ public class MultiDanceTests
 			Assert.Equal((mine + 500).ToString(), Text(RankRow + "Score"));
 			Assert.True(gsStanceMananger.sInstance.GetPlayer(master.Guid).GetComponent<dgDancerController>().IsStart());
 
-			RunTo(14f);                 // the end event at 13.75 s, then 9 s of end animations and the rows
+			RunTo(13.75f);              // the end event (the song clock stops), then 9 s of end animations and the rows
 			EngineHost.RunFor(11f);
 			const string Ending = "PanelParent/DanceUI/EndPanel/MultiplayerEnding(Clone)/";
 			Assert.Equal(new[] { "老舞者", "舞王阿杰" }, new[] { Text(Ending + "Rows/0/Small/Name"), Text(Ending + "Rows/1/Small/Name") });
@@ -146,7 +146,7 @@ public class MultiDanceTests
 			Assert.Equal(new Vector3(-3f, 0f, 2f), gsStanceMananger.sInstance.GetPlayer(me).transform.position);
 			Assert.Equal(new Vector3(-3f, 0f, -2f), gsStanceMananger.sInstance.GetPlayer(master.Guid).transform.position);
 
-			RunTo(19f);
+			RunTo(18.52f);               // the end event
 			EngineHost.RunFor(11f);
 			const string Team1 = "PanelParent/DanceUI/EndPanel/MultiplayerEnding(Clone)/Romantic/Team1/";
 			Assert.Equal(new[] { "舞王阿杰", "小美", pair.ToString() }, new[] { Text(Team1 + "SelfName"), Text(Team1 + "PartnerName"), Text(Team1 + "TeamScore") });
