@@ -131,7 +131,7 @@ public class DanceTests
 		GameMain.instance.OnSelecteMusic(1, true);
 		EngineHost.RunFor(25f);
 		Assert.True(dgUILifeBarController.sInstance.life < dgUILifeBarController.sInstance.PUSH_MAP_MIN_LIFE);
-		Assert.NotNull(GameObject.Find("PanelParent/DanceUI/EndPanel/PushMapFailed(Clone)"));
+		Assert.Single(GameObject.Find("PanelParent/DanceUI/EndPanel").GetComponentsInChildren<mpFailedEnding>());   // the song's end comes no more
 		Assert.False(mpDataLib.getInstance().m_recordDic[1002].m_passed);
 	}
 
@@ -231,6 +231,24 @@ public class DanceTests
 		Click("PanelParent/BuyMusicPanel/Ok");
 		Assert.Null(GameObject.Find("PanelParent/BuyMusicPanel"));
 		Assert.False(PurchaseMusicLib.getInstance.IsPurchasedMuisc(2));
+	}
+
+	[Fact]
+	public void ASongsPriceStaysPaidInTheCoinsASoloDancesEndSends()
+	{
+		using (ServerTests.Online online = new ServerTests.Online("start_bgold=1000"))
+		{
+			GameServer.Role role = Host.QuickStartAs(online, "舞王阿杰");
+			Click("PanelParent/LobbyPanel/Practice");
+			Click("PanelParent/LocalMusicPanel/NORMAL");
+			Click("PanelParent/LocalMusicPanel/MusicPanel/LocalMusicItem(Clone)0");
+			Click("PanelParent/BuyMusicPanel/Ok");
+			Assert.True(Host.RunUntil(() => PurchaseMusicLib.getInstance.IsPurchasedMuisc(2)));
+
+			ProNetWorkMsg.ReqFinishSingleDance();   // as a solo dance's end does (dgGameEffect.EndDance)
+			Assert.True(Host.RunUntil(() => online.Logged("finished a dance")));
+			Assert.Equal(1000 - 100, role.BGold);   // song 2's price, in coins
+		}
 	}
 
 	// ---- helpers ----
