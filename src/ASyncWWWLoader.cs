@@ -79,9 +79,10 @@ public class ASyncWWWLoader : MonoBehaviour {
 		yield return 1;
 		if (Caching.IsVersionCached(url, version))
 		{
-			// A cached hit calls back at once with a WWW object that may not be done yet. It is
+			// A cached hit waits for its WWW object to finish and then calls back. It is
 			// not tracked in mWWWMap.
 			WWW www=  WWW.LoadFromCacheOrDownload(url, version);
+			yield return www;
 			callback(www, param);
 		}
 		else
