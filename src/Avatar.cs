@@ -478,7 +478,7 @@ public class Avatar : MonoBehaviour {
                         }
                         // Shaders under "Custom/" are looked up again by name, so the material
                         // uses the shader found at run time instead of the one it was loaded with.
-                        if (smr1.material.shader.name.StartsWith("Custom/"))
+                        if (smr1.sharedMaterial != null && smr1.material.shader.name.StartsWith("Custom/"))
                         {
                             smr1.material.shader = Shader.Find(smr1.material.shader.name);
                         }
