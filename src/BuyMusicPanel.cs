@@ -43,6 +43,7 @@ public class BuyMusicPanel : MonoBehaviour
 
     public void SetPanelData(uint musicID)
     {
+        m_CurResult = BuyMusicCallBack.ProChangeSongMsg;
         Music md = GameData.instance.getMusicData((int)musicID);
         // An unknown music ID leaves the previous song's contents and ID in place.
         if (md == null)
@@ -97,8 +98,8 @@ public class BuyMusicPanel : MonoBehaviour
 	
 	public void SetPanelData(uint musicID, BuyMusicCallBack callBack)
 	{
-		m_CurResult = callBack;
 		SetPanelData(musicID);
+		m_CurResult = callBack;
 	}
 
 	public void OnClickOk(GameObject control)
@@ -239,12 +240,13 @@ public class BuyMusicPanel : MonoBehaviour
     {
         int fullNumber = Mathf.FloorToInt((m_difficulty + 1) / 2.0f);
         bool haveHalf = (m_difficulty % 2 == 0);
-        UISprite[] star = m_DiffaultObj.GetComponentsInChildren<UISprite>();
+        UISprite[] star = m_DiffaultObj.GetComponentsInChildren<UISprite>(true);
         for (int i = 0; i < star.Length; i++)
         {
             UISprite sp = star[i];
             if (i < fullNumber)
             {
+                sp.gameObject.SetActiveRecursively(true);
                 sp.spriteName = "star_back";
             }
             else
