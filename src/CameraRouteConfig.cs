@@ -35,7 +35,7 @@ public static class CameraRouteConfig
             {
                 // Lines starting with '#' after trimming are comments; the first character is the
                 // only one checked.
-                if (s.Trim()[0] != '#')
+                if (s.Trim().Length > 0 && s.Trim()[0] != '#')
                 {
                     string[] value = s.Split(new char[] { ',' });
                     if (value.Length > 0)
