@@ -62,6 +62,11 @@ public class ChangePortraitController : MonoBehaviour
         if (null != tex)
             m_photoTex.mainTexture = tex;
 
+        foreach (var col in cols)
+        {
+            col.enabled = true;
+        }
+
         if (null != GetComponent<UIPanel>())
         {
             PanelManager.instance.HidePanel(GetComponent<UIPanel>());
