@@ -533,13 +533,12 @@ public class CreateSocialityList : MonoBehaviour
         {
             obj = o.transform.FindChild("lv" + index).gameObject;
             obj.GetComponent<UISlicedSprite>().spriteName = lvtexture;
+            obj.GetComponent<UISlicedSprite>().enabled = true;
         }
 
         for (int index = textureLv + 1; index < 6; index++)
         {
             obj = o.transform.FindChild("lv" + index).gameObject;
-            // Hidden sprites are never turned back on here, so a reused row whose level rises
-            // keeps its earlier hidden stars.
             obj.GetComponent<UISlicedSprite>().enabled = false;
         }
 
@@ -558,11 +557,14 @@ public class CreateSocialityList : MonoBehaviour
             o.GetComponent<SocialityItem>().m_btn_attention.SetActive(true);
         }
 
-        // Rows are only ever greyed, never set back, so a reused row stays grey after its player
-        // comes online.
+        // Rows are greyed while their player is offline and set back to white once online.
         if (online == (byte)0)
         {
             o.transform.FindChild("background").GetComponent<UISlicedSprite>().color = Color.gray;
+        }
+        else
+        {
+            o.transform.FindChild("background").GetComponent<UISlicedSprite>().color = Color.white;
         }
     }
 
