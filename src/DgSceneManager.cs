@@ -232,7 +232,7 @@ public class DgSceneManager : MonoBehaviour
 		{
 		  return "kStart";	
 		}
-	    return eventOrder[1];
+	    return eventOrder[0];
 	}
 	
 	private void ProStartSceneEvent(SceneEffectEvent curEvent,string order)
