@@ -60,25 +60,24 @@ public class ErrorString
                 return errorStringList[id].errorString;
             }
             string es = errorStringList[id].errorString;
-            string finalStr = string.Empty;
+            List<object> args = new List<object>();
             for(int i=0;i<listInfo.Count;i++)
             {
                 ErrorStruct infoStruct = listInfo[i];
-                // Type 0 formats the whole template with the number, so each numeric entry appends
-                // a full copy of the text.
+                // Type 0 supplies a numeric argument for the template.
                 if(infoStruct.type_ == 0)
                 {
-                    finalStr = finalStr + string.Format(es,(int)(infoStruct.int_));
+                    args.Add((int)(infoStruct.int_));
                 }
                 else if(infoStruct.type_ == (int)Md5DateType.MD5_STRING
                     || infoStruct.type_ == (int)Md5DateType.MD5_BINARY)
                 {
-                    // String and binary entries add only their raw text, not the template.
-                    finalStr = finalStr + infoStruct.str_;
+                    // String and binary entries supply their raw text as a template argument.
+                    args.Add(infoStruct.str_);
                 }
                
             }
-            return finalStr;
+            return string.Format(es, args.ToArray());
         }
         return string.Empty;
     }
