@@ -64,6 +64,7 @@ public class ExpressionController : MonoBehaviour {
     private int curEyesId;
     private int curMouthId;
     private int curIndex;
+    private int curEyesIndex;
 
     public AudioSource audioSrc;
 
@@ -195,26 +196,26 @@ public class ExpressionController : MonoBehaviour {
         //if find audio component
         if (audioSrc)
         {
-            if (curIndex < MusicEyesList.Count && audioSrc.time >= MusicEyesList[curIndex].startTime)
+            if (curEyesIndex < MusicEyesList.Count && audioSrc.time >= MusicEyesList[curEyesIndex].startTime)
             {
                 isDefaultEyesUpdate = false;
-                ChangeEyes(MusicEyesList[curIndex].type);
-                if (curIndex + 1 == MusicEyesList.Count || MusicEyesList[curIndex + 1].startTime - MusicEyesList[curIndex].startTime > MusicEyesList[curIndex].length)
+                ChangeEyes(MusicEyesList[curEyesIndex].type);
+                if (curEyesIndex + 1 == MusicEyesList.Count || MusicEyesList[curEyesIndex + 1].startTime - MusicEyesList[curEyesIndex].startTime > MusicEyesList[curEyesIndex].length)
                 {
-                    Invoke("RecoverEyes", MusicEyesList[curIndex].length);
+                    Invoke("RecoverEyes", MusicEyesList[curEyesIndex].length);
                 }
-                curIndex++;
+                curEyesIndex++;
             }
         }
-        else if (uTimer.instance && curIndex < MusicEyesList.Count && uTimer.instance.timer >= MusicEyesList[curIndex].startTime)
+        else if (uTimer.instance && curEyesIndex < MusicEyesList.Count && uTimer.instance.timer >= MusicEyesList[curEyesIndex].startTime)
         {
             isDefaultEyesUpdate = false;
-            ChangeEyes(MusicEyesList[curIndex].type);
-            if (curIndex + 1 == MusicEyesList.Count || MusicEyesList[curIndex + 1].startTime - MusicEyesList[curIndex].startTime > MusicEyesList[curIndex].length)
+            ChangeEyes(MusicEyesList[curEyesIndex].type);
+            if (curEyesIndex + 1 == MusicEyesList.Count || MusicEyesList[curEyesIndex + 1].startTime - MusicEyesList[curEyesIndex].startTime > MusicEyesList[curEyesIndex].length)
             {
-                Invoke("RecoverEyes", MusicEyesList[curIndex].length);
+                Invoke("RecoverEyes", MusicEyesList[curEyesIndex].length);
             }
-            curIndex++;
+            curEyesIndex++;
         }
 
     }
@@ -360,26 +361,26 @@ public class ExpressionController : MonoBehaviour {
     
 	
 	public void ResetCurIndex(){
-            for (int i = 1; i < MusicMouthList.Count; i++)
-            {
-                if (audioSrc)
-                {
-                    if (i == MusicMouthList.Count || MusicMouthList[i - 1].startTime < audioSrc.time && MusicMouthList[i].startTime > audioSrc.time)
-                    {
-                        curIndex = i - 1;
-                        break;
-                    }
-                }
-                else if (uTimer.instance)
-                {
-                    if (i == MusicMouthList.Count || MusicMouthList[i - 1].startTime < uTimer.instance.timer && MusicMouthList[i].startTime > uTimer.instance.timer)
-                    {
-                        curIndex = i - 1;
-                        break;
-                    }
-                }
-            }
+            float time;
+            if (audioSrc)
+                time = audioSrc.time;
+            else if (uTimer.instance)
+                time = uTimer.instance.timer;
+            else
+                return;
+            curIndex = FindCurIndex(MusicMouthList, time);
+            curEyesIndex = FindCurIndex(MusicEyesList, time);
 	}
+
+    private static int FindCurIndex(List<Expression> list, float time)
+    {
+        for (int i = 1; i <= list.Count; i++)
+        {
+            if (list[i - 1].startTime <= time && (i == list.Count || list[i].startTime > time))
+                return i - 1;
+        }
+        return 0;
+    }
 	
 
     /// <summary>
