@@ -213,7 +213,7 @@ public class GameData
         if(id < 0)
         {   
             int index = GetTypeRandomIndex();
-            return sMusicList[index];
+            return index < 0 ? null : sMusicList[index];
         }
 
 		// Returns null when no song has this id.
@@ -240,6 +240,8 @@ public class GameData
 
         // Random.Range with int bounds excludes the upper bound, so the result is always a valid
         // position in thisTypeList.
+        if (thisTypeList.Count == 0)
+            return -1;
         int index = UnityEngine.Random.Range(0, thisTypeList.Count);
         return (int)thisTypeList[index];
     }
