@@ -72,7 +72,7 @@ public static class GameDefine
             string[] line = textAsset.text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string s in line)
             {
-                if (s.Trim()[0] != '#')
+                if (s.Trim().Length > 0 && s.Trim()[0] != '#')
                 {
                     string[] value = s.Split(new char[] { ',' });
                     if (value.Length > 0)
