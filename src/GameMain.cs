@@ -827,7 +827,7 @@ public class GameMain : MonoBehaviour
     
     public void CloseOtherPlayerRotation()
     {
-        CharacterData curCharacterData = m_localCharGameObject.GetComponent<CharacterData>();
+        CharacterData curCharacterData = m_otherCharGameObject.GetComponent<CharacterData>();
         if (curCharacterData == null)
         {
             return;
@@ -900,7 +900,7 @@ public class GameMain : MonoBehaviour
             model = m_localCharGameObject.transform.FindChild(GameDefine.GetGameText(GameDefine.GDTxt.TXT_0021)).gameObject; 
         }                                                
                                 
-        if (curAvatar)
+        if (curAvatar && partList != null)
         {            
             foreach (uint part in partList) 
             {
