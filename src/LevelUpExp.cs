@@ -67,15 +67,20 @@ public class LevelUpExp : MonoBehaviour
 	{
             XmlDocument xmlDocument = new XmlDocument();
             xmlFilePath = "/Resources/Configs/LevelUp/config.xml";
-            // ReadXML reads only from persistentDataPath, so a standalone build's save under
-            // dataPath is not found here.
-            if (!System.IO.Directory.Exists(Application.persistentDataPath + "/Resources/Configs/LevelUp/"))
+            // ReadXML reads from the same location WriteNewXml saves to: dataPath on standalone
+            // Windows and macOS builds, persistentDataPath elsewhere.
+            string basePath = Application.persistentDataPath;
+            if ((Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.OSXPlayer) && !Application.isEditor)
+            {
+                basePath = Application.dataPath;
+            }
+            if (!System.IO.Directory.Exists(basePath + "/Resources/Configs/LevelUp/"))
             {
                 return false;
             }
             // The folder check alone does not guarantee the file exists; Load throws if it is
             // missing.
-            xmlDocument.Load(Application.persistentDataPath + xmlFilePath);
+            xmlDocument.Load(basePath + xmlFilePath);
             // A missing "Skin" root throws NullReferenceException before the null check below is
             // reached.
             XmlNode xmlNode = xmlDocument.SelectSingleNode("Skin").SelectSingleNode("ParameterSet");
