@@ -205,12 +205,14 @@ public class MallCameraController : MonoBehaviour
 			//  update cmr_pos
 			def_camera.transform.position = Vector3.SmoothDamp(def_camera.transform.position, tarCmrPos, ref velocity, goTime);
 		
+			//  update cmr_rot
+			def_camera.transform.rotation = Quaternion.Slerp(Quaternion.Euler(startRot), Quaternion.Euler(tarCmrRot), timeCount / goTime);
+
 			float dist = Vector3.Distance(def_camera.transform.position, tarCmrPos);
-			// This dot product mixes a position with Euler angles, and rotation is never set here.
-			// The STAY switch therefore depends on the target position and current angles as well
-			// as distance.
-			float dot = Vector3.Dot(tarCmrPos, def_camera.transform.eulerAngles);
-			if ((dist < 0.01f) && (dot > 0.9f))
+			// The rotation is eased over goTime, so the STAY switch waits for both the distance
+			// and the turn to finish.
+			bool turned = timeCount >= goTime;
+			if ((dist < 0.01f) && turned)
 			{
 				cmr_state = CMR_STATE.STAY;
 				Debug.Log("go~~~" + timeCount);
@@ -241,12 +243,15 @@ public class MallCameraController : MonoBehaviour
 			//  update cmr_pos
 			def_camera.transform.position = Vector3.SmoothDamp(def_camera.transform.position, orgCmrPos, ref velocity, backTime);
 		
+			//  update cmr_rot
+			def_camera.transform.rotation = Quaternion.Slerp(Quaternion.Euler(startRot), Quaternion.Euler(orgCmrRot), timeCount / backTime);
+
 			float distBack = Vector3.Distance(def_camera.transform.position, orgCmrPos);
-			float dotBack = Vector3.Dot(orgCmrRot, def_camera.transform.eulerAngles);
+			bool turnedBack = timeCount >= backTime;
 			
 			// Snaps to the exact rest pose once close enough, so small SmoothDamp leftovers do not
 			// pile up over repeated zooms.
-			if ((distBack < 0.001f) && (dotBack > 0.999f))
+			if ((distBack < 0.001f) && turnedBack)
 			{
 				def_camera.transform.position = orgCmrPos;
 				def_camera.transform.eulerAngles = orgCmrRot;
