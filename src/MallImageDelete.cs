@@ -32,7 +32,7 @@ public class MallImageDelete : MonoBehaviour
 		else if(GameObject.Find(GameDefine.GetGameText(GameDefine.GDTxt.TXT_0016)))
 		{
 			UpdateMallPanel();
-			PanelManager.instance.HidePanel(ImageItemObject.GetComponent<UIPanel>());
+			PanelManager.instance.HidePanel(GameObject.Find(GameDefine.GetGameText(GameDefine.GDTxt.TXT_0016)).GetComponent<UIPanel>());
 		}
 	}
 	#endregion
