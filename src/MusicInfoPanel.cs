@@ -230,15 +230,15 @@ public class MusicInfoPanel : MonoBehaviour
 	//歌曲准备开始
 	void StartGame()
 	{
-		// The energy is spent before the lock check, so a locked song still costs energy when
+		// The lock check runs before the energy is spent, so a locked song costs no energy when
 		// tapped.
+		if(mIsLocked == true)
+		{
+			PanelManager.instance.ShowBottomTips (LanguageUtil.getText (new string[]{"notice_locking"}));
+			return;
+		}
 		if(PhysicalPowerController.expend(PhysicalPowerController.needPhysicalPower(m_musicID)))
         {
-			if(mIsLocked == true)
-			{
-				PanelManager.instance.ShowBottomTips (LanguageUtil.getText (new string[]{"notice_locking"}));
-				return;
-			}
 	        PluginUtil.LogEvent("game_freemod_start", new object[] { "music_id=" + m_musicID.ToString() });
 	        OnSelectedMusic();
 	        GameMain.instance.PlayEnterAudio();
@@ -265,12 +265,13 @@ public class MusicInfoPanel : MonoBehaviour
 		bool isBanker = m_diff % 2 == 0;
 
 		// Without the includeInactive flag, stars hidden by an earlier call are not found again.
-		UISprite []starsSprites = m_StarNum.GetComponentsInChildren<UISprite>();
+		UISprite []starsSprites = m_StarNum.GetComponentsInChildren<UISprite>(true);
 		for(int i = 0; i < starsSprites.Length; i++)
 		{
 			UISprite s = starsSprites[i];
 			if(i < stars)
 			{
+				s.gameObject.SetActiveRecursively(true);
 				s.spriteName = "nanduxing";
 				s.gameObject.transform.localScale = new Vector3(54,54,0);
 			}
