@@ -137,7 +137,7 @@ public class LocalMusicItem : MonoBehaviour
 		// gives 3 full stars, diff 6 gives 3 plus a half.
 		int ShowSum = Mathf.FloorToInt((m_difficulty + 1f) / 2f);
         bool isHalfTag = m_difficulty % 2 == 0;
-		UISprite[] sprtes = m_StarNum.GetComponentsInChildren<UISprite>();
+		UISprite[] sprtes = m_StarNum.GetComponentsInChildren<UISprite>(true);
 
 		for(int i = 0 ; i < sprtes.Length ; i++)
 		{
@@ -145,6 +145,7 @@ public class LocalMusicItem : MonoBehaviour
 			if(i < ShowSum)
 			{
                 
+				starPic.gameObject.SetActiveRecursively(true);
 				starPic.spriteName = "nanduxing";
 
 				starPic.gameObject.transform.localScale = new Vector3(78,78,0);

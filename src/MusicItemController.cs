@@ -45,6 +45,10 @@ public class MusicItemController : MonoBehaviour
 	{
 		mCurDownloadMusic = curMusic;
 		
+		// SetOkButtonCallback shrinks the button to near zero, so it runs before the download, whose
+		// callback may come at once (offline), and before an existing file shows the button.
+		SetOkButtonCallback(okButtonCallback,trigger);
+		
 		// The slider is only reset when a download starts; an existing file shows the OK button at
 		// once.
 		if (!mCurDownloadMusic.IsExistMusicFile)
@@ -59,10 +63,6 @@ public class MusicItemController : MonoBehaviour
 			m_button.transform.localScale = new Vector3(1,1,1);
 		}
 
-		// SetOkButtonCallback shrinks the button to near zero, so a song that already exists has
-		// its button hidden again here, unlike the Action overload, which runs it before ShowData.
-		SetOkButtonCallback(okButtonCallback,trigger);
-		
 		ShowData(mCurDownloadMusic.Name,mCurDownloadMusic.Artist,mCurDownloadMusic.Diff,mCurDownloadMusic.CoverFile,mCurDownloadMusic.MP3File);		
 		
 		curMusic.GetCoverContent(new System.Action<Texture2D>(OnTestShowTexture));
@@ -72,6 +72,7 @@ public class MusicItemController : MonoBehaviour
 	{
 		mCurDownloadMusic = curMusic;
 		
+		SetOkButtonCallback(trigger);
 		if (!mCurDownloadMusic.IsExistMusicFile)
         {
             MusicProxy.Instance.StartDownloadMusicAsset(mCurDownloadMusic.Id, new System.Action<Music>(CallBackDownLoadOK),
@@ -86,7 +87,6 @@ public class MusicItemController : MonoBehaviour
 		
 		ShowData(mCurDownloadMusic.Name,mCurDownloadMusic.Artist,mCurDownloadMusic.Diff,mCurDownloadMusic.CoverFile,mCurDownloadMusic.MP3File);		
 		
-		SetOkButtonCallback(trigger);
 		curMusic.GetCoverContent(new System.Action<Texture2D>(OnTestShowTexture));
 	}
 	
@@ -169,9 +169,9 @@ public class MusicItemController : MonoBehaviour
 		int stars = Mathf.FloorToInt((m_difficulty + 1) / 2.0f);
 		bool isBanker = m_difficulty % 2 == 0;
 
-		// Unlike MusicItem, only active children are collected here, so stars hidden by an earlier
-		// call are not found again.
-		UISprite []starsSprites = m_startNum.GetComponentsInChildren<UISprite>();
+		// Inactive children are collected too, so stars hidden by an earlier call are found
+		// again.
+		UISprite []starsSprites = m_startNum.GetComponentsInChildren<UISprite>(true);
 		for(int i = 0; i < starsSprites.Length; i++)
 		{
 			UISprite s = starsSprites[i];
