@@ -87,7 +87,9 @@ public class MusicProxy : MonoBehaviour
 			Debug.LogWarning("Muisc Proxy : Network Down!");
 			// Without network the completion callback fires at once, so callers must check which
 			// files actually exist.
-			this.onCompleteCallback(music); //任务已完成
+			if (this.onCompleteCallback != null) {
+				this.onCompleteCallback(music); //任务已完成
+			}
 		}
 	}
 
