@@ -78,9 +78,10 @@ public class ClientHelper
                 // Both loops poll every millisecond and only work while a valid connection exists,
                 // so they keep running across Disconnect and Connect. An exception ends the loop
                 // silently.
-                if ((connection != null) && connection.IsValid())
+                TcpConnection conn = connection;
+                if ((conn != null) && conn.IsValid())
                 {
-                    connection.ProcessReceive2();
+                    conn.ProcessReceive2();
                 }
 
                 Thread.Sleep(1);
@@ -97,9 +98,10 @@ public class ClientHelper
         {
             while (true)
             {
-                if ((connection != null) && connection.IsValid())
+                TcpConnection conn = connection;
+                if ((conn != null) && conn.IsValid())
                 {
-                    connection.ProcessSend2();
+                    conn.ProcessSend2();
                 }
 
                 Thread.Sleep(1);
@@ -201,9 +203,10 @@ public class ClientHelper
         {
             connStatus = ConnStatus.Closed;
             Disconnect();
+            return;
         }
 
-        // Reached after a Closeing disconnect too, when connection is already null.
+        // Reached only while the connection still exists.
         if (connection.CheckConnectFailed()) //通信超时
         {
             Disconnect();
