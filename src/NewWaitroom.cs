@@ -268,12 +268,15 @@ public class NewWaitroom : MonoBehaviour
         ShowDownLabelTitle();
         string masterName = gStaticFun.GetRoomMasterName();
         Music musicData = GameData.instance.getMusicData(musicID);
-        // The difficulty falls back to "1" when the song is not found, but musicData.Name is still
-        // read below.
+        // The difficulty falls back to "1" and the name to empty when the song is not found.
         string diff = musicData == null ? "1" : musicData.Diff.ToString();
         // Format arguments: {0} master name, {1} song name, {2} difficulty.
-        string text = string.Format(LanguageUtil.getText(new string[] { "waitingroom_master_change_music" }), masterName, musicData.Name, diff);
+        string text = string.Format(LanguageUtil.getText(new string[] { "waitingroom_master_change_music" }), masterName, musicData == null ? string.Empty : musicData.Name, diff);
         PanelManager.instance.ShowBottomTips(text);
+        if (musicData == null)
+        {
+            return;
+        }
         m_musicName.text = musicData.Name;
         if (!musicData.IsExistMusicFile)//如果没有下载完成，就开始下载
         {

@@ -1058,12 +1058,10 @@ namespace mobileClientSim
                         msg.getInt32(ref musicId);
                         gStaticFun.receiveMusicId(musicId);
 
-                        Music selectedSong = GameData.instance.getMusicData(musicId);
                         if (SceManager.sInstance.curScene == _enScene.WaitingRoom)
                         {
                             gStaticVarNew.instance.sMusicId = musicId;
-                            // This assumes getMusicData finds the id; a null result throws here.
-                            NewWaitroom.sInstance.ProChangeSongMsg(selectedSong.Id);
+                            NewWaitroom.sInstance.ProChangeSongMsg(musicId);
                             //假如房主的歌曲没有购买，那么点击歌曲后就立即弹出购买界面
                             if (!PurchaseMusicLib.getInstance.IsPurchasedMuisc((uint)musicId))
                                 GameMain.instance.ShowBuyMusicPanel((uint)gStaticVarNew.instance.sMusicId, BuyMusicCallBack.WaittingroomPanel);
