@@ -51,6 +51,7 @@ public class MessageBoxPanelController : MonoBehaviour {
         }
         else
         {
+            PanelManager.instance.m_ShowPanelArray.Remove(GetComponent<UIPanel>());
             Destroy(gameObject);
             return;
         }

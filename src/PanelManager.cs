@@ -214,9 +214,14 @@ public class PanelManager : MonoBehaviour
     /// <param name="panelName"></param>
     public void HideTipsPanel(string panelName)
     {
-        // Finds the panel by scene name, not from the list, so its UIPanel entry stays in the
-        // tracked list until HideAllPanel runs.
-        GameObject.DestroyImmediate(GameObject.Find(panelName));
+        // Finds the panel by scene name, not from the list, and drops its UIPanel entry from the
+        // tracked list before destroying it.
+        GameObject tipsObj = GameObject.Find(panelName);
+        if (tipsObj != null)
+        {
+            m_ShowPanelArray.Remove(tipsObj.GetComponent("UIPanel"));
+        }
+        GameObject.DestroyImmediate(tipsObj);
     }
 
 
