@@ -72,7 +72,7 @@ internal class PersonalInfoContentController : MonoBehaviour
                 {
                     JsonData result = JsonMapper.ToObject(www.text.Trim());
                     // A reply with an "error" key leaves the label as it is.
-                    if (result["error"] != null)
+                    if (((System.Collections.IDictionary)result).Contains("error") && result["error"] != null)
                         return;
                     string city = (string)result["city"];
                     if (city.Length > 0)
@@ -99,7 +99,7 @@ internal class PersonalInfoContentController : MonoBehaviour
                 LabelChannel.text = LanguageUtil.getText("channel1");
                 LabelServer.text = LanguageUtil.getText("hall1");
             }
-            else
+            else if (d.lastOfflineTime <= 0)
             {
                 LabelLastLogin.text = LanguageUtil.getText("offline");
             }
@@ -127,12 +127,9 @@ internal class PersonalInfoContentController : MonoBehaviour
         }
         else
         {
-            // Visitor items are built only when the container is empty, so a later refresh keeps
-            // the first list shown.
-            if (VisitorHeadPictureContainer.transform.childCount < 1)
-            {
-                createVisitor(temp.vistorList);
-            }
+            // Visitor items are rebuilt on every refresh, so the current list is shown.
+            disposeChildren(VisitorHeadPictureContainer.transform);
+            createVisitor(temp.vistorList);
             VisitorArea.SetActive(true);
             DraggablePanel.disableDragIfFits = false;
         }
@@ -152,6 +149,7 @@ internal class PersonalInfoContentController : MonoBehaviour
         for (int i = 0; i < parent.childCount; i++)
         {
             Transform temp = parent.GetChild(i);
+            temp.gameObject.SetActive(false);
             Destroy(temp.gameObject);
         }
         VisitorHeadPictureContainer.gameObject.GetComponent<UIGrid>().Reposition();
