@@ -96,6 +96,10 @@ internal class PersonalInfoProxy
 
     private void SetMood(string moodTemp)
     {
+        PersonalInfo.mood1 = string.Empty;
+        PersonalInfo.moodTime1 = string.Empty;
+        PersonalInfo.mood2 = string.Empty;
+        PersonalInfo.moodTime2 = string.Empty;
         if (moodTemp != string.Empty)
         {
             // The mood string holds one or two "text,seconds" entries split by ';'. With two, the
@@ -103,33 +107,37 @@ internal class PersonalInfoProxy
             string[] allMoods = moodTemp.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
             if ((allMoods.Length == 1) && (allMoods[0] != string.Empty))
             {
-                string[] currentMood = allMoods[0].Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                PersonalInfo.mood1 = currentMood[0];
-                DateTime startTime = new DateTime(1970, 1, 1, 0, 0, 0);
-                // The seconds are Unix time; 86400 gives 1970.01.02.
-                startTime = startTime.AddSeconds(Convert.ToInt32(currentMood[1]));
-                PersonalInfo.moodTime1 = startTime.ToString("yyyy.MM.dd");
+                string moodTime;
+                PersonalInfo.mood1 = ParseMood(allMoods[0], out moodTime);
+                PersonalInfo.moodTime1 = moodTime;
             }
             else if (allMoods.Length == 2)
             {
                 if (allMoods[1] != string.Empty)
                 {
-                    string[] currentMood = allMoods[1].Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                    PersonalInfo.mood1 = currentMood[0];
-                    DateTime startTime = new DateTime(1970, 1, 1, 0, 0, 0);
-                    startTime = startTime.AddSeconds(Convert.ToInt32(currentMood[1]));
-                    PersonalInfo.moodTime1 = startTime.ToString("yyyy.MM.dd");
+                    string moodTime;
+                    PersonalInfo.mood1 = ParseMood(allMoods[1], out moodTime);
+                    PersonalInfo.moodTime1 = moodTime;
                 }
                 if (allMoods[0] != string.Empty)
                 {
-                    string[] currentMood = allMoods[0].Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                    PersonalInfo.mood2 = currentMood[0];
-                    DateTime startTime = new DateTime(1970, 1, 1, 0, 0, 0);
-                    startTime = startTime.AddSeconds(Convert.ToInt32(currentMood[1]));
-                    PersonalInfo.moodTime2 = startTime.ToString("yyyy.MM.dd");
+                    string moodTime;
+                    PersonalInfo.mood2 = ParseMood(allMoods[0], out moodTime);
+                    PersonalInfo.moodTime2 = moodTime;
                 }
             }
         }
+    }
+
+    // An entry is "text,seconds"; the text ends at the last comma and the seconds are Unix time,
+    // so 86400 gives 1970.01.02. Without a valid time the whole entry is the text and the date is empty.
+    internal static string ParseMood(string entry, out string moodTime)
+    {
+        int comma = entry.LastIndexOf(',');
+        int seconds = 0;
+        bool hasTime = comma >= 0 && int.TryParse(entry.Substring(comma + 1), out seconds);
+        moodTime = hasTime ? new DateTime(1970, 1, 1, 0, 0, 0).AddSeconds(seconds).ToString("yyyy.MM.dd") : string.Empty;
+        return hasTime ? entry.Substring(0, comma) : entry;
     }
 
     private void SetAvatar(string equipItems, byte sex)
@@ -248,9 +256,9 @@ internal class PersonalInfoProxy
 
     private void SetWish(string wishTemp)
     {
+        PersonalInfo.wishList.Clear();
         if (wishTemp != string.Empty)
         {
-            PersonalInfo.wishList.Clear();
             string[] temp = wishTemp.Split(new[] { ";" }, StringSplitOptions.None);
             foreach (string item in temp)
             {

@@ -487,32 +487,25 @@ public class pMananger : MonoBehaviour {
 			{
 				if(newStrs[0] != string.Empty)
 				{
-					// Expects exactly "text,seconds"; a missing comma or a non-numeric time
-					// throws.
-					string[] newStrsA = newStrs[0].Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
-					instance.personalInfo.mood1 = newStrsA[0];
-					System.DateTime m_set_time = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-					m_set_time = m_set_time.AddSeconds(System.Convert.ToInt32(newStrsA[1]));
-					instance.personalInfo.moodTime1 = m_set_time.ToString("yyyy.MM.dd");
+					// The text ends at the last comma, so a text holding commas is kept whole.
+					string moodTime;
+					instance.personalInfo.mood1 = PersonalInfoProxy.ParseMood(newStrs[0], out moodTime);
+					instance.personalInfo.moodTime1 = moodTime;
 				}
 			}
 			else if(newStrs.Length == 2)
 			{
 				if(newStrs[1] != string.Empty)
 				{
-					string[] newStrsA = newStrs[1].Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
-					instance.personalInfo.mood1 = newStrsA[0];
-					System.DateTime m_set_time = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-					m_set_time = m_set_time.AddSeconds(System.Convert.ToInt32(newStrsA[1]));
-					instance.personalInfo.moodTime1 = m_set_time.ToString("yyyy.MM.dd");
+					string moodTime;
+					instance.personalInfo.mood1 = PersonalInfoProxy.ParseMood(newStrs[1], out moodTime);
+					instance.personalInfo.moodTime1 = moodTime;
 				}
 				if(newStrs[0] != string.Empty)
 				{
-					string[] newStrsA = newStrs[0].Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
-					instance.personalInfo.mood2 = newStrsA[0];
-					System.DateTime m_set_time = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-					m_set_time = m_set_time.AddSeconds(System.Convert.ToInt32(newStrsA[1]));
-					instance.personalInfo.moodTime2 = m_set_time.ToString("yyyy.MM.dd");
+					string moodTime;
+					instance.personalInfo.mood2 = PersonalInfoProxy.ParseMood(newStrs[0], out moodTime);
+					instance.personalInfo.moodTime2 = moodTime;
 				}
 			}
 		}
