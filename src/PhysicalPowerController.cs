@@ -48,6 +48,7 @@ public class PhysicalPowerController : MonoBehaviour
         // Carries the partial interval over, so a point that was part-way done is not lost or
         // restarted.
         m_leftTime = TIME_PER_PHYSICAL_POWER - (secondDif % TIME_PER_PHYSICAL_POWER);
+        account.m_sinceDateTime = DateTime.Now.Subtract(new TimeSpan(0, 0, (int)(TIME_PER_PHYSICAL_POWER - m_leftTime))).ToString();
         account.m_physicalPower += (int)(secondDif / TIME_PER_PHYSICAL_POWER);
         int maxPower = ExpConfig.GetMaxPhysicalPower(account.m_level);
         if (account.m_physicalPower >= maxPower)
@@ -95,6 +96,7 @@ public class PhysicalPowerController : MonoBehaviour
             {
                 m_leftTime = TIME_PER_PHYSICAL_POWER;
                 account.m_physicalPower++;
+                account.m_sinceDateTime = DateTime.Now.ToString();
             }
         }
         // Clamps every frame, so a cap that drops (or an outside change that overshoots) never
