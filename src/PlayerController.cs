@@ -209,24 +209,30 @@ public class PlayerController: MonoBehaviour {
             string animList = GameDefine.GetGameText(GameDefine.GDTxt.TXT_0022);
             string[] tempList = animList.Split(';');
 			m_defStandAnim = tempList[(int)(GameMain.instance.GetLocalRoleData().sex)];
-			curAnimState = m_playerAnimation[m_defStandAnim];
-			curAnimState.wrapMode = WrapMode.Once;
+			if (m_playerAnimation[m_defStandAnim] != null) {
+				curAnimState = m_playerAnimation[m_defStandAnim];
+				curAnimState.wrapMode = WrapMode.Once;
+			}
         }
         else if (curImageState == PlayerImageState.BodyUpAction)
         {
             string animList = GameDefine.GetGameText(GameDefine.GDTxt.TXT_0023);
             string[] tempList = animList.Split(';');
 			m_defStandAnim = tempList[(int)(GameMain.instance.GetLocalRoleData().sex)];
-			curAnimState = m_playerAnimation[m_defStandAnim];
-			curAnimState.wrapMode = WrapMode.Once;
+			if (m_playerAnimation[m_defStandAnim] != null) {
+				curAnimState = m_playerAnimation[m_defStandAnim];
+				curAnimState.wrapMode = WrapMode.Once;
+			}
         }
 		else if (curImageState == PlayerImageState.BodyDownAction)
 		{
 			string animList = GameDefine.GetGameText(GameDefine.GDTxt.TXT_0024);
 			string[] tempList = animList.Split(';');
 			m_defStandAnim = tempList[(int)(GameMain.instance.GetLocalRoleData().sex)];
-			curAnimState = m_playerAnimation[m_defStandAnim];
-			curAnimState.wrapMode = WrapMode.Once;
+			if (m_playerAnimation[m_defStandAnim] != null) {
+				curAnimState = m_playerAnimation[m_defStandAnim];
+				curAnimState.wrapMode = WrapMode.Once;
+			}
 		}
 		else if (curImageState == PlayerImageState.NoneAction)
 		{
@@ -614,6 +620,10 @@ public class PlayerController: MonoBehaviour {
 			return;
 		}
 		relaxAinmTime = GetRelaxTime ();
+		if (m_PlayerState == PLAYERSTATE.MOVE || m_PlayerState == PLAYERSTATE.UpdateImage || m_PlayerState == PLAYERSTATE.Multi_SOCIALANIM) {
+			Invoke("ShowRelaxAnim", relaxAinmTime);
+			return;
+		}
 		relaxAnimName = GetRelaxAnim();
 		m_PlayerState = PLAYERSTATE.RelaxAnim;
 	}
@@ -671,6 +681,8 @@ public class PlayerController: MonoBehaviour {
 			return;
 		}
         m_playerAnimation.Play(name);
+		CancelInvoke("InvokeSingle");
+		CancelInvoke("InvokeIdle");
 		if (type == 1) {
 			// The state returns to idle after exactly one clip length.
 			Invoke ("InvokeSingle", m_playerAnimation [name].length);
