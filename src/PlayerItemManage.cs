@@ -275,6 +275,10 @@ public class PlayerItemManage
 			mPlayerItemMng.Remove(slot_id);
 			//删除本地拥有道具
 			mPlayerItemIsOwn.Remove(curAsset.item_id);
+			if (IsBag && mBagTryOnData.ContainsKey(curType) && mBagTryOnData[curType] == slot_id)
+			{
+				mBagTryOnData.Remove(curType);
+			}
 		}
 	}
 	//获取玩家是否拥有该道具
@@ -324,8 +328,8 @@ public class PlayerItemManage
 				{
 					curSuitItem = GameMain.instance.m_localGameData.GetMallItemInfo(slotSuitKey);
 				}
-				Dictionary<InventoryClothesType, uint> curSuit = SuitConfig.GetSuitItemTypes(curSuitItem.item_id);
-				if (curSuit.ContainsKey(curType))
+				Dictionary<InventoryClothesType, uint> curSuit = curSuitItem == null ? null : SuitConfig.GetSuitItemTypes(curSuitItem.item_id);
+				if (curSuit == null || curSuit.ContainsKey(curType))
 				{
 					mBagTryOnData.Remove(InventoryClothesType.Suit);
 				}
@@ -362,8 +366,8 @@ public class PlayerItemManage
 			{
 				curSuitItem = GameMain.instance.m_localGameData.GetMallItemInfo(slotSuitKey);
 			}
-			Dictionary<InventoryClothesType, uint> curSuit = SuitConfig.GetSuitItemTypes(curSuitItem.item_id);
-			if (curSuit.ContainsKey(curType))
+			Dictionary<InventoryClothesType, uint> curSuit = curSuitItem == null ? null : SuitConfig.GetSuitItemTypes(curSuitItem.item_id);
+			if (curSuit != null && curSuit.ContainsKey(curType))
 			{
 				return true;
 			}
