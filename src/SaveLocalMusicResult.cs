@@ -87,10 +87,12 @@ public class SaveLocalMusicResult
 			{
 				if(node0.Name.Equals("Result"))
 				{
+					try
+					{
 					LocalMusicResult result = new LocalMusicResult();
 					
-					// Every attribute is required; a missing or bad one ends the loop, and the
-					// records read before it are kept.
+					// Every attribute is required; a record with a missing or bad one is skipped,
+					// and the other records are kept.
 					result.mMusicID = uint.Parse(node0.Attributes["ID"].Value);
 					result.mScore = uint.Parse(node0.Attributes["Score"].Value);
 					result.mPlayTimes = uint.Parse(node0.Attributes["PlayTimes"].Value);
@@ -108,6 +110,10 @@ public class SaveLocalMusicResult
 					result.mIsLocked = bool.Parse(node0.Attributes["IsLocked"].Value);
 					
 					mLocalMusicDataList.Add(result.mMusicID,result);
+					}catch(Exception ex)
+					{
+						Debug.LogError(ex.ToString());
+					}
 				}	
 			}
 		}catch(Exception e)
@@ -356,10 +362,9 @@ public class SaveLocalMusicResult
 			}
 			
 			
-			// The badges are overwritten by the latest play, not kept as the best, so a worse
-			// replay can clear them.
-			localData.mAllCombo = result.mAllCombo;
-			localData.mAllMaster = result.mAllMaster;
+			// The badges are kept once earned, so a worse replay cannot clear them.
+			localData.mAllCombo = localData.mAllCombo || result.mAllCombo;
+			localData.mAllMaster = localData.mAllMaster || result.mAllMaster;
 			
 			localData.mPlayTimes++;
 			// The save time is DateTime ticks divided by 10^9, about 100-second units; int.Parse
