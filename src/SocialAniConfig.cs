@@ -98,8 +98,8 @@ public static class  SocialAnimConfig
         }
         catch (Exception e)
         {
-            // Any parse or load error is swallowed and the table stays partly filled.
-            e.ToString();
+            // Any parse or load error is logged and the table stays partly filled.
+            Debug.LogError("SocialAnimConfig load failed: " + configPath + "\n" + e.ToString());
         }
     }
 
