@@ -298,25 +298,29 @@ public class SocialAnimControl : MonoBehaviour
         string otherAnim = SocialAnimConfig.GetTargetSocialAnim(id);
         string anonDes = SocialAnimConfig.GetSocialAnimDes(id);
         CharacterData[] characterController = dancerObj.GetComponentsInChildren<CharacterData>();
+        GameObject foundFrom = null;
+        GameObject foundTarget = null;
         foreach (CharacterData mController in characterController)
         {
             if (mController.RoleData.char_guid == guid)
             {
-                // These are fields, not locals, so RevertPlayerPos can restore the pair; a dancer
-                // missing this time keeps last call's object.
-                fromPlayer = mController.gameObject;
+                // Found dancers go to locals first; the fields used by RevertPlayerPos are set
+                // only when both dancers are present.
+                foundFrom = mController.gameObject;
                 fromName = mController.RoleData.char_name;
             }
             if (mController.RoleData.char_guid == toGuid )
             {
-                targetPlayer = mController.gameObject;
+                foundTarget = mController.gameObject;
                 toName = mController.RoleData.char_name;
             }
         }
-        if (targetPlayer == null || fromPlayer == null)
+        if (foundTarget == null || foundFrom == null)
         {
             return;
         }
+        fromPlayer = foundFrom;
+        targetPlayer = foundTarget;
         // Original positions and rotations are kept for RevertPlayerPos.
         mCurTargetPlayerPos = targetPlayer.transform.localPosition;
         mSelfPlayerPos = fromPlayer.transform.localPosition;
