@@ -237,6 +237,8 @@ public class TcpConnection
 			_isReconnect = true;
 			_socket.Close();
 			_socket = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			_recvBuf_ = new LorbeVioBuffer(LorbeVioBuffer.MAX_SIZE);
+			_sendBuf_ = new LorbeVioBuffer(LorbeVioBuffer.MAX_SIZE);
 			_socket.BeginConnect (_remoteIPEP, new AsyncCallback (ProcessConnectCompleted), this);
 		}catch{
 			this.WhenError();
