@@ -19,6 +19,6 @@ public class TestRoomID : MonoBehaviour {
 
     public void SetRoomID(int roomID)
     {
-        transform.GetComponent<UILabel>().text = GameData.instance.sRoomId.ToString();
+        transform.GetComponent<UILabel>().text = roomID.ToString();
     }
 }
