@@ -55,7 +55,14 @@ public class UIRoomItem : MonoBehaviour {
 		// The cover arrives through a callback, so the texture may be set after this method
 		// returns.
 		Music md = GameData.instance.getMusicData((int)m_RoomMusicID);
-        md.GetCoverContent(OnTestShowTexture);
+        if (null != md)
+        {
+            md.GetCoverContent(OnTestShowTexture);
+        }
+        else
+        {
+            Debug.LogError(" music id  " + m_RoomMusicID + " con't find");
+        }
         m_roomName.text = rd.mRoomName ;
 		if(rd.mRoomModel == 1)
 		{
@@ -67,7 +74,10 @@ public class UIRoomItem : MonoBehaviour {
 		}
         // Mode 1 gets the blue tint, every other mode value gets the pink one.
         m_roomMode.color = rd.mRoomModel == 1 ? new Color(91.0f / 255.0f, 234.0f / 255.0f, 1.0f) : new Color(255.0f / 255.0f, 0.0f, 177.0f / 255.0f);
-		m_roomID.text = md.Name;
+		if (null != md)
+		{
+			m_roomID.text = md.Name;
+		}
         m_RoomID    = rd.mRoomID;         
         dancing = rd.mIsDancing == 1;
         UpdateDancingState(dancing);
