@@ -582,6 +582,7 @@ public class UIRoomListManager : MonoBehaviour
         else if (curPage < mPage)
         {
             mPage = curPage <= 1 ? 1 : curPage;
+            curPage = mPage;
             mIsCreatting = true;
             CreateSomeItem(true,false);
             RefashData();
