@@ -42,6 +42,11 @@ namespace Zentanex.Unity.Communication.Client.Contracts
 
             foreach (KeyValuePair<string, object> item in Properties)
             {
+                if (!(item.Value is byte || item.Value is bool || item.Value is short || item.Value is int
+                    || item.Value is long || item.Value is float || item.Value is double || item.Value is string))
+                {
+                    continue;
+                }
                 writer.Write(item.Key);
                 if (item.Value is byte)
                 {
