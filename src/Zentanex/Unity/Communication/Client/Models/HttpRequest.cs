@@ -265,7 +265,8 @@ namespace Zentanex.Unity.Communication.Client.Models
         {
             string[] tmps = this.Url.Remove(0, 7).Split('/');
             string addressPart = tmps[0];
-            string uri = Url.Remove(0, 7).Replace(addressPart, string.Empty);
+            string uri = Url.Remove(0, 7).Substring(addressPart.Length);
+            if (uri == string.Empty) uri = "/";
             string method = string.Empty;
 
             switch (this.Method)
@@ -303,7 +304,7 @@ namespace Zentanex.Unity.Communication.Client.Models
 
         public void Dispose()
         {
-
+            CommunicationManager.SceneUpdate -= new EventHandler(SceneUpdate);
         }
     }
 }
