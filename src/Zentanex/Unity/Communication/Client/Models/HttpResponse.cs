@@ -139,16 +139,18 @@ namespace Zentanex.Unity.Communication.Client.Models
                 bufferedData = tmp;
             }
 
+            bool wasResponded = isResponded;
             checkResponse();
-            if (Request.UseData)
+            if (Request.UseData && isResponded)
             {
+                byte[] chunk = wasResponded ? value : bufferedData;
                 if (data == null)
                 {
-                    data = value;
+                    data = chunk;
                 }
                 else
                 {
-                    this.data = data.Concat(value).ToArray();
+                    this.data = data.Concat(chunk).ToArray();
                 }
             }
             isBufferRead = false;
@@ -187,8 +189,10 @@ namespace Zentanex.Unity.Communication.Client.Models
             this.Headers = new Dictionary<string, string>();
             while ((statusLine = tr.ReadLine()) != null)
             {
-                string[] tmp = statusLine.Split(new string[] { ": " }, StringSplitOptions.None);
-                Headers.Add(tmp[0].ToLower(), tmp[1]);
+                int sep = statusLine.IndexOf(':');
+                if (sep < 0)
+                    continue;
+                Headers[statusLine.Substring(0, sep).Trim().ToLower()] = statusLine.Substring(sep + 1).Trim();
             }
             isResponded = true;
         }
