@@ -11,7 +11,7 @@ public class csLobbyLib
 	static csLobbyLib sInstance;
 	/// <summary>
 	/// initMsg creates a list for every Type. receive indexes the kChannel and kRoom lists
-	/// directly, so those lists must exist; clearAll removes them.
+	/// directly, so those lists must exist; clearAll recreates them empty.
 	/// </summary>
 	public static csLobbyLib getInstance()
 	{
@@ -107,6 +107,7 @@ public class csLobbyLib
 	public void clearAll()
 	{
 		m_msgDic.Clear();
+		initMsg();
 	}
 	public void clear(Type type)
 	{
