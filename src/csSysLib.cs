@@ -33,7 +33,7 @@ public class csSysLib
 	}
 
 	/// <summary>
-	/// Content that contains a comma splits into extra columns and breaks load.
+	/// Content may contain commas: load takes the id first and the last three fields from the end.
 	/// </summary>
 	static char ITEM_SPLIT_CHARACTER = ',';
 	static string SAVE_FILE_NAME = "/SysMail.db";
@@ -57,16 +57,17 @@ public class csSysLib
 		while ((aRecord = session.ReadLine()) != null)
 		{
 			string[] newAccount = aRecord.Split(ITEM_SPLIT_CHARACTER);
+			int last = newAccount.Length - 1;
 
 			Mail mail = new Mail();
 			mail.m_id = UInt32.Parse(newAccount[0]);
-			mail.m_content = newAccount[1];
+			mail.m_content = string.Join(ITEM_SPLIT_CHARACTER.ToString(), newAccount, 1, last - 3);
 			// Stored as whole seconds since 1970 UTC and shown in local time. Example: 86400 is
 			// 1970-01-02 00:00 UTC. The value is parsed as int, so values past 2147483647 throw.
-			mail.m_dateTime = (new System.DateTime(1970, 1, 1, 0, 0, 0)).AddSeconds(int.Parse(newAccount[2])).ToLocalTime();//C# DateTime 格式化
-			mail.m_itemId = UInt32.Parse(newAccount[3]);
+			mail.m_dateTime = (new System.DateTime(1970, 1, 1, 0, 0, 0)).AddSeconds(int.Parse(newAccount[last - 2])).ToLocalTime();//C# DateTime 格式化
+			mail.m_itemId = UInt32.Parse(newAccount[last - 1]);
 			// Reads the "True"/"False" text that bool.ToString writes.
-			mail.m_isRead = bool.Parse(newAccount[4]);//C# cast String To Bool
+			mail.m_isRead = bool.Parse(newAccount[last]);//C# cast String To Bool
 
 			m_mailDic.Add(mail.m_id, mail);
 		}
