@@ -172,11 +172,7 @@ public class dgAniLib
         }
         else
         {
-            // The indexer throws if aniName is not in the table or its type has no fallback pair.
-            animationBPM temp = m_dicAnimBPM[aniName];
-            // A gender above 1 uses the male (index 0) fallback.
-            int gender = (temp.m_gender > 1 ? 0 : temp.m_gender);
-            animationBPM Defalt = m_defaultDic[temp.m_aniType][gender];
+            animationBPM Defalt = getDefault(aniName);
             if ( Defalt != null && null != animation[Defalt.m_name])
             {
                 animation.CrossFade(Defalt.m_name, fadeLength, mode);
@@ -186,6 +182,19 @@ public class dgAniLib
         }
              
 		return false;
+    }
+
+    /// <summary>
+    /// The fallback clip of aniName's type; a gender above 1 uses the male (index 0) one. Null when
+    /// aniName is not in the table or its type has no fallback pair.
+    /// </summary>
+    animationBPM getDefault(string aniName)
+    {
+        animationBPM temp;
+        animationBPM[] pair;
+        if (!m_dicAnimBPM.TryGetValue(aniName, out temp) || !m_defaultDic.TryGetValue(temp.m_aniType, out pair))
+            return null;
+        return pair[temp.m_gender > 1 ? 0 : temp.m_gender];
     }
 
     /// <summary>
@@ -226,10 +235,7 @@ public class dgAniLib
     /// </summary>
     public string getDefaultName(Animation animation,string aniName) {
         
-        animationBPM temp = m_dicAnimBPM[aniName];
-        
-        int gender = (temp.m_gender > 1 ? 0 : temp.m_gender);
-        animationBPM Defalt = m_defaultDic[temp.m_aniType][gender];
+        animationBPM Defalt = getDefault(aniName);
         if ( Defalt != null && null != animation[Defalt.m_name])
         {
             return Defalt.m_name;
