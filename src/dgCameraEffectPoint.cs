@@ -83,6 +83,8 @@ public class dgCameraEffectPoint : MonoBehaviour
 
 	Vector3 velocity = Vector3.zero;
 
+	Vector3 lookVelocity = Vector3.zero;
+
 	Vector3 remember = Vector3.zero;
 
 	Vector3 rangeNum = Vector3.zero;
@@ -251,7 +253,7 @@ public class dgCameraEffectPoint : MonoBehaviour
 				if (dis <  3f) {
 					return;
 				}
-				remember = Vector3.SmoothDamp (remember, cameraLooatPoint, ref velocity, 0.7f);
+				remember = Vector3.SmoothDamp (remember, cameraLooatPoint, ref lookVelocity, 0.7f);
 				m_randerCamera.transform.LookAt (remember);
 			}
 			break;
@@ -269,7 +271,7 @@ public class dgCameraEffectPoint : MonoBehaviour
 				if (dis <  3f) {
 					return;
 				}
-				remember = Vector3.SmoothDamp (remember, cameraLooatPoint, ref velocity, 0.7f);
+				remember = Vector3.SmoothDamp (remember, cameraLooatPoint, ref lookVelocity, 0.7f);
 				m_randerCamera.transform.LookAt (remember);
 			}
 			SetOtherClipping ();
@@ -349,6 +351,7 @@ public class dgCameraEffectPoint : MonoBehaviour
 		if (m_partnerInfo == null) {
 			return Vector3.zero;
 		}
+		m_stanceInfo = m_stancePoints.GetPlayerByGUID (GameMain.instance.m_localCharGUID);
 		if (m_stanceInfo == null) {
 			return Vector3.zero;
 		}
