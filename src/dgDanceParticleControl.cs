@@ -209,6 +209,12 @@ public class dgDanceParticleControl : MonoBehaviour {
 	//gesStanceMangger只有配对的男生，进来一定是男生
 	public void InitParticleTeam()
 	{
+		foreach(TeamParticleData oldData in m_teamParticleDataList)
+		{
+			if(oldData.m_teamParticle != null) UnityEngine.Object.Destroy(oldData.m_teamParticle);
+		}
+		m_teamParticleDataList.Clear();
+
 		foreach(  var item in gsStanceMananger.sInstance.dicStancePointInfo)
 		{
 			StancePointInfo itembean = item.Value;
@@ -287,7 +293,7 @@ public class dgDanceParticleControl : MonoBehaviour {
 		string[] particleSize = teamParticleSize.Split(new char[]{';'});
 
 		float minScoreBound = float.Parse(scoreBounds[0]);
-		float stepBound = float.Parse(scoreBounds[1]);
+		float stepBound = float.Parse(particleSize[1]);
 		float maxScoreBound = float.Parse(scoreBounds[2]);
 
 		float initSize = float.Parse(particleSize[0]);
