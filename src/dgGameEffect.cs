@@ -328,16 +328,15 @@ public class dgGameEffect : MonoBehaviour
 			currentCameraEffect.CloseUpdate(currentCameraEffect.gameObject.transform.position);
 		}
 		
-		if (targetCameraEffect != null)
+		if (targetCameraEffect != null && currentCameraEffect != null)
 		{
 			
-			// Both branches read the start point's position. A start ID of 0, or an unknown ID,
-			// reaches here with currentCameraEffect null and throws. The waypoint gets half the
-			// speed.
+			// Both branches read the start point's position, so neither runs without a start
+			// point. The waypoint gets half the speed.
 			targetCameraEffect.PassBy(currentCameraEffect.gameObject.transform.position,endPointID,speed / 2);
 			
 		}
-		else if (endCameraEffect != null)
+		else if (endCameraEffect != null && currentCameraEffect != null)
 		{
 			
 			endCameraEffect.SetMoveData(currentCameraEffect.gameObject.transform.position,speed);
