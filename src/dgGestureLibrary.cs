@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 using CFG = VP_ProtoCol;
 
@@ -85,10 +86,10 @@ public class dgGestureLibrary
 				{						
 					dgSection t_section		= new dgSection();					
 					
-					t_section.m_startTime	= float.Parse(nodeList[i].Attributes["StartTime"].Value);					
+					t_section.m_startTime	= float.Parse(nodeList[i].Attributes["StartTime"].Value, CultureInfo.InvariantCulture);					
 					//-----------------------------------------------速度处理---Begin
 					t_section.m_duration	= dgDefine.GESTURE_DURATION_MIN + 
-											  float.Parse(nodeList[i].Attributes["speed"].Value)
+											  float.Parse(nodeList[i].Attributes["speed"].Value, CultureInfo.InvariantCulture)
 											  * dgDefine.GESTURE_DURATION_RATE;					
 					//-----------------------------------------------速度处理---End
 					
@@ -97,7 +98,7 @@ public class dgGestureLibrary
 						if( keyNode.Name.Equals("Key") )
 						{
 							dgGesture gesture 	= new dgGesture();
-							gesture.m_offsetTime = float.Parse(keyNode.Attributes["StartTime"].Value) - t_section.m_startTime;
+							gesture.m_offsetTime = float.Parse(keyNode.Attributes["StartTime"].Value, CultureInfo.InvariantCulture) - t_section.m_startTime;
 							
 							// With no server buffer, the type comes from the file's index;
 							// otherwise one byte per key is read from msg. Once count reaches 0,
