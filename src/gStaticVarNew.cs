@@ -304,17 +304,30 @@ public class UIWaitingRoom : MonoBehaviour
     }
 
     /// <summary>
-    /// Assigns progress labels in list order to guids not yet mapped; more new players than labels
-    /// would overrun m_progess.
+    /// Gives each guid not yet mapped the first progress label that no present player holds; the
+    /// labels of players who left are freed first.
     /// </summary>
     void AddProgessLabel()
     {
+        List<uint> left = new List<uint>(m_DownLoadProgess.Keys);
+        foreach (PlayerInfo info in gStaticVarNew.instance.sPlayerInfoList)
+        {
+            left.Remove(info.m_guid);
+        }
+        foreach (uint guid in left)
+        {
+            m_DownLoadProgess.Remove(guid);
+        }
         int index = 0;
         foreach (PlayerInfo info in gStaticVarNew.instance.sPlayerInfoList)
         {
             if (m_DownLoadProgess.ContainsKey(info.m_guid))
             {
                 continue;
+            }
+            while (m_DownLoadProgess.ContainsValue(m_progess[index]))
+            {
+                index++;
             }
             m_DownLoadProgess.Add(info.m_guid, m_progess[index]);
             index++;
