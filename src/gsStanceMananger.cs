@@ -382,18 +382,17 @@ public class gsStanceMananger : MonoBehaviour
 	void SetAppSuccessTeamPoint()
 	{
 		// Team points are numbered from 7 upward, one per couple; both partners get the same
-		// number. The loop stops at the first entry with no partner or with a team point already
-		// set, so entries after it are left unnumbered.
+		// number. Entries with no partner or with a team point already set are skipped.
 		int startPoint = 6;
 		foreach(StancePointInfo player in dicStancePointInfo.Values)
 		{
 			if(player.partnerGuid == 0)
-				return;
-			// A nonzero appointTeamPoint marks a couple already numbered, so the pass counted from
-			// the partner's side ends here instead of taking a second number.
+				continue;
+			// A nonzero appointTeamPoint marks a couple already numbered, so the entry counted from
+			// the partner's side is skipped here instead of taking a second number.
 			if(  player.appointTeamPoint != 0 )
 			{
-				return;
+				continue;
 			}
 			startPoint++;
 			player.appointTeamPoint = startPoint;
