@@ -84,10 +84,11 @@ public static class GameNetWork {
     public static void InitializeDispatch(string addr, ushort port)
     {
         IPEndPoint ipe_dispatch;
+        Socket Sock_dispatch = null;
         try {
             Byte[] Buffer = new Byte[1024];
             ipe_dispatch = new IPEndPoint(IPAddress.Parse(addr), port);
-            Socket Sock_dispatch = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            Sock_dispatch = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             Sock_dispatch.Connect(ipe_dispatch);
             Console.WriteLine("GameNetWorkd::Initialize, connect to dispatch server: " + ipe_dispatch.ToString());
             LorbeVioBuffer buff_submit = new LorbeVioBuffer();
@@ -101,6 +102,9 @@ public static class GameNetWork {
             // went out and compacts the buffer until it is empty.
             while (send_buf.length() > 0) {
                 int send_byte = Sock_dispatch.Send(send_buf._buffer, 0, send_buf._wr_ptr, SocketFlags.None, out errorCode);
+                if (errorCode != SocketError.Success || send_byte <= 0) {
+                    throw new SocketException((int)errorCode);
+                }
                 send_buf.rd_ptr(send_byte);
                 send_buf.crunch();
             }
@@ -111,7 +115,7 @@ public static class GameNetWork {
                 errorCode = SocketError.Success;
                 recv_byte = Sock_dispatch.Receive(buff_recv._buffer, buff_recv._wr_ptr, buff_recv.space(), SocketFlags.None, out errorCode);
                 // A zero return means the peer closed before a full reply; the exception thrown
-                // here is not a SocketException, so it leaves this method.
+                // here is caught below and logged like a socket failure.
                 if (recv_byte <= 0) {
                     throw new Exception("Receive 0 bytes");
                 }
@@ -145,9 +149,14 @@ public static class GameNetWork {
                 Console.WriteLine("server msg here. DCMSG_NEED_SERVER = " + AppInfo.GameServer.ipRedirect + ":" + AppInfo.GameServer.portRedirect);
             }
         }
-        catch (SocketException x) {
+        catch (Exception x) {
             Console.Write("Fail to connect server");
             Console.Write(x.ToString());
+        }
+        finally {
+            if (Sock_dispatch != null) {
+                Sock_dispatch.Close();
+            }
         }
     }
 
@@ -210,10 +219,14 @@ public static class GameNetWork {
                     for (int i = 0; i < clientHelper.connection._recvMsgQueue_.Count; i++)
                     {
                         handled = GameMain.instance.HandleMessage(clientHelper.connection._recvMsgQueue_[i]);
-                        // When a message is refused, the whole queue is kept, including the
-                        // messages already handled, so those run again on the next frame.
+                        // A refused message was handled too (its handler closed the connection): it and
+                        // those before it are removed, those after it stay queued for the next frame.
                         if (!handled)
                         {
+                            if (clientHelper.connection != null)
+                            {
+                                clientHelper.connection._recvMsgQueue_.RemoveRange(0, i + 1);
+                            }
                             break;
                         }
                     }
