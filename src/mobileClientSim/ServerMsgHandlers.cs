@@ -522,11 +522,11 @@ namespace mobileClientSim
                             //if local is locked & server is locked false
                             //or local is not Pased & server is Passed;
                             mpDataLib.Record _tempDataRecord = mpDataLib.getInstance().m_recordDic[mapId];
-                            // The server record replaces the local one only while the local stage
-                            // is still locked or not yet passed. Once the local record is unlocked
-                            // and passed, later server data for that stage is ignored, so the
-                            // server can never lower local progress.
-                            if (_tempDataRecord.m_locked || !_tempDataRecord.m_passed)
+                            // The server record replaces the local one only when it unlocks a
+                            // locally locked stage or passes a locally unpassed one. Once the local
+                            // record is unlocked and passed, later server data for that stage is
+                            // ignored, so the server can never lower local progress.
+                            if ((_tempDataRecord.m_locked && !newRecord.m_locked) || (!_tempDataRecord.m_passed && newRecord.m_passed))
                             {
                                 mpDataLib.getInstance().m_recordDic[mapId] = newRecord;
                                 //最新进度解锁所有可解锁关卡
@@ -954,9 +954,12 @@ namespace mobileClientSim
                             }
 
                             GameMain.instance.m_localCharGUID = otherRole.char_guid;
-                            GameMain.instance.m_localCharGameObject.GetComponent<CharacterData>().RoleData.char_guid = otherRole.char_guid;
+                            if (GameMain.instance.m_localCharGameObject != null)
+                            {
+                                GameMain.instance.m_localCharGameObject.GetComponent<CharacterData>().RoleData.char_guid = otherRole.char_guid;
+                            }
 
-                            UILabel _localRoleNameLabel = GameMain.instance.m_localCharGameObject.GetComponentInChildren<UILabel>();
+                            UILabel _localRoleNameLabel = GameMain.instance.m_localCharGameObject != null ? GameMain.instance.m_localCharGameObject.GetComponentInChildren<UILabel>() : null;
                             if (null != _localRoleNameLabel)
                             {
                                 _localRoleNameLabel.text = otherRole.char_name + " - lv" + otherRole.level;
