@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -194,7 +195,7 @@ public class mpDataLib
 				string[] words = txts[k].Split(new char[]{','});
 				Stage stage = new Stage();
 				stage.m_id = uint.Parse(words[0]);
-				stage.m_position = new Vector2(float.Parse(words[1]), float.Parse(words[2]));
+				stage.m_position = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
 				stage.m_name = words[3];
 				stage.m_sceneId = int.Parse(words[4]);
 				stage.m_musicId = int.Parse(words[5]);
@@ -205,8 +206,8 @@ public class mpDataLib
 									string.IsNullOrEmpty(words[9]) ? 0 : int.Parse(words[9]),
 									string.IsNullOrEmpty(words[10]) ? 0 : int.Parse(words[10])};
 				stage.m_originLife = int.Parse(words[11]);
-				stage.m_lifeIncreaseRate = float.Parse(words[12]);
-				stage.m_lifeDecreaseRate = float.Parse(words[13]);
+				stage.m_lifeIncreaseRate = float.Parse(words[12], CultureInfo.InvariantCulture);
+				stage.m_lifeDecreaseRate = float.Parse(words[13], CultureInfo.InvariantCulture);
 				stage.m_dropPackage = int.Parse(words[14]);
 				// Unlock targets are '|' separated ids inside one CSV column; an empty column
 				// gives an empty array.
@@ -217,8 +218,8 @@ public class mpDataLib
 					stage.m_unlockStage[j] = uint.Parse(unlockStageString[j]);
 				}
 				stage.m_npcId = int.Parse(words[16]);
-				stage.m_weakenPerSecond = float.Parse(words[17]);
-				stage.m_moveRate = float.Parse(words[18]);
+				stage.m_weakenPerSecond = float.Parse(words[17], CultureInfo.InvariantCulture);
+				stage.m_moveRate = float.Parse(words[18], CultureInfo.InvariantCulture);
 				stage.m_unlockMusics = words[19];
 				
 				// Add throws on a duplicate id, which ends the load at that line.
@@ -260,9 +261,10 @@ public class mpDataLib
 			while ((input = sr.ReadLine()) != null)
 			{
 				string[] words = input.Split(new char[]{SPLIT_CHARACTER});
-				// A saved id that is not in the stage config throws here and stops reading the
-				// rest of the file.
-				Record data = m_recordDic[uint.Parse(words[0])];
+				// A saved id that is not in the stage config is skipped and the rest of the
+				// file is still read.
+				Record data;
+				if (!m_recordDic.TryGetValue(uint.Parse(words[0]), out data)) continue;
 				// Flags are stored as 1 or 0; any other number reads as false.
 				data.m_locked =  int.Parse(words[1]) == 1 ? true : false;
 				data.m_passed =  int.Parse(words[2]) == 1 ? true : false;
