@@ -104,6 +104,8 @@ public class mpStageInfoController : MonoBehaviour {
         m_stageId = stageId;
         mpDataLib.Record record = mpDataLib.getInstance().m_recordDic[stageId];
         // Master outranks all combo, which outranks the star count; the checks run in that order.
+        m_recordBgSprite.enabled = true;
+        m_recordTitleSprite.enabled = true;
         if (record.m_allMaster)
         {
             m_recordBgSprite.spriteName = "master";
