@@ -49,6 +49,12 @@ public class pAlbumController : MonoBehaviour
         WWW www = new WWW(url);
 		yield return www;
 
+		if (www.error != null)
+		{
+			Debug.Log(www.error);
+			PanelManager.instance.HidePanel("WaitingPanel");
+			yield break;
+		}
 		Debug.Log(www.text);
 		JsonData data = JsonMapper.ToObject(www.text.Trim());
         loadPics(data);
