@@ -190,14 +190,10 @@ public class pDataLib
             }
         }
 
-        // Newest visit first. Equal times return 1 both ways, so ties have no fixed order.
+        // Newest visit first. Equal times compare as equal, so ties have no fixed order.
         m_guestList.Sort(delegate(Guest guest1, Guest guest2)
         {
-            if (guest1.m_visitTime > guest2.m_visitTime)
-            {
-                return -1;
-            }
-            return 1;
+            return guest2.m_visitTime.CompareTo(guest1.m_visitTime);
         });
        
         int impressCount = 0;

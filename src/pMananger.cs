@@ -380,11 +380,9 @@ public class pMananger : MonoBehaviour {
 			msg.getInt32(ref visitorInfo.time);
 			personInfo.vistorList.Add(visitorInfo);
 		}
-		// Sorts oldest first by time. The comparer never returns 0, so equal times end up in no
-		// fixed order.
+		// Sorts oldest first by time. Equal times compare as equal, so ties have no fixed order.
 		personInfo.vistorList.Sort(delegate(VistorInfo visitor1, VistorInfo visitor2) {
-			if(visitor1.time < visitor2.time) return -1;
-			else return 1;
+			return visitor1.time.CompareTo(visitor2.time);
 		});
 		// On one's own profile the local player's own visit is removed. FindIndex is used because
 		// the sort has moved the entry away from myIndex.
