@@ -13,6 +13,7 @@ public class pMainController : MonoBehaviour
     public pAlbumController m_albumController;
 
     private Camera m_mainCamera;
+    private List<GameObject> m_hiddenPanels = new List<GameObject>();
 
     private void Awake()
     {
@@ -26,11 +27,11 @@ public class pMainController : MonoBehaviour
         if (null != m_mainCamera)
         {
             m_mainCamera.enabled = true;
-            foreach (Transform transform in PanelManager.instance.transform)
+            foreach (GameObject panel in m_hiddenPanels)
             {
-                if (transform != this.transform)
+                if (null != panel)
                 {
-                    transform.gameObject.SetActive(true);
+                    panel.SetActive(true);
                 }
             }
         }
@@ -57,6 +58,10 @@ public class pMainController : MonoBehaviour
                 // The waiting panel stays visible because it is shown before this panel starts.
                 if (!child.name.Equals("PersonalCenterPanelNew") && !child.name.Equals("WaitingPanel"))
                 {
+                    if (child.gameObject.activeSelf)
+                    {
+                        m_hiddenPanels.Add(child.gameObject);
+                    }
                     child.gameObject.SetActive(false);
                 }
             }
@@ -269,6 +274,16 @@ public class pMainController : MonoBehaviour
             if (curType == currItemType)
             {
                 return true;
+            }
+            if (currItemType == InventoryClothesType.Suit)
+            {
+                foreach (uint piece in SuitConfig.GetSuitData(currItemId))
+                {
+                    if (AssetData.GetRealItemType(piece) == curType)
+                    {
+                        return true;
+                    }
+                }
             }
         }
         return false;

@@ -617,6 +617,14 @@ public class pMananger : MonoBehaviour {
 			InventoryClothesType temptype = AssetData.GetRealItemType(tempID);
 			if(type == temptype)
 				return true;
+			if(temptype == InventoryClothesType.Suit)
+			{
+				foreach(uint piece in SuitConfig.GetSuitData(tempID))
+				{
+					if(AssetData.GetRealItemType(piece) == type)
+						return true;
+				}
+			}
 		}
 		return false;
 	}
