@@ -89,8 +89,8 @@ public class pMainController : MonoBehaviour
 
     /// <summary>
     /// Builds the avatar from a ';'-separated id list. Suit ids expand to their pieces, and body
-    /// parts the list leaves out take the default suit's items. An empty list only fills the role
-    /// and builds no model.
+    /// parts the list leaves out take the default suit's items, so an empty list builds the default
+    /// suit.
     /// </summary>
     public static void SetAvatar(string equipItems, byte gender)
     {
@@ -105,7 +105,7 @@ public class pMainController : MonoBehaviour
         Role role = new Role();
         role.sex = gender; //性別
         List<uint> defaultSuit = SuitConfig.GetDefaultSuits(gender);
-        if (!string.IsNullOrEmpty(equipItems))
+        if (null != equipItems)
         {
             string[] items = equipItems.Split(new string[] { ";" }, System.StringSplitOptions.None);
             foreach (string str in items)

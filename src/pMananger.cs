@@ -582,6 +582,8 @@ public class pMananger : MonoBehaviour {
 			{
 				SetAvatarItem(AssetData.GetRealItemType(defaultAvatar), defaultAvatar, ref role);
 			}
+			GameMain.instance.UpdateCharacterData(ref GameMain.instance.m_otherCharGameObject, ref role, ref charcterData);
+			GameMain.instance.m_otherCharGameObject.transform.localPosition = new Vector3(-0.5f, -0.05f, 0.0f);
 		}
 	}
 	
