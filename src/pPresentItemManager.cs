@@ -17,7 +17,7 @@ public class pPresentItemManager : MonoBehaviour {
 	private PopupType popType;
 	private uint itemNum;
 	/// <summary>
-	/// Duration code sent with consumable gifts; clothes are always sent with 0.
+	/// Duration code sent with gift requests; clothes send the chosen rental period.
 	/// </summary>
 	private byte itemTime; //0:forever,1:seven,2:one month
 	
@@ -128,7 +128,7 @@ public class pPresentItemManager : MonoBehaviour {
 		}
 		if(popType == PopupType.ClothesPop)
 		{
-			ProNetWorkMsg.ReqPresentItem(pMananger.instance.personalInfo.name, wish.item_id,0);
+			ProNetWorkMsg.ReqPresentItem(pMananger.instance.personalInfo.name, wish.item_id,itemTime);
 		}
 		else
 		{
