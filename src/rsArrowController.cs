@@ -130,6 +130,7 @@ public class rsArrowController : MonoBehaviour {
 	void touchEnd(Vector2 pos) {
 		if(m_isTouchInRange)	{
 			checkTouch(pos);
+			m_isTouchInRange = false;
 		}
 		
 	}
@@ -152,10 +153,9 @@ public class rsArrowController : MonoBehaviour {
 						angle = 360f-angle;
 					}
 					
-					// The swipe passes when it is within 30 degrees either way of the arrow. There
-					// is no wraparound at 0 or 360, so an arrow near 0 only matches swipes on one
-					// side of the seam.
-					if(angle - SLIDE_ANGLE_DEVIATION < m_angleFromUp && m_angleFromUp < angle + SLIDE_ANGLE_DEVIATION)	{
+					// The swipe passes when it is within 30 degrees either way of the arrow,
+					// measured across the 0/360 seam.
+					if(Mathf.Abs(Mathf.DeltaAngle(angle, m_angleFromUp)) < SLIDE_ANGLE_DEVIATION)	{
 						GestureResult res = GestureResult.kGood;
 						
 						// Grades are checked from narrowest to widest; a swipe that falls only
