@@ -138,8 +138,8 @@ public class rsArrowNewController : MonoBehaviour {
 					}
 					
 					// Here the direction tolerance is 45 degrees, wider than the 30 used by
-					// rsArrowController, and the same missing wraparound at 0 and 360 applies.
-					if(angle - SLIDE_ANGLE_DEVIATION < m_angleFromUp && m_angleFromUp < angle + SLIDE_ANGLE_DEVIATION)	{
+					// rsArrowController, and the comparison wraps around at 0 and 360.
+					if(Mathf.Abs(Mathf.DeltaAngle(angle, m_angleFromUp)) < SLIDE_ANGLE_DEVIATION)	{
 						GestureResult res = GestureResult.kGood;
 						
 						if(-rsResultController.RESULT_TIMER_BEFORE_BEAT_PERFECT <touchTiming && touchTiming < rsResultController.RESULT_TIMER_AFTER_BEAT_PERFECT)	{			
