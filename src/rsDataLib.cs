@@ -102,11 +102,15 @@ public class rsDataLib : MonoBehaviour
         for (int i = 1; i < rowArray.Length; i++)
         {
             string[] colArray = rowArray[i].Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
-            // A malformed row is only logged; parsing continues and will throw on a missing column
-            // index.
+            // A malformed row is logged; a row missing columns is skipped so the rest of the chart
+            // still loads.
             if (colArray.Length != 8)
             {
                 Debug.LogError("The row " + i + " format is error.");
+                if (colArray.Length < 8)
+                {
+                    continue;
+                }
             }
             Beat beat = new Beat();
             beat.m_beat = float.Parse(colArray[0].Trim());
