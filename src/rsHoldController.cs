@@ -111,6 +111,7 @@ public class rsHoldController : MonoBehaviour
     {
         if (isDown)
         {
+            CancelInvoke("showMiss");
             // Press offset from the beat in seconds; outside the good window the press is ignored
             // entirely.
             float t = uTimer.instance.timer - m_ringController.beatTime;
