@@ -353,6 +353,7 @@ public class rsSlideController : MonoBehaviour
     {
         if (isDown)
         {
+            CancelInvoke("showMiss");
             float diff = uTimer.instance.timer - m_ringController.beatTime;
             // A press counts only inside the Good window. A press outside it is ignored, and the
             // slide is not started.
