@@ -170,6 +170,7 @@ public class tDataLib {
     /// on load.
     /// </summary>
     public DateTime m_recordDate = DateTime.UtcNow.Date;
+    private DateTime m_savedRecordDate = DateTime.UtcNow.Date;
 
     private tDataLib() {
     }
@@ -180,7 +181,7 @@ public class tDataLib {
     private static tDataLib sInstance;
     /// <summary>
     /// The loading order matters: loadRecord needs the table from load, and loadSinglePlayRecord
-    /// reads m_recordDate, which loadRecord sets.
+    /// reads the saved record date, which loadRecord sets.
     /// </summary>
     public static tDataLib getInstance() {
         if (sInstance == null) {
@@ -288,7 +289,7 @@ public class tDataLib {
         m_taskRecordDic.Clear();
         List<Task> conditionTaskList;
 
-        conditionTaskList = m_taskDic[TaskType.kDaily];
+        conditionTaskList = m_taskDic.ContainsKey(TaskType.kDaily) ? m_taskDic[TaskType.kDaily] : new List<Task>();
         foreach (var task in conditionTaskList) {
             TaskRecord record = new TaskRecord(task.m_id, TaskType.kDaily, task.m_isLocked); 
             m_taskRecordDic.Add(task.m_id, record);
@@ -299,7 +300,7 @@ public class tDataLib {
                 record.m_target2Done = true;
             }
         }
-        conditionTaskList = m_taskDic[TaskType.kOnce];
+        conditionTaskList = m_taskDic.ContainsKey(TaskType.kOnce) ? m_taskDic[TaskType.kOnce] : new List<Task>();
         foreach (var task in conditionTaskList) {
             TaskRecord record = new TaskRecord(task.m_id, TaskType.kOnce, task.m_isLocked);
             m_taskRecordDic.Add(task.m_id, record);
@@ -310,7 +311,7 @@ public class tDataLib {
                 record.m_target2Done = true;
             }
         }
-        conditionTaskList = m_taskDic[TaskType.kEvent];
+        conditionTaskList = m_taskDic.ContainsKey(TaskType.kEvent) ? m_taskDic[TaskType.kEvent] : new List<Task>();
         foreach (var task in conditionTaskList) {
             TaskRecord record = new TaskRecord(task.m_id, TaskType.kEvent, task.m_isLocked);
             m_taskRecordDic.Add(task.m_id, record);
@@ -337,12 +338,16 @@ public class tDataLib {
                 // record each.
                 if (index == 0) {
                     m_recordDate = DateTime.Parse(line);
+                    m_savedRecordDate = m_recordDate;
                 } else {
                     string[] datas = line.Split(SPLIT_CHARACTER);
                     int id = int.Parse(datas[0]);
-                    // An id that is no longer in the table throws, and the catch ends reading;
-                    // records read before it keep their saved values.
-                    TaskRecord record = m_taskRecordDic[id];
+                    // An id that is no longer in the table is skipped, and reading goes on with
+                    // the next record.
+                    TaskRecord record;
+                    if (!m_taskRecordDic.TryGetValue(id, out record)) {
+                        continue;
+                    }
                     // Daily progress saved on another day is skipped, so those quests start over
                     // from their defaults.
                     if (record.m_taskType == TaskType.kDaily) {
@@ -404,7 +409,7 @@ public class tDataLib {
     /// </summary>
     public void loadSinglePlayRecord() {
         m_singlePlayRecord.clear();
-        if (m_recordDate.CompareTo(DateTime.UtcNow.Date) != 0) {
+        if (m_savedRecordDate.CompareTo(DateTime.UtcNow.Date) != 0) {
             return;
         }
         string playRecordPath = dLocalAccountList.getInstance().getSaveFolder() + "/" + SINGLE_PLAY_RECORD_FILE;
