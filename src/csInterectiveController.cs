@@ -24,6 +24,7 @@ public class csInterectiveController : MonoBehaviour
         }
         foreach (Transform t in m_itemGrid.transform)
         {
+            t.gameObject.SetActive(false);
             Destroy(t.gameObject);
         }
         foreach (csInterective.Interect interect in csInterective.instance.m_panelList)

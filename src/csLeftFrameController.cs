@@ -44,6 +44,7 @@ public class csLeftFrameController : MonoBehaviour
         m_curExpendItem = null;
         foreach (Transform t in m_itemListTable.transform)
         {
+            t.gameObject.SetActive(false);
             Destroy(t.gameObject);
         }
         m_itemList.Clear();

@@ -27,10 +27,16 @@ public class tMainController : MonoBehaviour {
 	
     public void initList()
     {
-        // Destroy is deferred to the end of the frame, so the old items are still children while
-        // the new ones are added; the table reposition below runs after they are gone.
+        // Destroy is deferred to the end of the frame, so the old items are detached first and
+        // the table reposition below only sees the new ones.
+        List<Transform> oldItems = new List<Transform>();
         foreach (Transform t in m_itemListTable.transform)
         {
+            oldItems.Add(t);
+        }
+        foreach (Transform t in oldItems)
+        {
+            t.parent = null;
             Destroy(t.gameObject);
         }
         List<tDataLib.Task> taskList = tDataLib.getInstance().getTodayTaskList();
