@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -58,7 +59,7 @@ public class tpTapLibrary
             doc.XmlResolver = null;
             doc.LoadXml(xml);
 
-            float beatDuration = float.Parse(doc.DocumentElement.Attributes["BeatDuration"].Value);
+            float beatDuration = float.Parse(doc.DocumentElement.Attributes["BeatDuration"].Value, CultureInfo.InvariantCulture);
 
             int song_id = int.Parse(doc.DocumentElement.Attributes["MusicID"].Value);
             // A chart with another MusicID is rejected; the old queue is already cleared by then.
@@ -82,7 +83,7 @@ public class tpTapLibrary
                         sec.m_speed = (float)tpSectionController.RESPOND_SPACE_Y / beatDuration;
                         // Spawning earlier by the travel time lets the note reach the hit line at
                         // Time: (5*110 + 43) / 220 is about 2.7 seconds early.
-                        sec.m_startTime = float.Parse(node.Attributes["Time"].Value) - (tpPanelController.PANEL_HEIGHT_COUNT * tpSectionController.RESPOND_SPACE_Y + tpSectionController.TAP_SIZE / 2) / sec.m_speed;
+                        sec.m_startTime = float.Parse(node.Attributes["Time"].Value, CultureInfo.InvariantCulture) - (tpPanelController.PANEL_HEIGHT_COUNT * tpSectionController.RESPOND_SPACE_Y + tpSectionController.TAP_SIZE / 2) / sec.m_speed;
                         m_sectionQueue.Enqueue(sec);
                     }
 
