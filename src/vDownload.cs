@@ -59,7 +59,7 @@ public class vDownload
 
         m_www = new WWW(url);
         yield return m_www;
-        if (m_www.isDone)
+        if (m_www.isDone && string.IsNullOrEmpty(m_www.error))
         {
             string folder = System.IO.Path.GetDirectoryName(filePath);
             if (!System.IO.Directory.Exists(folder))
@@ -78,6 +78,7 @@ public class vDownload
         else if (m_www.error != null)
         {
             Debug.LogError(m_www.error);
+            m_isDone = true;
         }
 	}
 
@@ -116,7 +117,7 @@ public class vDownload
     /// </summary>
     public Object getAsset()
     {
-        return isDone ? m_www.assetBundle.mainAsset : null;
+        return (isDone && m_www.assetBundle != null) ? m_www.assetBundle.mainAsset : null;
     }
     public WWW getWWW()
     {
