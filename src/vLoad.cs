@@ -31,7 +31,7 @@ public class vLoad
             Debug.Log(url + "," + version);
 			m_www = WWW.LoadFromCacheOrDownload(url, version);
 			yield return m_www;
-			if(m_www.isDone)
+			if(m_www.isDone && m_www.error == null)
 			{
 			    m_curIndex++;
 			    // The bundle is only wanted in the cache here, so it is unloaded at once.
