@@ -62,7 +62,7 @@ public class vResource
     }
 
     /// <summary>
-    /// A missing file leaves the list empty. Only IOException is caught here.
+    /// A missing file leaves the list empty. Read and parse errors are logged, not thrown.
     /// </summary>
     public void loadAll()
     {
@@ -91,7 +91,7 @@ public class vResource
                 m_resDic.Add(tmpData.m_url, tmpData);
             }
         }
-        catch (IOException ex)
+        catch (System.Exception ex)
         {
             Debug.Log(ex.ToString());
         }
