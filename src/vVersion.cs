@@ -53,20 +53,12 @@ public class vVersion
     /// <returns>-1,1,0</returns>
     public static int compareVersion(string v1, string v2)
     {
-        // A version with more parts always counts as greater, so 1.0.0 beats 2.0 before any number
-        // is compared.
+        // Parts are compared number by number; only when the shared parts are equal does the
+        // version with more parts count as greater.
         string[] items1 = v1.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
         string[] items2 = v2.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
-        if (items1.Length > items2.Length)
-        {
-            return 1;
-        }
-        else if (items1.Length < items2.Length)
-        {
-            return -1;
-        }
-
-        for (int i = 0; i < items1.Length; ++i)
+        int count = Math.Min(items1.Length, items2.Length);
+        for (int i = 0; i < count; ++i)
         {
             int num1 = int.Parse(items1[i]);
             int num2 = int.Parse(items2[i]);
@@ -78,6 +70,15 @@ public class vVersion
             {
                 return -1;
             }
+        }
+
+        if (items1.Length > items2.Length)
+        {
+            return 1;
+        }
+        else if (items1.Length < items2.Length)
+        {
+            return -1;
         }
 
         return 0;

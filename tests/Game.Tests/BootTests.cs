@@ -22,8 +22,8 @@ public class BootTests
 	[InlineData("1.0.0", "1.0.1", -1)]
 	[InlineData("1.10.0", "1.9.9", 1)]
 	[InlineData("2.0.1", "2.0.1", 0)]
-	[InlineData("1.0.0", "2.0", 1)]
-	public void VersionsCompareByPartCountThenNumbers(string a, string b, int expected)
+	[InlineData("1.0.0", "2.0", -1)]
+	public void VersionsCompareNumbersThenPartCount(string a, string b, int expected)
 	{
 		Assert.Equal(expected, vVersion.compareVersion(a, b));
 	}
