@@ -397,7 +397,7 @@ public class ExpConfig
                 uint count = 0;
                 foreach (string s in line)
                 {
-                    if (s.Trim()[0] != '#')
+                    if (s.Trim().Length > 0 && s.Trim()[0] != '#')
                     {
                         string[] value = s.Split(new char[] { ',' });
                         // The first non-comment line is a header and is skipped; data rows are

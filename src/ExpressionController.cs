@@ -405,7 +405,7 @@ public class ExpressionController : MonoBehaviour {
 	        for (int i = 1; i < allLines.Length; i++)
 	        {
 	            string line = allLines[i].ToString();
-	            if (line.Trim()[0] == '#')
+	            if (line.Trim().Length == 0 || line.Trim()[0] == '#')
 	                continue;
 	
 	            string[] values = line.Split(',');
@@ -479,7 +479,7 @@ public class ExpressionController : MonoBehaviour {
 	        for (int i = 1; i < allLines.Length; i++)
 	        {
 	            string line = allLines[i].ToString();
-	            if (line.Trim()[0] == '#')
+	            if (line.Trim().Length == 0 || line.Trim()[0] == '#')
 	                continue;
 
 	            string[] values = line.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -576,7 +576,7 @@ public class ExpressionController : MonoBehaviour {
 	        for (int i = 1; i < allLines.Length; i++)
 	        {
 	            string line = allLines[i].ToString();
-	            if (line.Trim()[0] == '#')
+	            if (line.Trim().Length == 0 || line.Trim()[0] == '#')
 	                continue;
 
 	            string[] values = line.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);

@@ -81,7 +81,7 @@ public class MallCameraController : MonoBehaviour
 			for (int i = 1; i < arrLine.Length; ++i)
 			{
 				string strLine = arrLine[i].ToString();
-				if (strLine.Trim()[0] == '#')
+				if (strLine.Trim().Length == 0 || strLine.Trim()[0] == '#')
 				{
 					continue;
 				}

@@ -34,9 +34,8 @@ public class MallConfig : MonoBehaviour
             for (int i = 0; i < array.Length; i++)
             {
                 string text = array[i];
-                // Trim()[0] needs a character; a line of only spaces throws and aborts the load
-                // through the catch.
-                if (text.Trim()[0] != '#')
+                // A line of only spaces is skipped like a comment.
+                if (text.Trim().Length > 0 && text.Trim()[0] != '#')
                 {
                     string[] array2 = text.Split(new char[]
                     {

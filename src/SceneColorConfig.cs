@@ -41,7 +41,7 @@ public static class SceneColorConfig
             for (int i = 1; i < spliteString.Length; i++)
             {
                 string lineString = spliteString[i].ToString();
-                if (lineString.Trim()[0] != '#')
+                if (lineString.Trim().Length > 0 && lineString.Trim()[0] != '#')
                 {
                     string[] splitArray = lineString.Split(new char[] { ',' });
                     if (splitArray.Length > 0)

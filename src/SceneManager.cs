@@ -166,7 +166,7 @@ public class dgSceneManager : MonoBehaviour
             for (int i = 1; i < gestures.Length; i++)
             {
                 string itenInfo = gestures[i].ToString();
-                if (itenInfo.Trim()[0] == '#')
+                if (itenInfo.Trim().Length == 0 || itenInfo.Trim()[0] == '#')
                     continue;
                 string[] data = itenInfo.Split(',');
                 if (data.Length > 0)

@@ -42,8 +42,8 @@ public static class  SocialAnimConfig
             for (int index = 1; index < strContent.Length; index++)
             {
                 string strLine = strContent[index].ToString();
-                // A line of only spaces leaves an empty string, and indexing [0] throws.
-                if (strLine.Trim()[0] == '#')
+                // A line of only spaces is skipped like a comment.
+                if (strLine.Trim().Length == 0 || strLine.Trim()[0] == '#')
                     continue;
 
                 string[] strFields = strLine.Split(new char[] { ',' });

@@ -139,7 +139,7 @@ public class vpGestureLibrary {
 			string[] str = file.text.Split(delimiterStr, StringSplitOptions.RemoveEmptyEntries);
 			for (int j = 1; j < str.Length; j++) {
 				string data = str[j].ToString();
-				if (data.Trim()[0] == '#') {
+				if (data.Trim().Length == 0 || data.Trim()[0] == '#') {
 					continue;
 				}
 				
@@ -250,7 +250,7 @@ public class vpGestureLibrary {
 			for (int j = 1; j < str.Length; j++)
 			{
 				string data = str[j].ToString();
-				if (data.Trim()[0] == '#')
+				if (data.Trim().Length == 0 || data.Trim()[0] == '#')
 				{
 					continue;
 				}
@@ -401,7 +401,7 @@ public class vpGestureLibrary {
 		string[] str = text.Split(delimiterStr, StringSplitOptions.RemoveEmptyEntries);
 		for (int j = 1; j < str.Length; j++) {
 			string data = str[j].ToString();
-			if (data.Trim()[0] == '#') {
+			if (data.Trim().Length == 0 || data.Trim()[0] == '#') {
 				continue;
 			}
 			
