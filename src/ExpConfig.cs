@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 using mobileClientSim;
+using System.Globalization;
 
 /// <summary>
 /// Level table and reward ratios used to work out song rewards and level-ups when offline.
@@ -454,22 +455,22 @@ public class ExpConfig
         switch (index)
         {
             case 1://玩家数量
-                AddRatio(PlayerRatio, 1, float.Parse(s));
+                AddRatio(PlayerRatio, 1, float.Parse(s, CultureInfo.InvariantCulture));
                 break;
             case 2:
-                AddRatio(PlayerRatio, 2, float.Parse(s));
+                AddRatio(PlayerRatio, 2, float.Parse(s, CultureInfo.InvariantCulture));
                 break;
             case 3:
-                AddRatio(PlayerRatio, 3, float.Parse(s));
+                AddRatio(PlayerRatio, 3, float.Parse(s, CultureInfo.InvariantCulture));
                 break;
             case 4:
-                AddRatio(PlayerRatio, 4, float.Parse(s));
+                AddRatio(PlayerRatio, 4, float.Parse(s, CultureInfo.InvariantCulture));
                 break;
             case 5:
-                AddRatio(PlayerRatio, 5, float.Parse(s));
+                AddRatio(PlayerRatio, 5, float.Parse(s, CultureInfo.InvariantCulture));
                 break;
             case 6:
-                AddRatio(PlayerRatio, 6, float.Parse(s));
+                AddRatio(PlayerRatio, 6, float.Parse(s, CultureInfo.InvariantCulture));
                 break;
         }
     }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Xml.Serialization;
 using UnityEngine;
 using System.Xml.Schema;
+using System.Globalization;
 /// <summary>
 /// Session state shared across scenes, reached only through the lazily created instance below.
 /// </summary>
@@ -814,13 +815,13 @@ public class GameData
         // The define holds seven weights split by ';'; fewer parts throw when indexed.
         string defstr = GameDefine.GetGameDefine(65);
         string[] strs = defstr.Split(';');
-        float Num1 = float.Parse(strs[0]);
-        float Num2 = float.Parse(strs[1]);
-        float Num3 = float.Parse(strs[2]);
-        float Num4 = float.Parse(strs[3]);
-        float Num5 = float.Parse(strs[4]);
-        float Num6 = float.Parse(strs[5]);
-        float Num7 = float.Parse(strs[6]); 
+        float Num1 = float.Parse(strs[0], CultureInfo.InvariantCulture);
+        float Num2 = float.Parse(strs[1], CultureInfo.InvariantCulture);
+        float Num3 = float.Parse(strs[2], CultureInfo.InvariantCulture);
+        float Num4 = float.Parse(strs[3], CultureInfo.InvariantCulture);
+        float Num5 = float.Parse(strs[4], CultureInfo.InvariantCulture);
+        float Num6 = float.Parse(strs[5], CultureInfo.InvariantCulture);
+        float Num7 = float.Parse(strs[6], CultureInfo.InvariantCulture); 
 
         // Star counts come from the stage data, replacing whatever GetSkillData left in them.
         oneStar = mpDataLib.getInstance().getCountOfStage(1);

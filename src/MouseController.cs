@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class MouseController : MonoBehaviour {
 
@@ -29,9 +30,9 @@ public class MouseController : MonoBehaviour {
 		cameraCtrl = base.camera.GetComponent<CameraController>();
 		cameraCtrl.SetNewTarget(characterController);
 
-		moveSpeed = float.Parse(GameDefine.GetGameDefine(46));
-		MIN_HOLD_TIME = float.Parse(GameDefine.GetGameDefine(47));
-		MAX_HOLD_TIME = float.Parse(GameDefine.GetGameDefine(48));
+		moveSpeed = float.Parse(GameDefine.GetGameDefine(46), CultureInfo.InvariantCulture);
+		MIN_HOLD_TIME = float.Parse(GameDefine.GetGameDefine(47), CultureInfo.InvariantCulture);
+		MAX_HOLD_TIME = float.Parse(GameDefine.GetGameDefine(48), CultureInfo.InvariantCulture);
 	}
 	
 	// Update is called once per frame

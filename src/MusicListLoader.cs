@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 class MusicListLoader
 {
@@ -131,7 +132,7 @@ class MusicListLoader
 				music.Diff = int.Parse(node.SelectSingleNode("@Diff").Value);
 				music.Artist = node.SelectSingleNode("@Artist").Value;
 				music.Name = node.SelectSingleNode("@Name").Value ;
-				music.BPM = float.Parse(node.SelectSingleNode("@BPM").Value);
+				music.BPM = float.Parse(node.SelectSingleNode("@BPM").Value, CultureInfo.InvariantCulture);
 				music.MusicPrice = int.Parse(node.SelectSingleNode("@sell_price").Value) ;
 				music.BaseScore = int.Parse(node.SelectSingleNode("@basescore").Value);
 				music.BaseExp = int.Parse(node.SelectSingleNode("@basesexp").Value);
@@ -140,7 +141,7 @@ class MusicListLoader
 
 				if(node.Attributes["MusicFactor"]!=null)
 				{
-					music.MusicFactor = float.Parse(node.SelectSingleNode("@MusicFactor").Value);
+					music.MusicFactor = float.Parse(node.SelectSingleNode("@MusicFactor").Value, CultureInfo.InvariantCulture);
 				}
 				music.IsLockHide = int.Parse(node.SelectSingleNode("@Hide").Value);
 

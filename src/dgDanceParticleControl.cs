@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -292,11 +293,11 @@ public class dgDanceParticleControl : MonoBehaviour {
 		string[] scoreBounds = teamScoreBounds.Split(new char[]{';'});
 		string[] particleSize = teamParticleSize.Split(new char[]{';'});
 
-		float minScoreBound = float.Parse(scoreBounds[0]);
-		float stepBound = float.Parse(particleSize[1]);
-		float maxScoreBound = float.Parse(scoreBounds[2]);
+		float minScoreBound = float.Parse(scoreBounds[0], CultureInfo.InvariantCulture);
+		float stepBound = float.Parse(particleSize[1], CultureInfo.InvariantCulture);
+		float maxScoreBound = float.Parse(scoreBounds[2], CultureInfo.InvariantCulture);
 
-		float initSize = float.Parse(particleSize[0]);
+		float initSize = float.Parse(particleSize[0], CultureInfo.InvariantCulture);
 
 
 		// A minimum bound of 0 throws; score 120 with bounds "10;50;100" gives 12 steps.
@@ -496,7 +497,7 @@ public class dgDanceParticleControl : MonoBehaviour {
 
 		if(particleSize.Length >= 2)
 		{
-			return float.Parse(particleSize[1]);
+			return float.Parse(particleSize[1], CultureInfo.InvariantCulture);
 		}
 
 		// Fallback when the config has no second entry.

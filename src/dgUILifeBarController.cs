@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class dgUILifeBarController : MonoBehaviour
 {
@@ -44,15 +45,15 @@ public class dgUILifeBarController : MonoBehaviour
 		// Expects at least nine semicolon-separated numbers in the order read below; fewer entries
 		// or a non-numeric entry throws here, during Awake.
 		string[] lifeValueList = lifeConfig.Split(new char[]{';'}, System.StringSplitOptions.RemoveEmptyEntries);
-		MAX_LIFE = float.Parse(lifeValueList[0]);
-		MIDDLE_LIFE = float.Parse(lifeValueList[1]);
-		MIN_LIFE = float.Parse(lifeValueList[2]);
-		PUSH_MAP_MIN_LIFE = float.Parse(lifeValueList[3]);
-		VALUE_M = float.Parse(lifeValueList[4]);
-		VALUE_N = float.Parse(lifeValueList[5]);
-		CRITICAL = float.Parse(lifeValueList[6]);
-		SLIDE_RATIO = float.Parse(lifeValueList[7]);
-		HOLD_RATIO = float.Parse(lifeValueList[8]);
+		MAX_LIFE = float.Parse(lifeValueList[0], CultureInfo.InvariantCulture);
+		MIDDLE_LIFE = float.Parse(lifeValueList[1], CultureInfo.InvariantCulture);
+		MIN_LIFE = float.Parse(lifeValueList[2], CultureInfo.InvariantCulture);
+		PUSH_MAP_MIN_LIFE = float.Parse(lifeValueList[3], CultureInfo.InvariantCulture);
+		VALUE_M = float.Parse(lifeValueList[4], CultureInfo.InvariantCulture);
+		VALUE_N = float.Parse(lifeValueList[5], CultureInfo.InvariantCulture);
+		CRITICAL = float.Parse(lifeValueList[6], CultureInfo.InvariantCulture);
+		SLIDE_RATIO = float.Parse(lifeValueList[7], CultureInfo.InvariantCulture);
+		HOLD_RATIO = float.Parse(lifeValueList[8], CultureInfo.InvariantCulture);
 	}
 
 	void Awake()

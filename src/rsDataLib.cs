@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Singleton that parses the current song's chart into a start-time-ordered beat list and spawns
@@ -113,7 +114,7 @@ public class rsDataLib : MonoBehaviour
                 }
             }
             Beat beat = new Beat();
-            beat.m_beat = float.Parse(colArray[0].Trim());
+            beat.m_beat = float.Parse(colArray[0].Trim(), CultureInfo.InvariantCulture);
             // The chart's type numbers are zero-based while the enum is offset by one; plain
             // arrows are always remapped to the newer arrow type.
             beat.m_type = (rsBeatController.Type)int.Parse(colArray[1].Trim()) + 1;
@@ -123,8 +124,8 @@ public class rsDataLib : MonoBehaviour
             }
             // Chart coordinates have the origin at the top-left with y down; this shifts them to a
             // centred, y-up space, e.g. (625, 375) becomes (0, 0).
-            beat.m_targetPos = new Vector2(float.Parse(colArray[2].Trim()) - STANDARD_SCREEN_WIDTH / 2, STANDARD_SCREEN_HEIGHT / 2 - float.Parse(colArray[3].Trim()));
-            beat.m_moveDuration = float.Parse(colArray[4].Trim()) * m_beatTime * BEAT_PER_LENGTH;
+            beat.m_targetPos = new Vector2(float.Parse(colArray[2].Trim(), CultureInfo.InvariantCulture) - STANDARD_SCREEN_WIDTH / 2, STANDARD_SCREEN_HEIGHT / 2 - float.Parse(colArray[3].Trim(), CultureInfo.InvariantCulture));
+            beat.m_moveDuration = float.Parse(colArray[4].Trim(), CultureInfo.InvariantCulture) * m_beatTime * BEAT_PER_LENGTH;
             string[] rotArray = colArray[5].Trim().Split(new char[] { ':' }, System.StringSplitOptions.RemoveEmptyEntries);
             // Without a direction the rotation gets a positive z, which the hold ring reads as
             // "pick straight up or down"; a four-value entry gives a normalized from-to direction
@@ -135,14 +136,14 @@ public class rsDataLib : MonoBehaviour
             }
             else if (rotArray.Length == 4)
             {
-                beat.m_rotate = new Vector3(float.Parse(rotArray[2]) - float.Parse(rotArray[0]), float.Parse(rotArray[1]) - float.Parse(rotArray[3]), 0).normalized;
+                beat.m_rotate = new Vector3(float.Parse(rotArray[2], CultureInfo.InvariantCulture) - float.Parse(rotArray[0], CultureInfo.InvariantCulture), float.Parse(rotArray[1], CultureInfo.InvariantCulture) - float.Parse(rotArray[3], CultureInfo.InvariantCulture), 0).normalized;
             }
-            beat.m_linkBeat = float.Parse(colArray[6].Trim());
+            beat.m_linkBeat = float.Parse(colArray[6].Trim(), CultureInfo.InvariantCulture);
             string[] pointArray = colArray[7].Trim().Split(new char[] { ':' }, System.StringSplitOptions.RemoveEmptyEntries);
             // Points come as flat x:y pairs; an odd trailing value is ignored.
             for (int j = 0; j < pointArray.Length / 2; j++)
             {
-                Vector3 point = new Vector3(float.Parse(pointArray[j * 2].Trim()) - STANDARD_SCREEN_WIDTH / 2, STANDARD_SCREEN_HEIGHT / 2 - float.Parse(pointArray[j * 2 + 1].Trim()), 0);
+                Vector3 point = new Vector3(float.Parse(pointArray[j * 2].Trim(), CultureInfo.InvariantCulture) - STANDARD_SCREEN_WIDTH / 2, STANDARD_SCREEN_HEIGHT / 2 - float.Parse(pointArray[j * 2 + 1].Trim(), CultureInfo.InvariantCulture), 0);
                 beat.m_points.Add(point);
             }
             if (beat.m_type == rsBeatController.Type.kSlide || beat.m_type == rsBeatController.Type.kHold)
@@ -150,7 +151,7 @@ public class rsDataLib : MonoBehaviour
                 // One combo for the press plus one per half beat of length, with 0.1 beat shaved
                 // so an exact multiple does not add an extra tick; e.g. length 2 gives 1 +
                 // floor(1.9/0.5) = 4.
-                beat.m_maxCombo = 1 + (int)Mathf.Floor((float.Parse(colArray[4].Trim()) - 0.1f) / CHECK_COMBO_BEAT_WHEN_TOUCH);
+                beat.m_maxCombo = 1 + (int)Mathf.Floor((float.Parse(colArray[4].Trim(), CultureInfo.InvariantCulture) - 0.1f) / CHECK_COMBO_BEAT_WHEN_TOUCH);
             }
             else
             {
