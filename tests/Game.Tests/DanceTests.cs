@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 using static Solo;
@@ -107,6 +108,47 @@ public class DanceTests
 		Assert.Equal(ticks, dgUIComboController.sInstance.m_max_PCombo);
 		Assert.Equal(2 + misses, dgUIResultController.sInstance.m_missNum);   // the two taps before it were not hit
 		Assert.Equal(1, dgUIResultController.sInstance.m_perfectNum);   // only the first tick is counted
+	}
+
+	[Fact]
+	public void AHoldTouchedAgainWithinTheReleaseGraceKeepsTicking()
+	{
+		StartSong01();
+		Hold(Notes + "Hold(Clone)/Target", 6.0f, 6.05f);
+		Hold(Notes + "Hold(Clone)/Target", 6.15f, 7.0f);
+		RunTo(7.5f);
+
+		Assert.Equal(4, dgUIComboController.sInstance.m_max_PCombo);
+		Assert.Equal(2, dgUIResultController.sInstance.m_missNum);   // only the two taps before it
+	}
+
+	[Fact]
+	public void AnArrowPointingStraightUpIsHitByASwipeUp()
+	{
+		StartSong01();
+		RunTo(9.8f);
+		GameObject arrow = Note(Notes + "ArrowNew(Clone)/Target");
+		arrow.GetComponent<rsArrowNewController>().init(arrow.transform.localPosition, Vector3.zero, Vector3.up);
+		Swipe(Notes + "ArrowNew(Clone)/Target", 10.0f + 3 / 30f, Vector3.up);
+
+		Assert.Equal(1, dgUIResultController.sInstance.m_greatNum);
+	}
+
+	[Fact]
+	public void AStagesDecimalsReadTheSameUnderACommaDecimalLocale()
+	{
+		EnterLobby();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			mpDataLib.ClearData();
+			Assert.Equal(1.5f, mpDataLib.getInstance().m_stageDic[1002].m_weakenPerSecond);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
