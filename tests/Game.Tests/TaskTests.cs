@@ -168,6 +168,20 @@ public class TaskTests
 	}
 
 	[Fact]
+	public void YesterdaysPracticeIsNotLoadedAsTodays()
+	{
+		EnterLobby();
+		tDataLib tasks = tDataLib.getInstance();
+		tasks.finishSinglePlay(new tDataLib.SinglePlayRecord.MusicRecord { m_id = 1, m_difficulty = 1, m_startTime = uUtils.DateToTicker(DateTime.UtcNow), m_money = 60 });
+		tasks.m_recordDate = DateTime.UtcNow.Date.AddDays(-1);
+		tasks.saveRecord();
+		tasks.saveSinglePlayRecord();
+		tDataLib.ClearData();
+
+		Assert.Equal(0, tDataLib.getInstance().m_singlePlayRecord.getPlayedCount());
+	}
+
+	[Fact]
 	public void StaminaComesBackAPointEvery300SecondsUpToTheCapAlsoWhileThePlayerIsAway()
 	{
 		EnterLobby();
@@ -196,6 +210,8 @@ public class TaskTests
 		EngineHost.SendToAll("OnApplicationPause", false);
 		EngineHost.RunFrame();
 		Assert.Equal("18 / 30", label.text);
+		Assert.True(PhysicalPowerController.expend(5));                  // the time away is counted once
+		Assert.Equal(13, account.m_physicalPower);
 
 		EngineHost.SendToAll("OnApplicationQuit");
 		Host.Boot(offline: true);                                        // the player again, an hour and a half later
