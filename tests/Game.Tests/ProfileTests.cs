@@ -101,6 +101,7 @@ public class ProfileTests : IDisposable
 			star.Profile.Visitors.Add(new KeyValuePair<uint, uint>(fan.Guid, World.Now() - 7200));
 			star.Profile.Impressions.Add(new Impression { Guid = fan.Guid, Name = fan.Name, Text = "跳得真好" });
 			star.Profile.HeadPhoto = File.ReadAllBytes(m_picked);
+			star.Look[17] = 30090003;   // a bought suit, worn
 		}
 		Login("舞王阿杰");
 
@@ -113,7 +114,7 @@ public class ProfileTests : IDisposable
 		Assert.Equal(("粉丝阿强", "2小时前"), (Text(Page + "Info/Guests/Guest1/Name"), Text(Page + "Info/Guests/Guest1/Time")));
 		Assert.False(GameObject.Find(Page + "Info/Guests/Guest2").GetComponent<pGuestController>().m_nameLabel.enabled);
 		Assert.Equal("跳得真好", Text(Page + "Panel_personality/impress/ListItem0/impress"));
-		Assert.NotNull(GameMain.instance.m_otherCharGameObject);
+		Assert.Equal(10031003u, GameMain.instance.m_otherCharGameObject.GetComponent<CharacterData>().RoleData.cloth_item_id);   // the suit's coat
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Photos", star.Guid + ".jpg")));
 		Assert.True(GameObject.Find(Page + "Info/Add").activeSelf);
 		lock (m_server.World)
@@ -434,5 +435,18 @@ public class ProfileTests : IDisposable
 		Assert.NotNull(GameObject.Find(Page + "Panel_personality/btn_modify_mood"));
 		lock (m_server.World)
 			Assert.Equal(2, Self.Profile.Moods.Count);
+	}
+
+	[Fact]
+	public void AMoodWithACommaInItsTextIsShownWhole()
+	{
+		Login("舞王阿杰");
+		OpenOwnPage();
+		Click(Page + "Panel_personality/btn_modify_mood");
+		Type(Page + "Panel_personality/mood/label_input", "好，开心");
+		Click(Page + "Panel_personality/btn_confirm_mood");
+
+		Assert.True(RunUntil(() => pMananger.instance.personalInfo.mood1 == "好,开心" && !PanelManager.instance.IsPanelShowing("WaitingPanel")));
+		Assert.Equal(DateTime.UtcNow.ToString("yyyy.MM.dd"), pMananger.instance.personalInfo.moodTime1);
 	}
 }
