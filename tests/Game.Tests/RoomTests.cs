@@ -60,6 +60,21 @@ public class RoomTests
 		}
 	}
 
+	[Fact]
+	public void ARoomWhoseSongThisDeviceLacksIsListedAllTheSame()
+	{
+		using (ServerTests.Online online = new ServerTests.Online())
+		using (Peer master = new Peer(online.Server, "dancer01", "老舞者"))
+		{
+			master.Send(new Packet(Op.CMSG_CREATE_ROOM).Str("老舞者的房间").U8(1).U32(9));
+			master.Next(Op.SMSG_ROOM_LEFT_TIME);
+			NewGuestOnline("舞王阿杰");
+			Click("PanelParent/LobbyPanel/GameLobby");
+
+			Assert.True(RunUntil(() => Text("PanelParent/RoomListPanel/Rooms/UIRoomItem(Clone)/Name") == "老舞者的房间"));
+		}
+	}
+
 	// A role made in this run: a card of the create panel's song pick (song 2, which new characters own here)
 	// makes the room with it, and the room counts its master once.
 	[Fact]
