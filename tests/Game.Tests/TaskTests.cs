@@ -195,7 +195,7 @@ public class TaskTests
 		EngineHost.FrameStep = 1f;
 		try
 		{
-			EngineHost.RunFor(299f);
+			EngineHost.RunFor(298f);   // the saved time is kept in whole seconds: up to a second of the point may be gone
 			Assert.Equal("15 / 30", label.text);
 			EngineHost.RunFor(2f);
 			Assert.Equal("16 / 30", label.text);
