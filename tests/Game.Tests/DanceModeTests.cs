@@ -5,7 +5,7 @@ using Xunit;
 using static Solo;
 
 /// <summary>
-/// The other dance modes (issue 8) on song01 (120 BPM): tap lanes (Resources/Configs/song01_tap.xml: taps in
+/// The other dance modes on song01 (120 BPM): tap lanes (Resources/Configs/song01_tap.xml: taps in
 /// lanes 1 and 2 at 4 s and 4.5 s, a held note of three rows in lane 3 from 5 s, a tap in lane 4 at 8 s),
 /// rhythm gestures (song01_rhythm.xml: a tap at 4 s, a right swipe at 5 s, an up-left swipe at 6 s, a
 /// two-finger up swipe at 7 s, then a double tap at 9 s and a down swipe at 10 s) and the visual-pad prompts

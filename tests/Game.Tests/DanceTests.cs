@@ -5,7 +5,7 @@ using Xunit;
 using static Solo;
 
 /// <summary>
-/// Songs and the solo dance (issue 6): the free-play list, a song played in RingStar with presses at
+/// Songs and the solo dance: the free-play list, a song played in RingStar with presses at
 /// chosen times of the song clock, and the rules it rests on (judge windows, score, life, stars, exp).
 /// Song01's chart (Resources/Music/song01, 120 BPM, half a second a beat): taps hit at 4 s and 5 s, a
 /// hold of two beats at 6 s, a slide of two beats at 8 s, a left arrow at 10 s, a tap at 11 s; the

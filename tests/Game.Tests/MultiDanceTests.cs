@@ -8,7 +8,7 @@ using Xunit;
 using static Host;
 
 /// <summary>
-/// The multiplayer dance (issue 7) against the stand-in server: the master's start, the live hits and scores,
+/// The multiplayer dance against the stand-in server: the master's start, the live hits and scores,
 /// the finish and its result panel, the romantic and dating modes, the social moves; and the rules they rest on.
 /// The game is one player; the other dancer is a plain client of the game server.
 /// </summary>

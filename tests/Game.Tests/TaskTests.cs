@@ -7,7 +7,7 @@ using Xunit;
 using static Host;
 
 /// <summary>
-/// Tasks, stamina, the in-app store and the lobby's small jobs (issue 12): today's tasks, progress from a
+/// Tasks, stamina, the in-app store and the lobby's small jobs: today's tasks, progress from a
 /// dance's end, rewards from the server; stamina regained, spent and bought; the store's products and its
 /// unpaid purchases; GPS, the connection icon, the loading, waiting and tip panels.
 /// </summary>
