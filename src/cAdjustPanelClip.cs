@@ -34,8 +34,8 @@ public class cAdjustPanelClip : MonoBehaviour {
     }
 
     /// <summary>
-    /// Scales the clip height to the screen aspect against a 750 by 1250 reference. Example: at 750
-    /// by 1250 the factor is 1 and the height is 750 plus the local y minus the bottom offset. The
+    /// Scales the clip height to the screen aspect against a 1250 wide by 750 high reference. Example:
+    /// at 1250 by 750 the factor is 1 and the height is 750 plus the local y minus the bottom offset. The
     /// clip is centred at half the height below the panel origin.
     /// </summary>
     public void response()

@@ -35,7 +35,8 @@ public class cAdjustScale : MonoBehaviour
     }
 
     /// <summary>
-    /// The factor is 1 at a 750 by 1250 aspect, for example 0.9 at 675 by 1250. Axes that are
+    /// The factor is the screen's width in UI units (750 high) over 1250: 1 at 1250 by 750, for
+    /// example 0.9 at 960 by 640. Axes that are
     /// turned off are set to 1, not left as they were.
     /// </summary>
     private void response()
