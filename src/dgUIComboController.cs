@@ -34,8 +34,8 @@ public class dgUIComboController : MonoBehaviour {
     public void addCombo()
     {
         m_combo += 1;
-        // mParticleIndex -1 means particles are shown only once again after a reset; before any
-        // reset it counts from 0.
+        // mParticleIndex counts from 0 until the first reset, which leaves it at -1, so the combo
+        // particles do not come back for the rest of the dance.
         if (mParticleIndex >= 0)
             mParticleIndex += 1;
         if (m_combo > m_maxCombo)
