@@ -42,8 +42,8 @@ public static class  SocialAnimConfig
             for (int index = 1; index < strContent.Length; index++)
             {
                 string strLine = strContent[index].ToString();
-                // A line of only spaces leaves an empty string, and indexing [0] throws.
-                if (strLine.Trim()[0] == '#')
+                // A line of only spaces is skipped like a comment.
+                if (strLine.Trim().Length == 0 || strLine.Trim()[0] == '#')
                     continue;
 
                 string[] strFields = strLine.Split(new char[] { ',' });
@@ -98,8 +98,8 @@ public static class  SocialAnimConfig
         }
         catch (Exception e)
         {
-            // Any parse or load error is swallowed and the table stays partly filled.
-            e.ToString();
+            // Any parse or load error is logged and the table stays partly filled.
+            Debug.LogError("SocialAnimConfig load failed: " + configPath + "\n" + e.ToString());
         }
     }
 

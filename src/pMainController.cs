@@ -13,6 +13,7 @@ public class pMainController : MonoBehaviour
     public pAlbumController m_albumController;
 
     private Camera m_mainCamera;
+    private List<GameObject> m_hiddenPanels = new List<GameObject>();
 
     private void Awake()
     {
@@ -26,11 +27,11 @@ public class pMainController : MonoBehaviour
         if (null != m_mainCamera)
         {
             m_mainCamera.enabled = true;
-            foreach (Transform transform in PanelManager.instance.transform)
+            foreach (GameObject panel in m_hiddenPanels)
             {
-                if (transform != this.transform)
+                if (null != panel)
                 {
-                    transform.gameObject.SetActive(true);
+                    panel.SetActive(true);
                 }
             }
         }
@@ -57,6 +58,10 @@ public class pMainController : MonoBehaviour
                 // The waiting panel stays visible because it is shown before this panel starts.
                 if (!child.name.Equals("PersonalCenterPanelNew") && !child.name.Equals("WaitingPanel"))
                 {
+                    if (child.gameObject.activeSelf)
+                    {
+                        m_hiddenPanels.Add(child.gameObject);
+                    }
                     child.gameObject.SetActive(false);
                 }
             }
@@ -84,8 +89,8 @@ public class pMainController : MonoBehaviour
 
     /// <summary>
     /// Builds the avatar from a ';'-separated id list. Suit ids expand to their pieces, and body
-    /// parts the list leaves out take the default suit's items. An empty list only fills the role
-    /// and builds no model.
+    /// parts the list leaves out take the default suit's items, so an empty list builds the default
+    /// suit.
     /// </summary>
     public static void SetAvatar(string equipItems, byte gender)
     {
@@ -100,7 +105,7 @@ public class pMainController : MonoBehaviour
         Role role = new Role();
         role.sex = gender; //性別
         List<uint> defaultSuit = SuitConfig.GetDefaultSuits(gender);
-        if (!string.IsNullOrEmpty(equipItems))
+        if (null != equipItems)
         {
             string[] items = equipItems.Split(new string[] { ";" }, System.StringSplitOptions.None);
             foreach (string str in items)
@@ -269,6 +274,16 @@ public class pMainController : MonoBehaviour
             if (curType == currItemType)
             {
                 return true;
+            }
+            if (currItemType == InventoryClothesType.Suit)
+            {
+                foreach (uint piece in SuitConfig.GetSuitData(currItemId))
+                {
+                    if (AssetData.GetRealItemType(piece) == curType)
+                    {
+                        return true;
+                    }
+                }
             }
         }
         return false;

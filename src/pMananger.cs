@@ -380,11 +380,9 @@ public class pMananger : MonoBehaviour {
 			msg.getInt32(ref visitorInfo.time);
 			personInfo.vistorList.Add(visitorInfo);
 		}
-		// Sorts oldest first by time. The comparer never returns 0, so equal times end up in no
-		// fixed order.
+		// Sorts oldest first by time. Equal times compare as equal, so ties have no fixed order.
 		personInfo.vistorList.Sort(delegate(VistorInfo visitor1, VistorInfo visitor2) {
-			if(visitor1.time < visitor2.time) return -1;
-			else return 1;
+			return visitor1.time.CompareTo(visitor2.time);
 		});
 		// On one's own profile the local player's own visit is removed. FindIndex is used because
 		// the sort has moved the entry away from myIndex.
@@ -487,32 +485,25 @@ public class pMananger : MonoBehaviour {
 			{
 				if(newStrs[0] != string.Empty)
 				{
-					// Expects exactly "text,seconds"; a missing comma or a non-numeric time
-					// throws.
-					string[] newStrsA = newStrs[0].Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
-					instance.personalInfo.mood1 = newStrsA[0];
-					System.DateTime m_set_time = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-					m_set_time = m_set_time.AddSeconds(System.Convert.ToInt32(newStrsA[1]));
-					instance.personalInfo.moodTime1 = m_set_time.ToString("yyyy.MM.dd");
+					// The text ends at the last comma, so a text holding commas is kept whole.
+					string moodTime;
+					instance.personalInfo.mood1 = PersonalInfoProxy.ParseMood(newStrs[0], out moodTime);
+					instance.personalInfo.moodTime1 = moodTime;
 				}
 			}
 			else if(newStrs.Length == 2)
 			{
 				if(newStrs[1] != string.Empty)
 				{
-					string[] newStrsA = newStrs[1].Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
-					instance.personalInfo.mood1 = newStrsA[0];
-					System.DateTime m_set_time = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-					m_set_time = m_set_time.AddSeconds(System.Convert.ToInt32(newStrsA[1]));
-					instance.personalInfo.moodTime1 = m_set_time.ToString("yyyy.MM.dd");
+					string moodTime;
+					instance.personalInfo.mood1 = PersonalInfoProxy.ParseMood(newStrs[1], out moodTime);
+					instance.personalInfo.moodTime1 = moodTime;
 				}
 				if(newStrs[0] != string.Empty)
 				{
-					string[] newStrsA = newStrs[0].Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
-					instance.personalInfo.mood2 = newStrsA[0];
-					System.DateTime m_set_time = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-					m_set_time = m_set_time.AddSeconds(System.Convert.ToInt32(newStrsA[1]));
-					instance.personalInfo.moodTime2 = m_set_time.ToString("yyyy.MM.dd");
+					string moodTime;
+					instance.personalInfo.mood2 = PersonalInfoProxy.ParseMood(newStrs[0], out moodTime);
+					instance.personalInfo.moodTime2 = moodTime;
 				}
 			}
 		}
@@ -591,6 +582,8 @@ public class pMananger : MonoBehaviour {
 			{
 				SetAvatarItem(AssetData.GetRealItemType(defaultAvatar), defaultAvatar, ref role);
 			}
+			GameMain.instance.UpdateCharacterData(ref GameMain.instance.m_otherCharGameObject, ref role, ref charcterData);
+			GameMain.instance.m_otherCharGameObject.transform.localPosition = new Vector3(-0.5f, -0.05f, 0.0f);
 		}
 	}
 	
@@ -626,6 +619,14 @@ public class pMananger : MonoBehaviour {
 			InventoryClothesType temptype = AssetData.GetRealItemType(tempID);
 			if(type == temptype)
 				return true;
+			if(temptype == InventoryClothesType.Suit)
+			{
+				foreach(uint piece in SuitConfig.GetSuitData(tempID))
+				{
+					if(AssetData.GetRealItemType(piece) == type)
+						return true;
+				}
+			}
 		}
 		return false;
 	}

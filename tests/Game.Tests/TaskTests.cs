@@ -7,7 +7,7 @@ using Xunit;
 using static Host;
 
 /// <summary>
-/// Tasks, stamina, the in-app store and the lobby's small jobs (issue 12): today's tasks, progress from a
+/// Tasks, stamina, the in-app store and the lobby's small jobs: today's tasks, progress from a
 /// dance's end, rewards from the server; stamina regained, spent and bought; the store's products and its
 /// unpaid purchases; GPS, the connection icon, the loading, waiting and tip panels.
 /// </summary>
@@ -168,6 +168,20 @@ public class TaskTests
 	}
 
 	[Fact]
+	public void YesterdaysPracticeIsNotLoadedAsTodays()
+	{
+		EnterLobby();
+		tDataLib tasks = tDataLib.getInstance();
+		tasks.finishSinglePlay(new tDataLib.SinglePlayRecord.MusicRecord { m_id = 1, m_difficulty = 1, m_startTime = uUtils.DateToTicker(DateTime.UtcNow), m_money = 60 });
+		tasks.m_recordDate = DateTime.UtcNow.Date.AddDays(-1);
+		tasks.saveRecord();
+		tasks.saveSinglePlayRecord();
+		tDataLib.ClearData();
+
+		Assert.Equal(0, tDataLib.getInstance().m_singlePlayRecord.getPlayedCount());
+	}
+
+	[Fact]
 	public void StaminaComesBackAPointEvery300SecondsUpToTheCapAlsoWhileThePlayerIsAway()
 	{
 		EnterLobby();
@@ -181,7 +195,7 @@ public class TaskTests
 		EngineHost.FrameStep = 1f;
 		try
 		{
-			EngineHost.RunFor(299f);
+			EngineHost.RunFor(298f);   // the saved time is kept in whole seconds: up to a second of the point may be gone
 			Assert.Equal("15 / 30", label.text);
 			EngineHost.RunFor(2f);
 			Assert.Equal("16 / 30", label.text);
@@ -196,6 +210,8 @@ public class TaskTests
 		EngineHost.SendToAll("OnApplicationPause", false);
 		EngineHost.RunFrame();
 		Assert.Equal("18 / 30", label.text);
+		Assert.True(PhysicalPowerController.expend(5));                  // the time away is counted once
+		Assert.Equal(13, account.m_physicalPower);
 
 		EngineHost.SendToAll("OnApplicationQuit");
 		Host.Boot(offline: true);                                        // the player again, an hour and a half later
