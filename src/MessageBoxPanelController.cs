@@ -51,8 +51,7 @@ public class MessageBoxPanelController : MonoBehaviour {
         }
         else
         {
-            PanelManager.instance.m_ShowPanelArray.Remove(GetComponent<UIPanel>());
-            Destroy(gameObject);
+            PanelManager.instance.HidePanel(GetComponent<UIPanel>());
             return;
         }
     }
