@@ -188,13 +188,13 @@ public class SaveLocalMusicResult
 			sendList.Add(result.mMusicID);
 		}
 
-		// The push only runs when local holds more records than the server sent; it resends the
-		// records just synced and any song that is not bought or free.
+		// The push only runs when local holds more records than the server sent; it sends the
+		// records the server did not send and any song that is not bought or free.
 		if(mLocalMusicDataList.Count > count)
 		{
 			foreach(uint musicID in mLocalMusicDataList.Keys)
 			{
-				if(CheckSendID(musicID) || !IsMusicBought(musicID))
+				if(!CheckSendID(musicID) || !IsMusicBought(musicID))
 				{
 					LocalMusicResult result = mLocalMusicDataList[musicID];	
 					ProNetWorkMsg.ReqMusicResultList(result);
