@@ -424,7 +424,7 @@ public class NewWaitroom : MonoBehaviour
             if (PurchaseMusicLib.getInstance.IsPurchasedMuisc((UInt32)gStaticVarNew.instance.sMusicId))
             {
                 Music music = GameData.instance.getMusicData(gStaticVarNew.instance.sMusicId);
-                m_musicInfo.text = music.Artist;
+                m_musicInfo.text = music == null ? string.Empty : music.Artist;
             }
             else
             {
