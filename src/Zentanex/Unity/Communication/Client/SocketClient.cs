@@ -135,6 +135,14 @@ namespace Zentanex.Unity.Communication.Client
         }
 
         /// <summary>
+        /// Stops the per-frame delivery; the frame running now still delivers what is queued.
+        /// </summary>
+        internal void StopUpdates()
+        {
+            CommunicationManager.SceneUpdate -= new EventHandler(CommunicationManager_SceneUpdate);
+        }
+
+        /// <summary>
         /// 开始监听目前的socket连接
         /// </summary>
         private void StartListen()

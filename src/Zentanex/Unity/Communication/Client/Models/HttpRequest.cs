@@ -305,6 +305,7 @@ namespace Zentanex.Unity.Communication.Client.Models
         public void Dispose()
         {
             CommunicationManager.SceneUpdate -= new EventHandler(SceneUpdate);
+            socketClient.StopUpdates();
         }
     }
 }
