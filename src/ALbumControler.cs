@@ -32,6 +32,11 @@ public class AlbumControler : MonoBehaviour
     {
         WWW www = new WWW(AppInfo.ExtAppServer+"app/index.php?c=res&a=getUserAlbum&uid="+uid);
         yield return www;
+        if (www.error != null)
+        {
+            Debug.Log(www.error);
+            yield break;
+        }
         parseData(www.text);
     }
 
