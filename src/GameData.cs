@@ -203,7 +203,7 @@ public class GameData
 
     /// <summary>
     /// Loads the list lazily on first use. A negative id returns a random song whose Type equals
-    /// the current mode plus one.
+    /// the current mode plus one, or null when no song has that Type.
     /// </summary>
     public Music getMusicData(int id)
     {
@@ -239,10 +239,10 @@ public class GameData
                 thisTypeList.Add(i); 
         }
 
-        // Random.Range with int bounds excludes the upper bound, so the result is always a valid
-        // position in thisTypeList.
         if (thisTypeList.Count == 0)
             return -1;
+        // Random.Range with int bounds excludes the upper bound, so the result is always a valid
+        // position in thisTypeList.
         int index = UnityEngine.Random.Range(0, thisTypeList.Count);
         return (int)thisTypeList[index];
     }

@@ -103,9 +103,9 @@ public class mpStageInfoController : MonoBehaviour {
     {
         m_stageId = stageId;
         mpDataLib.Record record = mpDataLib.getInstance().m_recordDic[stageId];
-        // Master outranks all combo, which outranks the star count; the checks run in that order.
         m_recordBgSprite.enabled = true;
         m_recordTitleSprite.enabled = true;
+        // Master outranks all combo, which outranks the star count; the checks run in that order.
         if (record.m_allMaster)
         {
             m_recordBgSprite.spriteName = "master";
