@@ -71,8 +71,8 @@ internal class PersonalInfoContentController : MonoBehaviour
                 (www, param) =>
                 {
                     JsonData result = JsonMapper.ToObject(www.text.Trim());
-                    // A reply with an "error" key leaves the label as it is.
-                    if (((System.Collections.IDictionary)result).Contains("error") && result["error"] != null)
+                    // A reply whose "error" is set leaves the label as it is.
+                    if (result.ContainsKey("error") && result["error"] != null)
                         return;
                     string city = (string)result["city"];
                     if (city.Length > 0)
