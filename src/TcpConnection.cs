@@ -275,7 +275,7 @@ public class TcpConnection
 
 	/// <summary>
 	/// Nulls the send and receive buffers, so Send, ProcessSend2 and ProcessReceive2 cannot be used
-	/// again until Init is called.
+	/// again until Init or ReConnect is called.
 	/// </summary>
 	public bool Close () 
 	{

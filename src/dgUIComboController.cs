@@ -26,7 +26,7 @@ public class dgUIComboController : MonoBehaviour {
     int mParticleIndex = 0;
 
     /// <summary>
-    /// Particles show after 25 straight perfects counted since the last reset.
+    /// Particles show after 25 straight perfects, counted from the start until the first reset.
     /// </summary>
     int mShowParticleNum = 25;
 
