@@ -294,7 +294,7 @@ public class dgDanceParticleControl : MonoBehaviour {
 		string[] particleSize = teamParticleSize.Split(new char[]{';'});
 
 		float minScoreBound = float.Parse(scoreBounds[0], CultureInfo.InvariantCulture);
-		float stepBound = float.Parse(particleSize[1], CultureInfo.InvariantCulture);
+		float sizeStep = float.Parse(particleSize[1], CultureInfo.InvariantCulture);
 		float maxScoreBound = float.Parse(scoreBounds[2], CultureInfo.InvariantCulture);
 
 		float initSize = float.Parse(particleSize[0], CultureInfo.InvariantCulture);
@@ -302,7 +302,7 @@ public class dgDanceParticleControl : MonoBehaviour {
 
 		// A minimum bound of 0 throws; score 120 with bounds "10;50;100" gives 12 steps.
 		int offsetStep = teamScroe/(int)minScoreBound;
-		float sizeOffset = offsetStep*stepBound;
+		float sizeOffset = offsetStep*sizeStep;
 
 		float currentSize = initSize + sizeOffset;
 
