@@ -17,7 +17,7 @@ public class pPresentItemManager : MonoBehaviour {
 	private PopupType popType;
 	private uint itemNum;
 	/// <summary>
-	/// Duration code sent with gift requests; clothes send the chosen rental period.
+	/// Duration code sent with clothes gifts, the chosen rental period; items are sent with 0.
 	/// </summary>
 	private byte itemTime; //0:forever,1:seven,2:one month
 	
@@ -132,7 +132,7 @@ public class pPresentItemManager : MonoBehaviour {
 		}
 		else
 		{
-			ProNetWorkMsg.ReqPresentItem(pMananger.instance.personalInfo.name, wish.item_id,itemTime);
+			ProNetWorkMsg.ReqPresentItem(pMananger.instance.personalInfo.name, wish.item_id,0);
 		}
 		pMananger.instance.personalInfo.wishList.Remove(wish);
 		pMananger.instance.UpdateWishlist();
