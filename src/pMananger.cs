@@ -525,7 +525,7 @@ public class pMananger : MonoBehaviour {
 		role.sex = sex;
 		List<uint> defaultSuits = SuitConfig.GetDefaultSuits(sex);
 
-		if (equipItems != string.Empty)
+		if (null != equipItems)
 		{
 			// Splits with None, so empty segments remain in the array and are skipped below. They
 			// still count toward the length compared on line 431.
@@ -582,8 +582,6 @@ public class pMananger : MonoBehaviour {
 			{
 				SetAvatarItem(AssetData.GetRealItemType(defaultAvatar), defaultAvatar, ref role);
 			}
-			GameMain.instance.UpdateCharacterData(ref GameMain.instance.m_otherCharGameObject, ref role, ref charcterData);
-			GameMain.instance.m_otherCharGameObject.transform.localPosition = new Vector3(-0.5f, -0.05f, 0.0f);
 		}
 	}
 	
