@@ -180,12 +180,12 @@ public class FileLoader : MonoBehaviour
 			fs = File.OpenWrite (fileLoaderInfo.TempLocalFilePath);
 			if (overwrite) {
 				fromBytes = 0;
+				fs.SetLength (0);
 			} else {
 				fromBytes = fs.Length;
 			}
 			// The seek is relative to the current position, which is 0 after opening, so it lands
-			// at fromBytes. With overwrite on, old temp bytes beyond the new data are not
-			// truncated.
+			// at fromBytes. With overwrite on, the old temp bytes were cut off above.
 			fs.Seek (fromBytes, SeekOrigin.Current);
 			fileLoaderInfo.DownloadedFileSize = fs.Length;
 		} else {
@@ -213,6 +213,9 @@ public class FileLoader : MonoBehaviour
 				System.IO.File.Delete (fileLoaderInfo.TempLocalFilePath);
 				startDownload (fileLoaderInfo, true);
 			} else {
+				// The download ends here: its file is closed and a later load of the URL starts anew.
+				fileLoaderInfo.fs.Dispose ();
+				removeFileLoaderInfo (fileLoaderInfo);
 				fileLoaderInfo.triggerError (fileLoaderInfo);
 			}
 		};

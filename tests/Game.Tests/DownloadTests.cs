@@ -95,6 +95,29 @@ public class DownloadTests : IDisposable
 			Assert.Contains(m_log, l => l.EndsWith("song03MOD1.txt from byte " + m_whole.Length));
 	}
 
+	[Fact]
+	public void WithOverwriteALongerTmpLeftFromBeforeIsCutToTheNewBytes()
+	{
+		File.WriteAllBytes(Local + ".tmp", Enumerable.Repeat((byte)'x', m_whole.Length + 100).ToArray());
+		FileLoader.FileLoaderInfo done = Download(Url, m_dir, true);
+
+		Assert.Equal(m_whole, File.ReadAllBytes(Local));
+		Assert.Equal(m_whole.Length, done.DownloadedFileSize);
+	}
+
+	// A refused download ends: a second load of the URL asks the gate again and fails again, not joins the first.
+	[Fact]
+	public void AFailedDownloadEndsAndTheNextLoadOfItsUrlAsksAgain()
+	{
+		string missing = Url.Replace("song03MOD1", "nosuch");
+		for (int i = 0; i < 2; i++)
+		{
+			FileLoader.FileLoaderInfo failed = null;
+			FileLoader.Instance.Load(missing, null, null, f => failed = f, m_dir);
+			Assert.True(Host.RunUntil(() => failed != null, 5f), "load " + (i + 1) + " did not fail");
+		}
+	}
+
 	[Theory]
 	[InlineData(false, false, -1)]   // FILE_NOT_EXIST
 	[InlineData(false, true, 0)]     // FILE_NOT_FINISHED: a partial download to resume
