@@ -478,6 +478,7 @@ public class GameMain : MonoBehaviour
         //delete local data of game when app is destroyed!
         if (glButtonsEvents.ClearGameData && Directory.Exists(Application.persistentDataPath))
         {
+            PlayerPrefs.DeleteAll();
             Directory.Delete(Application.persistentDataPath, true);
         }
     }

@@ -138,8 +138,6 @@ void OnClickPerson(GameObject go)
     void OnClickClearData(GameObject go)
     {
          
-        PlayerPrefs.DeleteAll();
-
         ClearGameData = !ClearGameData;
         
         if (ClearGameData)

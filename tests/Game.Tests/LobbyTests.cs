@@ -268,16 +268,21 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void ClearDataForgetsThePrefsAndTogglesTheWipeOnQuit()
+	public void ClearDataTogglesTheWipeOfThePrefsOnQuit()
 	{
 		EnterLobby();
 		PlayerPrefs.SetInt("ChannelKey", 3);
 
 		Click("PanelParent/LobbyPanel/ClearData");
-		Assert.False(PlayerPrefs.HasKey("ChannelKey"));
 		Assert.True(glButtonsEvents.ClearGameData);
-
 		Click("PanelParent/LobbyPanel/ClearData");
 		Assert.False(glButtonsEvents.ClearGameData);
+		GameMain.instance.OnApplicationQuit();
+		Assert.True(PlayerPrefs.HasKey("ChannelKey"));      // toggled back off: nothing is wiped
+
+		Click("PanelParent/LobbyPanel/ClearData");
+		Assert.True(PlayerPrefs.HasKey("ChannelKey"));      // kept until the quit
+		GameMain.instance.OnApplicationQuit();
+		Assert.False(PlayerPrefs.HasKey("ChannelKey"));
 	}
 }
