@@ -213,9 +213,11 @@ public static class AvatarConfig
 	
 	public static AvatarConfig.Avatar LoadConfig(string configFile)
 	{
-		// Clears every previously loaded avatar, so the GetAvatar and GetAsset lookups only ever
-		// see the most recent config.
-		avatarsList.Clear();
+		// Only an earlier load of the same config is dropped: the other sex's avatar stays, so the
+		// GetAvatar and GetAsset lookups find the parts of every dancer on show.
+		for (int i = avatarsList.Count - 1; i >= 0; i--)
+			if (((Avatar)avatarsList[i]).configFile == configFile.ToLower())
+				avatarsList.RemoveAt(i);
 		
 		TextAsset textAsset = (TextAsset)ResManager.Load(configFile) ;
 		var text = textAsset.text;
