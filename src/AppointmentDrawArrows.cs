@@ -201,8 +201,9 @@ public class AppointmentDrawArrows : MonoBehaviour
             }
         }
 
-        // A count above 3 is treated as invalid and reported as 0. A mutual pair is counted once
-        // for each side, so two pairs already give 4.
+        // A mutual pair is counted once for each side, so the halved count is the couples'. A count
+        // above 3 is treated as invalid and reported as 0.
+        number /= 2;
         if (number > 3)
         {
             Debug.LogError(" Get Success number is error");

@@ -208,6 +208,8 @@ public class MultiDanceTests
 
 			uint first = ((PlayerInfo)gStaticVarNew.instance.sPlayerInfoList[0]).m_guid;
 			uint other = first == me ? master.Guid : me;
+			RunTo(13f);                  // the pick's end: the stage of one couple
+			Assert.NotNull(GameObject.Find("teamStance_1(Clone)"));
 			RunTo(16f);
 			Assert.Equal(Point(100), Dancer(first).transform.position);
 			RunTo(18f);
