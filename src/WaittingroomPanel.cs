@@ -142,7 +142,7 @@ public class WaittingroomPanel : MonoBehaviour {
             mTitles = Instantiate(mLobbyTitle) as GameObject;
         }
         //最上面一栏随着列表增加而往下移动位置
-        int index = GameMain.instance.GetLocalRoleData().SocialityDic.Values.Count;
+        int index = invitationFriendList.Count;
         mTitles.transform.parent = mFriendPanel.transform;
         mTitles.transform.localScale = new Vector3(120, 32, 0);
         mTitles.transform.localPosition = new Vector3(0, index * ITEM_WIDTH, -1f);
@@ -286,7 +286,7 @@ public class WaittingroomPanel : MonoBehaviour {
             }
             mTitles.transform.parent = mFriendPanel.transform;
             mTitles.transform.localScale = new Vector3(120, 32, -1f);
-            int index = GameMain.instance.GetLocalRoleData().SocialityDic.Values.Count;
+            int index = invitationFriendList.Count;
             // Here the z position is 0 rather than the -1 used by the rows.
             mTitles.transform.localPosition = new Vector3(0, index * ITEM_WIDTH);
 

@@ -209,6 +209,38 @@ public class RoomTests
 		}
 	}
 
+	// The master's invite panel: the online friends' rows, then the title and the lobby's players below them;
+	// an offline friend takes no place.
+	[Fact]
+	public void TheInvitePanelListsTheLobbyRightBelowTheOnlineFriends()
+	{
+		using (ServerTests.Online online = new ServerTests.Online("start_music=2"))
+		using (Peer friend = new Peer(online.Server, "dancer01", "老朋友"))
+		using (Peer stranger = new Peer(online.Server, "dancer02", "路人"))
+		{
+			GameServer.Role me = QuickStartAs(online, "舞王阿杰");
+			lock (online.Server.World)
+			{
+				GameServer.Role away = online.Server.World.NewRole("不在线", "", 1, 1, 1);
+				online.Server.World.AddAccount("acc-away", "abc123", true).Role = away;
+				me.Follows[friend.Guid] = me.Follows[away.Guid] = World.Now();
+			}
+			Relogin();
+			Click("PanelParent/LobbyPanel/GameLobby");
+			Click("PanelParent/RoomListPanel/CreateRoom");
+			Assert.True(RunUntil(() => GameData.instance.sRecommendSongs.Count > 0));
+			Click("PanelParent/UICreateRoomPanel/RandomMusic");
+			Click("PanelParent/RefashMusicPanel/Card2");
+			Click("PanelParent/UICreateRoomPanel/Create");
+			Assert.True(RunUntil(() => Text(Room + "Header/Count") == "1/6"));
+			Click(Room + "Invite");
+
+			Transform rows = GameObject.Find(Room + "Invitation/Friends").transform;
+			Assert.True(RunUntil(() => rows.childCount == 3));           // 老朋友's row at 0, the title, 路人's row
+			Assert.Equal(new[] { "大厅 -75", "路人 -150" }, rows.Cast<Transform>().Skip(1).Select(t => t.GetComponentInChildren<UILabel>().text + " " + t.localPosition.y));
+		}
+	}
+
 	[Fact]
 	public void ARomanticTeamSwapMovesThePlayerAndWhoeverHadThePlace()
 	{
