@@ -75,8 +75,8 @@ public class MusicProxy : MonoBehaviour
 	/// </summary>
 	public void StartDownloadMusicAsset(int musicID, Action<Music> onCompleteCallback = null, Action<Music> onProgressCallback = null)
 	{
-		this.onCompleteCallback = onCompleteCallback;
-		this.onProgressCallback =onProgressCallback;
+		this.onCompleteCallback = onCompleteCallback ?? delegate { };
+		this.onProgressCallback =onProgressCallback ?? delegate { };
 		
 		Music music = GetMusicById(musicID);
 	
@@ -107,7 +107,7 @@ public class MusicProxy : MonoBehaviour
 		this.DowloadCurrentIndex = 0;
 
 		music.Status.DownloadingPercent = 0;
-		// Status must be set before this call; a null progress callback throws here.
+		// Status must be set before this call.
 		onProgressCallback(music);
 
 		if( !File.Exists( music.MP3FilePath)){

@@ -258,6 +258,19 @@ public class DanceTests
 		ExpConfig.bShowDiamond = false;
 	}
 
+	// MusicProxy fetches a song's missing files from the gate (song03's, in stubs/GameServer/Music); its callbacks
+	// may be left out.
+	[Fact]
+	public void ASongsFilesComeDownFromTheGateEvenWithNoCallbacks()
+	{
+		using (ServerTests.Online online = new ServerTests.Online())
+		{
+			Host.BootFresh(offline: false);
+			MusicProxy.Instance.StartDownloadMusicAsset(3);
+			Assert.True(Host.RunUntil(() => MusicProxy.Instance.GetMusicById(3).IsExistMusicFile));
+		}
+	}
+
 	[Fact]
 	public void ASongNotBoughtOpensTheBuyPanelWhichOfflineOnlySaysSo()
 	{
