@@ -695,7 +695,7 @@ public class PlayerController: MonoBehaviour {
     {
 		if(m_PlayerState == PLAYERSTATE.Multi_SOCIALANIM){
 			//恢复位置
-			SocialAnimControl.sInstance.RevertPlayerPos ();
+			SocialAnimControl.sInstance.RevertPlayerPos (gameObject);
 		}
 		m_PlayerState = PLAYERSTATE.IDLE;
 		curSocialName = string.Empty;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Handles tapping other dancers, sends social actions to the server and plays the ones the server
@@ -15,6 +16,10 @@ public class SocialAnimControl : MonoBehaviour
     private Vector3 mSelfPlayerPos;
     private Vector3 mCurTargetPlayerEuler;
     private Vector3 mSelfPlayerEuler;
+    // Each dancer of a paired action: its partner, and its place and rotation before the action, so
+    // that every pair is put back, not only the pair that started last.
+    private Dictionary<GameObject, GameObject> mPartners = new Dictionary<GameObject, GameObject>();
+    private Dictionary<GameObject, Vector3[]> mPlaces = new Dictionary<GameObject, Vector3[]>();
 
     // Use this for initialization
     void Awake()
@@ -327,6 +332,10 @@ public class SocialAnimControl : MonoBehaviour
 
         mCurTargetPlayerEuler = targetPlayer.transform.localEulerAngles;
         mSelfPlayerEuler = fromPlayer.transform.localEulerAngles;
+        mPartners[fromPlayer] = targetPlayer;
+        mPartners[targetPlayer] = fromPlayer;
+        mPlaces[fromPlayer] = new Vector3[] { mSelfPlayerPos, mSelfPlayerEuler };
+        mPlaces[targetPlayer] = new Vector3[] { mCurTargetPlayerPos, mCurTargetPlayerEuler };
 
         Vector3 mMiddlePos = (fromPlayer.transform.localPosition + targetPlayer.transform.localPosition) / 2;
         // Both dancers go to the midpoint at the sender's height, e.g. x 0 and 4 give 2.
@@ -468,10 +477,16 @@ public class SocialAnimControl : MonoBehaviour
     GameObject targetPlayer;
 
     /// <summary>
-    /// Needs a paired action to have run first; otherwise the fields are null and this throws.
+    /// Puts back the pair of this dancer, whose paired action must have run first.
     /// </summary>
-    public void RevertPlayerPos()
+    public void RevertPlayerPos(GameObject dancer)
     {
+        fromPlayer = dancer;
+        targetPlayer = mPartners[dancer];
+        mSelfPlayerPos = mPlaces[fromPlayer][0];
+        mSelfPlayerEuler = mPlaces[fromPlayer][1];
+        mCurTargetPlayerPos = mPlaces[targetPlayer][0];
+        mCurTargetPlayerEuler = mPlaces[targetPlayer][1];
         targetPlayer.transform.localPosition = mCurTargetPlayerPos;
         fromPlayer.transform.localPosition = mSelfPlayerPos;
 

@@ -231,9 +231,14 @@ public class MultiDanceTests
 	{
 		using (ServerTests.Online online = new ServerTests.Online())
 		using (Peer master = new Peer(online.Server, "dancer01", "小美", 1, readTimeout: 10000))
+		using (Peer he = new Peer(online.Server, "dancer02", "阿强", 0, readTimeout: 10000))
+		using (Peer she = new Peer(online.Server, "dancer03", "阿丽", 1, readTimeout: 10000))
 		{
 			QuickStartAs("舞王阿杰", male: true);
 			JoinPeersRoom(master, 1);
+			he.Send(new Packet(Op.CMSG_JOIN_ROOM).I32(1001));
+			she.Send(new Packet(Op.CMSG_JOIN_ROOM).I32(1001));
+			Assert.True(RunUntil(() => Text(Room + "Header/Count") == "4/6"));
 			uint me = GameMain.instance.m_localCharGUID;
 			GameObject her = Dancer(master.Guid);
 			PlayerController mine = Dancer(me).GetComponent<PlayerController>(), hers = her.GetComponent<PlayerController>();
@@ -243,6 +248,7 @@ public class MultiDanceTests
 			Click("PanelParent/SocialAnimPanel/2");
 			Assert.True(Tip("距离太远了，走近一点吧"));
 			her.transform.localPosition = Dancer(me).transform.localPosition + new Vector3(2.9f, 0f, 0f);
+			Vector3 mineAt = Dancer(me).transform.localPosition, hersAt = her.transform.localPosition;
 			Click("PanelParent/SocialAnimPanel/2");
 			Packet hug = master.Next(Op.SMSG_SOCIAL_ANIMATION);
 			Assert.Equal(new[] { me, master.Guid, 2u, 2u }, new[] { hug.ReadU32(), hug.ReadU32(), (uint)hug.ReadI32(), hug.ReadU8() });
@@ -251,8 +257,12 @@ public class MultiDanceTests
 			Assert.Equal(her.transform.localPosition, Dancer(me).transform.localPosition);    // together at the middle
 			Assert.True(Tip("舞王阿杰拥抱了小美"));
 
-			EngineHost.RunFor(1.5f);         // the one-second clip is over
+			he.Send(new Packet(Op.CMSG_SOCIAL_ANIMATION).U32(she.Guid).I32(2).U8(2));     // a second pair hugs
+			Assert.True(RunUntil(() => Dancer(he.Guid).GetComponent<PlayerController>().m_PlayerState == PlayerController.PLAYERSTATE.Multi_SOCIALANIM));
+
+			EngineHost.RunFor(1.5f);         // the one-second clip is over: each pair back where it stood
 			Assert.Equal(PlayerController.PLAYERSTATE.IDLE, mine.m_PlayerState);
+			Assert.Equal((mineAt, hersAt), (Dancer(me).transform.localPosition, her.transform.localPosition));
 			master.Send(new Packet(Op.CMSG_SOCIAL_ANIMATION).U32(me).I32(1).U8(1));
 			Assert.True(RunUntil(() => hers.m_PlayerState == PlayerController.PLAYERSTATE.Single_SOCIALANIM));
 			Assert.True(Tip("小美向舞王阿杰打招呼"));
