@@ -354,10 +354,7 @@ public class vpSectionController : MonoBehaviour {
 			}
 		}else if( vpGestureManager.sInstance.gameType == vpGameType.kSpecial )
 		{
-			// In special mode this moves again on top of FixedUpdate, so the strip advances twice
-			// per frame pair.
-			float delta = m_moveSpeed * Time.deltaTime;
-			transform.localPosition += Vector3.right * delta;
+			// In special mode FixedUpdate moves the strip, once per step at m_moveSpeed.
 			
 			// Compares a local x with screen pixels; crossing ends the special game type.
 			if( transform.localPosition.x > Screen.width )
