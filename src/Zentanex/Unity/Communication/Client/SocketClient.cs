@@ -355,7 +355,9 @@ namespace Zentanex.Unity.Communication.Client
         public void Dispose()
         {
             // The socket is closed before its async argument objects are disposed; the queue is
-            // then set to null, so this instance cannot be used after Dispose.
+            // then set to null, so this instance cannot be used after Dispose, and the engine's
+            // update no longer reaches it.
+            this.StopUpdates();
             this.Disconnect();
             this.connectArgs.Dispose();
             this.sendArgs.Dispose();
