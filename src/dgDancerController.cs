@@ -567,7 +567,8 @@ public class dgDancerController : MonoBehaviour {
         else
             dgAniLib.instance.playAnimation(ch.GetComponent<dgDancerController>().m_modelAni, name, 0f);
 
-        // Length and time are read from this controller's model, not from the failing dancer's.
+        // Length and time are read from this controller's model, which is the failing dancer's
+        // (the caller runs this on ch's own controller).
         AnimationState animationInfo = m_modelAni[name];
         if (animationInfo.length < animationInfo.time)
         {
