@@ -87,9 +87,7 @@ public class MusicProxy : MonoBehaviour
 			Debug.LogWarning("Muisc Proxy : Network Down!");
 			// Without network the completion callback fires at once, so callers must check which
 			// files actually exist.
-			if (this.onCompleteCallback != null) {
-				this.onCompleteCallback(music); //任务已完成
-			}
+			this.onCompleteCallback(music); //任务已完成
 		}
 	}
 
