@@ -270,10 +270,7 @@ public class MallTests
 			SRole him;                                                    // a man's page (his model) seen first
 			lock (sWorld)
 				sWorld.AddAccount("acc-him", "abc123", true).Role = him = sWorld.NewRole("阿杰", "", 1, 0, 1);
-			csOperationController op = new GameObject("op").AddComponent<csOperationController>();
-			op.m_playerInfo = new csPlayerItemController.PlayerInfo(him.Guid, him.Name, him.Sex, (int)him.Portrait);
-			op.SendMessage("OnClickVisit", null);
-			Assert.True(RunUntil(() => GameMain.instance.m_otherCharGameObject != null && !PanelManager.instance.IsPanelShowing("WaitingPanel")));
+			ProfileTests.Visit(him);
 			Click("PanelParent/PersonalCenterPanelNew/Back");
 			Click(Bag + "InventoryBG/1001/ShowItemBtn");                  // the coat: selected and tried on
 			Assert.Equal((int)Coat, Worn("BodyUp"));

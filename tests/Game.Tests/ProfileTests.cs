@@ -49,7 +49,7 @@ public class ProfileTests : IDisposable
 	}
 
 	// Visit from a player's action popup (csOperationController.OnClickVisit), until the page has him.
-	static void Visit(SRole r)
+	internal static void Visit(SRole r)
 	{
 		if (PanelManager.instance.IsPanelShowing("PersonalCenterPanelNew"))
 			Click(Page + "Back");
