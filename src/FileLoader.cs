@@ -29,6 +29,7 @@ public class FileLoader : MonoBehaviour
 			GameObject gameObject = new GameObject ();
 			gameObject.SetActive (true);
 			instance = gameObject.AddComponent<FileLoader> ();
+			DontDestroyOnLoad (gameObject);
 			httpClient = UnityCommunicationManager.CreateInstance().GetHttpClient();
 			ThreadManager.MaxThreadCount = 5;
 		}

@@ -14,6 +14,7 @@ public class UnityCommunicationManager : MonoBehaviour
             GameObject obj = new GameObject();
             obj.SetActive(true);
             currentInstance = obj.AddComponent<UnityCommunicationManager>();
+            DontDestroyOnLoad(obj);
             currentInstance.cm = new CommunicationManager();
         }
         return currentInstance;

@@ -105,6 +105,17 @@ public class DownloadTests : IDisposable
 		Assert.Equal(m_whole.Length, done.DownloadedFileSize);
 	}
 
+	// The loader outlives a scene change: a download running through one still comes down whole.
+	[Fact]
+	public void ADownloadRunningAtASceneChangeStillComesDownWhole()
+	{
+		FileLoader.FileLoaderInfo done = null;
+		FileLoader.Instance.Load(Url, f => done = f, null, null, m_dir);
+		Application.LoadLevel("GameLabby");
+		Assert.True(Host.RunUntil(() => done != null, 5f), "the download did not end");
+		Assert.Equal(m_whole, File.ReadAllBytes(Local));
+	}
+
 	// A refused download ends: a second load of the URL asks the gate again and fails again, not joins the first.
 	[Fact]
 	public void AFailedDownloadEndsAndTheNextLoadOfItsUrlAsksAgain()
