@@ -35,19 +35,19 @@ public class AppointmentDrawArrows : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes partnerGuid back to the stance data. It is set only for mutual choices and cleared
-    /// for everything else.
+    /// Writes partnerGuid back to the stance data from each player's first choice. It is set only
+    /// for mutual choices and cleared for everything else.
     /// </summary>
     public void UpdateStanceInfo()
     {
         for (int i = 0; i < m_teamList.Count; i++)
         {
             AppointmentTeam team = (AppointmentTeam)m_teamList[i];
-            if(IsChooseEachOther(team.m_selfGuid,team.m_partnerGuid))
+            if(IsChooseEachOther(team.m_selfGuid,GetPartnerGuid(team.m_selfGuid)))
             {
                 if(gsStanceMananger.sInstance.dicStancePointInfo.ContainsKey(team.m_selfGuid))
                 {
-                    gsStanceMananger.sInstance.dicStancePointInfo[team.m_selfGuid].partnerGuid = team.m_partnerGuid;
+                    gsStanceMananger.sInstance.dicStancePointInfo[team.m_selfGuid].partnerGuid = GetPartnerGuid(team.m_selfGuid);
                 }
             }
             else
